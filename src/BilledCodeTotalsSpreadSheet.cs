@@ -1,0 +1,178 @@
+#pragma warning disable IDE0059 // Unnecessary assignment of a value
+#pragma warning disable IDE0090 // Simplify new expression
+
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+namespace ReportsGenerator.ExcelReports
+{
+    public partial class BilledCodeTotalsSpreadSheet
+    {
+        private ReportsGenerator.DataLoading.billedCodeTotalsData report = new ReportsGenerator.DataLoading.billedCodeTotalsData();
+        // Creates a SpreadsheetDocument.
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.billedCodeTotalsData a)
+        {
+            // The report is stored before the package is built because every generator below reads
+            // its title and data from this field.
+            report = a;
+            // Disposing the package is what saves and closes the file at filePath. Any existing
+            // file there is overwritten.
+            using (SpreadsheetDocument package = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))
+            {
+                CreateParts(package);
+            }
+        }
+
+        // Adds child parts and generates content of the specified part.
+        private void CreateParts(SpreadsheetDocument document)
+        {
+            WorkbookPart workbookPart1 = document.AddWorkbookPart();
+            // The Sheet entry refers to "rId1" before that worksheet part is added. This works
+            // because the relationship is only resolved when the package is saved.
+            GenerateWorkbookPart1Content(workbookPart1);
+
+            // "rId3" is a fixed relationship id. Nothing else in the workbook names it, so it only
+            // has to stay distinct from "rId1".
+            WorkbookStylesPart workbookStylesPart1 = workbookPart1.AddNewPart<WorkbookStylesPart>("rId3");
+            GenerateWorkbookStylesPart1Content(workbookStylesPart1);
+
+            // The id "rId1" must match the Sheet's Id set in GenerateWorkbookPart1Content. That
+            // link is the only thing tying the sheet entry to this worksheet part.
+            WorksheetPart worksheetPart1 = workbookPart1.AddNewPart<WorksheetPart>("rId1");
+            GenerateWorksheetPart1Content(worksheetPart1);
+            document.PackageProperties.Creator = "MIBEMEX®";
+            // Both the document title and the sheet name come from the same report title.
+            document.PackageProperties.Title = report.reportData.title;
+        }
+
+        // Generates content of workbookPart1.
+        private void GenerateWorkbookPart1Content(WorkbookPart workbookPart1)
+        {
+            Workbook workbook1 = new Workbook();
+            _ = workbook1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            FileVersion fileVersion1 = new FileVersion() { ApplicationName = "xl", LastEdited = "5", LowestEdited = "5", BuildVersion = "9303" };
+            WorkbookProperties workbookProperties1 = new WorkbookProperties() { DefaultThemeVersion = (UInt32Value)124226U };
+
+            BookViews bookViews1 = new BookViews();
+            WorkbookView workbookView1 = new WorkbookView() { XWindow = 480, YWindow = 120, WindowWidth = (UInt32Value)27795U, WindowHeight = (UInt32Value)12585U };
+
+            bookViews1.Append(workbookView1);
+
+            Sheets sheets1 = new Sheets();
+            // The sheet takes the report title as its name. Excel accepts at most 31 characters
+            // here and refuses names with characters such as / \ ? * [ ] :, so the title must
+            // already meet those rules.
+            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+
+            sheets1.Append(sheet1);
+            CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
+
+            // The children are appended in the order the SpreadsheetML schema requires:
+            // fileVersion, workbookPr, bookViews, sheets, calcPr. Excel can reject a workbook
+            // whose children are out of this order.
+            workbook1.Append(fileVersion1);
+            workbook1.Append(workbookProperties1);
+            workbook1.Append(bookViews1);
+            workbook1.Append(sheets1);
+            workbook1.Append(calculationProperties1);
+
+            workbookPart1.Workbook = workbook1;
+        }
+        /// <summary>
+        /// Builds header row 2. The columns follow the flags: without either flag the header ends
+        /// at F. With RVUs only it ends at H. With differences only, "Difference" sits in G. With
+        /// both flags, "Difference" moves to I.
+        /// </summary>
+        private static Row GenerateReportHeaderRow(bool showRVUs, bool showDiffs)
+        {
+            // Style 3 is set on the row and on every cell, so the header formatting covers the
+            // whole row.
+            Row TotalsHeaderRow = new Row() { StyleIndex = (UInt32Value)3U, Height = (DoubleValue)40D, CustomHeight = true, ThickBot = true, DyDescent = (DoubleValue)0.4D };
+
+            Cell cell327 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell327.Append(new CellValue("Patient ID"));
+
+            Cell cell328 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell328.Append(new CellValue("Patient Name"));
+
+            Cell cell329 = new Cell() { CellReference = "C2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell329.Append(new CellValue("Visit Date"));
+
+            Cell cell330 = new Cell() { CellReference = "D2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell330.Append(new CellValue("Reviewer Code"));
+
+            Cell cell331 = new Cell() { CellReference = "E2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell331.Append(new CellValue("Provider Code"));
+
+            Cell cell332 = new Cell() { CellReference = "F2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            cell332.Append(new CellValue("Count"));
+            TotalsHeaderRow.Append(cell327);
+            TotalsHeaderRow.Append(cell328);
+            TotalsHeaderRow.Append(cell329);
+            TotalsHeaderRow.Append(cell330);
+            TotalsHeaderRow.Append(cell331);
+            TotalsHeaderRow.Append(cell332);
+            if (showRVUs)
+            {
+                Cell cell333 = new Cell() { CellReference = "G2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+                cell333.Append(new CellValue("Provider RVUs"));
+
+                Cell cell334 = new Cell() { CellReference = "H2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+                cell334.Append(new CellValue("Reviewer RVUs"));
+
+                TotalsHeaderRow.Append(cell333);
+                TotalsHeaderRow.Append(cell334);
+                if (showDiffs)
+                {
+                    Cell cell335 = new Cell() { CellReference = "I2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+                    cell335.Append(new CellValue("Difference"));
+
+                    TotalsHeaderRow.Append(cell335);
+                }
+            }
+            else if (showDiffs)
+            {
+                Cell cell333 = new Cell() { CellReference = "G2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+                cell333.Append(new CellValue("Difference"));
+
+                TotalsHeaderRow.Append(cell333);
+            }
+
+            return TotalsHeaderRow;
+        }
+        /// <summary>
+        /// Widths are always written for all nine columns, whatever the flags. The array therefore
+        /// needs at least nine entries, or the indexing throws IndexOutOfRangeException.
+        /// </summary>
+        private static Columns GenerateAllColumns(int[] columnsCharLength)
+        {
+            Columns cols = new Columns();
+            // Each width is measured for Gill Sans MT at size 11 from that column's longest
+            // character count.
+            Column column1 = new Column() { Min = (UInt32Value)1U, Max = (UInt32Value)1U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[0]), CustomWidth = true, BestFit = true };
+            Column column2 = new Column() { Min = (UInt32Value)2U, Max = (UInt32Value)2U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[1]), CustomWidth = true, BestFit = true };
+            Column column3 = new Column() { Min = (UInt32Value)3U, Max = (UInt32Value)3U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[2]), CustomWidth = true, BestFit = true };
+            Column column4 = new Column() { Min = (UInt32Value)4U, Max = (UInt32Value)4U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[3]), CustomWidth = true, BestFit = true };
+            Column column5 = new Column() { Min = (UInt32Value)5U, Max = (UInt32Value)5U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[4]), CustomWidth = true, BestFit = true };
+            Column column6 = new Column() { Min = (UInt32Value)6U, Max = (UInt32Value)6U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[5]), CustomWidth = true, BestFit = true };
+            Column column7 = new Column() { Min = (UInt32Value)7U, Max = (UInt32Value)7U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[6]), CustomWidth = true, BestFit = true };
+            Column column8 = new Column() { Min = (UInt32Value)8U, Max = (UInt32Value)8U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[7]), CustomWidth = true, BestFit = true };
+            Column column9 = new Column() { Min = (UInt32Value)9U, Max = (UInt32Value)9U, Width = (DoubleValue)ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[8]), CustomWidth = true, BestFit = true };
+
+            cols.Append(column1);
+            cols.Append(column2);
+            cols.Append(column3);
+            cols.Append(column4);
+            cols.Append(column5);
+            cols.Append(column6);
+            cols.Append(column7);
+            cols.Append(column8);
+            cols.Append(column9);
+            return cols;
+        }
+        private void GenerateWorkbookStylesPart1Content(WorkbookStylesPart workbookStylesPart1)
+        {
+            workbookStylesPart1.Stylesheet = ReportsStyleSheet.GenerateStyleSheet();
+        }
+    }
+}

@@ -1,0 +1,378 @@
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using ReportsGenerator.DataLoading;
+using ReportsGenerator.DataLoading.OfficeInformation;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace ReportsGenerator.ExcelReports
+{
+
+    public class ProductivitySpreadsheet : BaseSpreadsheet
+    {
+
+        #region Local variables
+
+        private ReportsGenerator.DataLoading.productivityReportData report;
+
+        #endregion
+        #region Class methods
+
+        /// <summary>
+        /// Entry point: builds a two-sheet workbook at filePath from the given report data.
+        /// </summary>
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.productivityReportData a)
+        {
+            BaseSpreadsheet.MakeSheet[] makeSheeters;
+            string[] sheetNames;
+            // Both fields must be set before MakeSpreadsheet runs, because the sheet builders read
+            // them while the workbook is written.
+            base.baseReportData = a;
+            this.report = a;
+            // The sheet names and the builders are parallel arrays, so entry i names the sheet
+            // that builder i fills. Keep the two arrays the same length and in the same order.
+            sheetNames = new string[2]
+            {
+                this.report.reportData.title,
+                "Report Totals"
+            };
+            makeSheeters = new MakeSheet[2] {
+                this.CreateSheet1,
+                this.CreateSheet2
+                };
+            base.MakeSpreadsheet(filePath, sheetNames, makeSheeters);
+            return;
+        }
+
+        /// <summary>
+        /// Detail sheet. Row 1 is a title merged across 5 columns and row 2 is the column header.
+        /// After that, each provider or reviewer group gets a heading row, its visit rows and a
+        /// tall blank spacer row.
+        /// </summary>
+        private void CreateSheet1(WorksheetPart worksheetPart)
+        {
+            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass;
+            System.Collections.Generic.Dictionary<string, officeData>.ValueCollection.Enumerator enumerator;
+            System.Collections.Generic.List<ProviderClassVisits>.Enumerator enumerator2;
+            DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
+            base.AddContentPartNamespaces(worksheet);
+            DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
+            // Row numbers are 1-based and are passed by ref, so each helper advances them as it
+            // appends rows.
+            int r_row = 1;
+            DocumentFormat.OpenXml.Spreadsheet.Row r_row2 = new DocumentFormat.OpenXml.Spreadsheet.Row();
+            r_row2.StyleIndex = 0u;
+            r_row2.Height = 15d;
+            r_row2.CustomHeight = true;
+            r_row2.ThickBot = true;
+            r_row2.DyDescent = 4d / 10d;
+            DocumentFormat.OpenXml.Spreadsheet.Row r_row3 = r_row2;
+            int r_column = 0;
+            base.AddMergedCell(r_row3, this.GetCalculationTypeText(), 5, ref r_column, 1, CellStyleType.Default, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, false, false);
+            sheetData.Append(r_row3);
+            r_row++;
+            DocumentFormat.OpenXml.Spreadsheet.Row r_row4 = base.MakeHeaderRow(r_row, false, false, false);
+            sheetData.Append(r_row4);
+            r_row++;
+            // The header's cell count sets how wide the group heading rows are, so that they span
+            // every data column.
+            int r_longestColumn = r_row4.Count();
+            enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    // Groups are written office by office in dictionary enumeration order, then in
+                    // list order within each office.
+                    enumerator2 = enumerator.Current.providerVisitList.GetEnumerator();
+                    try
+                    {
+                        while (enumerator2.MoveNext())
+                        {
+                            // The cast throws InvalidCastException if a list entry is not a
+                            // TotalsClass.
+                            totalsClass = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
+                            base.AddGroupHeadingRow(sheetData, ref r_row, totalsClass.GroupName, r_longestColumn);
+                            base.AddStandardDataRows(sheetData, ref r_row, totalsClass.visitList, true);
+                            // Reserves a row number for the spacer row below, so the next group's
+                            // heading starts after it.
+                            r_row++;
+                            // The spacer row is 45 points tall and sets no row index. It only
+                            // separates one group from the next.
+                            sheetData.Append(new OpenXmlElement[1]
+                            {
+                            new DocumentFormat.OpenXml.Spreadsheet.Row()
+                            {
+                                StyleIndex = 0u,
+                                Height = 45d,
+                                CustomHeight = true,
+                                ThickBot = false,
+                                DyDescent = 4d / 10d
+                            }
+                            });
+                        }
+                    }
+                    finally
+                    {
+                        enumerator2.Dispose();
+                    }
+                }
+            }
+            finally
+            {
+                enumerator.Dispose();
+            }
+            // Called after all rows are written, so that r_row covers the last row.
+            this.SetSheetDimensions(worksheet, r_row);
+            // Freezing at A3 keeps the title and header rows visible while scrolling.
+            base.SetView(worksheet, true, PaneValues.BottomRight, "A3", 2d, -1d);
+            worksheet.Append(new OpenXmlElement[1]
+            {
+            new DocumentFormat.OpenXml.Spreadsheet.SheetFormatProperties()
+            {
+                DefaultColumnWidth = 25d,
+                DefaultRowHeight = 21d,
+                DyDescent = 4d / 16d
+            }
+            });
+            base.FinishSheet(worksheetPart, worksheet, sheetData, true);
+            return;
+        }
+
+        /// <summary>
+        /// Totals sheet. It writes the header row, then the grand total, then one row per group in
+        /// the same order as the detail sheet, then the summary comments.
+        /// </summary>
+        private void CreateSheet2(WorksheetPart worksheetPart)
+        {
+            System.Collections.Generic.Dictionary<string, officeData>.ValueCollection.Enumerator enumerator;
+            System.Collections.Generic.List<ProviderClassVisits>.Enumerator enumerator2;
+            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass2;
+            DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
+            base.AddContentPartNamespaces(worksheet);
+            DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
+            int r_row = 1;
+            int r_headingColumn = 0;
+            this.AddTotalsHeader(sheetData, ref r_row, ref r_headingColumn);
+            // The grand total always comes first, directly under the header.
+            this.AddTotalsRow(sheetData, ref r_row, this.report.GrandTotal);
+            // After AddTotalsHeader returns, r_headingColumn holds the number of header columns it
+            // wrote.
+            int r_totalRow = r_headingColumn;
+            enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    enumerator2 = enumerator.Current.providerVisitList.GetEnumerator();
+                    try
+                    {
+                        while (enumerator2.MoveNext())
+                        {
+                            totalsClass2 = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
+                            this.AddTotalsRow(sheetData, ref r_row, totalsClass2);
+                        }
+                    }
+                    finally
+                    {
+                        enumerator2.Dispose();
+                    }
+                }
+            }
+            finally
+            {
+                enumerator.Dispose();
+            }
+            this.AddSummaryComments(sheetData, ref r_row, r_totalRow);
+            this.SetSheetDimensions(worksheet, r_row);
+            // Freezing at A2 keeps only the header row visible, because this sheet has no title
+            // row.
+            base.SetView(worksheet, false, PaneValues.BottomRight, "A2", 1d, -1d);
+            worksheet.Append(new OpenXmlElement[1]
+            {
+            new DocumentFormat.OpenXml.Spreadsheet.SheetFormatProperties()
+            {
+                DefaultColumnWidth = 25d,
+                DefaultRowHeight = 21d,
+                DyDescent = 4d / 16d
+            }
+            });
+            base.FinishSheet(worksheetPart, worksheet, sheetData, false);
+            return;
+        }
+
+        /// <summary>
+        /// Writes the totals header and advances rowNumber by one. Every conditional column here
+        /// must match AddTotalsRow, using the same flags in the same order. Otherwise the headings
+        /// shift away from their values.
+        /// </summary>
+        private void AddTotalsHeader(DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData, ref int rowNumber, ref int columnIndex)
+        {
+            DocumentFormat.OpenXml.Spreadsheet.Row row = new DocumentFormat.OpenXml.Spreadsheet.Row()
+            {
+                StyleIndex = 3u,
+                Height = 35d,
+                CustomHeight = true,
+                ThickBot = true,
+                DyDescent = 4d / 10d
+            };
+            // The Office column appears only when grouping by office. AddTotalsRow adds OfficeName
+            // under the same condition.
+            if (this.report.ByOffice)
+            {
+                base.AddCell(row, "Office", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            }
+            // There is always exactly one name column, labelled Provider or Reviewer. It matches
+            // GroupName in each totals row.
+            if (this.report.ByProvider)
+            {
+                base.AddCell(row, "Provider", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            }
+            else
+            {
+                base.AddCell(row, "Reviewer", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            }
+            base.AddCell(row, "Total Visits", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            base.AddCell(row, "Total Billed", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            // Each merged header spans 2 columns because each row writes a count followed by its
+            // percentage. For example, "*Accurately Coded" covers EMAccurate and
+            // EMAccuratePercentExcel.
+            base.AddMergedCell(row, "*Accurately Coded", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            base.AddMergedCell(row, "*Under Coded", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            base.AddMergedCell(row, "*Over Coded", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            base.AddMergedCell(row, "*Wrong Category (WC)", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            // The label must match the flag passed to GetFinancialErrorExcel in AddTotalsRow, so
+            // the heading describes the value beneath it.
+            String args15 = this.report.isNetFinancialError ? "Net Financial Error" : "Gross Financial Error";
+            base.AddCell(row, args15, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            bool? local31 = this.report.reportData.displayWorkRVUTotals;
+            bool flag36 = true;
+            // The nullable flag counts only when it holds true. A null flag hides the columns, the
+            // same as false.
+            if ((local31.GetValueOrDefault() == flag36 && local31.HasValue))
+            {
+                base.AddCell(row, "Provider RVUs", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+                // Two single columns, one for provider RVUs and one for user RVUs.
+                base.AddCell(row, "User RVUs", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            }
+            local31 = this.report.reportData.displayAuditPointTotals;
+            flag36 = true;
+            if ((local31.GetValueOrDefault() == flag36 && local31.HasValue))
+            {
+                // Spans 2 columns to match the point fraction and point percent.
+                base.AddMergedCell(row, "Points", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            }
+            // One total column, then a 2-wide "correct" pair and a 2-wide "incorrect" pair, for
+            // diagnoses and then procedures. That is 5 columns each, matching the 10 cells in
+            // AddTotalsRow.
+            if (this.report.reportData.IncludeAdditionalStatistics)
+            {
+                base.AddCell(row, "Total Diagnoses", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+                base.AddMergedCell(row, "Diagnoses Correct", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+                base.AddMergedCell(row, "Diagnoses Incorrect", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+                base.AddCell(row, "Total Procedures", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+                base.AddMergedCell(row, "Procedures Correct", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+                base.AddMergedCell(row, "Procedures Incorrect", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            }
+            // Modifier block: 5 columns, the same layout as the diagnosis block.
+            if (this.report.reportData.ShowModStats)
+            {
+                base.AddCell(row, "Total Modifiers", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+                base.AddMergedCell(row, "Modifiers Correct", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+                base.AddMergedCell(row, "Modifiers Incorrect", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
+            }
+            sheetData.Append(row);
+            rowNumber++;
+            return;
+        }
+
+        /// <summary>
+        /// Writes one totals row for a group, or for the grand total, and advances rowNumber by
+        /// one. The column order must follow AddTotalsHeader exactly.
+        /// </summary>
+        private void AddTotalsRow(DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData, ref int rowNumber, ReportsGenerator.DataLoading.productivityReportData.TotalsClass group)
+        {
+            DocumentFormat.OpenXml.Spreadsheet.Row row = new DocumentFormat.OpenXml.Spreadsheet.Row()
+            {
+                StyleIndex = 3u,
+                Height = 35d,
+                CustomHeight = true,
+                ThickBot = true,
+                DyDescent = 4d / 10d
+            };
+            // The column index starts at 0 for each row, so every row lines up with the header
+            // from column A.
+            int columnIndex = 0;
+            if (this.report.ByOffice)
+            {
+                base.AddCell(row, group.OfficeName, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            }
+            base.AddCell(row, group.GroupName, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.VisitCount, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.TotalBilled, ref columnIndex, rowNumber, CellStyleType.CurrencyCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.EMAccurate, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            // The percentage values use the PercentCentered style, which formats them as
+            // percentages.
+            base.AddCell(row, group.Stats.AuditSummaryStats.EMAccuratePercentExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.UnderCoded, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.UnderCodedPercentExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.OverCoded, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.OverCodedPercentExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.WrongCategory, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            base.AddCell(row, group.Stats.AuditSummaryStats.WrongCategoryPercentExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            // The flag decides between the net and gross figure. It must match the header label
+            // chosen in AddTotalsHeader.
+            base.AddCell(row, group.Stats.AuditSummaryStats.GetFinancialErrorExcel((bool)this.report.isNetFinancialError), ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            bool? local17 = this.report.reportData.displayWorkRVUTotals;
+            bool flag24 = true;
+            if ((local17.GetValueOrDefault() == flag24 && local17.HasValue))
+            {
+                // The RVUs are rounded to 2 decimals before they are written, for example 3.14159
+                // becomes 3.14.
+                base.AddCell(row, Math.Round(group.Stats.AuditSummaryStats.ProviderRVU, 2), ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, Math.Round(group.Stats.AuditSummaryStats.UserRVU, 2), ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            }
+            local17 = this.report.reportData.displayAuditPointTotals;
+            flag24 = true;
+            if ((local17.GetValueOrDefault() == flag24 && local17.HasValue))
+            {
+                // The point fraction is written as a string cell, so it is shown as text and not
+                // as a number.
+                base.AddCell(row, group.Stats.AuditSummaryStats.ProviderPointFraction, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
+                base.AddCell(row, group.Stats.AuditSummaryStats.ProviderPointPercent, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            }
+            if (this.report.reportData.IncludeAdditionalStatistics)
+            {
+                base.AddCell(row, group.Stats.DxStats.Total, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.DxStats.Correct, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.DxStats.PercentCorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.DxStats.Incorrect, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.DxStats.PercentIncorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ProcedureStats.Total, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ProcedureStats.Correct, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ProcedureStats.PercentCorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ProcedureStats.Incorrect, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ProcedureStats.PercentIncorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            }
+            if (this.report.reportData.ShowModStats)
+            {
+                base.AddCell(row, group.Stats.ModStats.Total, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ModStats.Correct, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ModStats.PercentCorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ModStats.Incorrect, ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+                base.AddCell(row, group.Stats.ModStats.PercentIncorrectExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            }
+            sheetData.Append(row);
+            rowNumber++;
+            return;
+        }
+
+
+
+        #endregion
+
+    }
+}

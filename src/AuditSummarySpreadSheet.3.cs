@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using renreRel;
 using ReportsGenerator.DataLoading;
 
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
-using ReportsGenerator.StandardReports;
 using DocumentFormat.OpenXml.ExtendedProperties;
 
 namespace ReportsGenerator.ExcelReports

@@ -2,7 +2,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
-using ReportsGenerator.FolderAccess;
 using ReportsGenerator.WordReports;
 using System;
 using System.Collections.Generic;

@@ -144,7 +144,7 @@ namespace ReportsGenerator.ExcelReports
 
             // Height is derived from the longer of the ID and name lengths, starting from the 21
             // base height.
-            row2.Height = ExcelUtilities.GetRowHeight(21, report.patID.Length, report.patName.Length);
+            row2.Height = ExcelUtilities.GetRowHeight(21, new[] { report.patID.Length, report.patName.Length });
 
             sheetData1.Append(row2);
 

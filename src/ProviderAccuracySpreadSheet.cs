@@ -2,7 +2,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
-using ReportsGenerator.DataLoading.OfficeInformation;
+using static ReportsGenerator.DataLoading.OfficeInformation;
 using System;
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using itl.ReporterData;
 
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -8,7 +7,6 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using System.Windows.Forms;
 using System.Windows;
 using ReportsGenerator.DataLoading;
-using ReportsGenerator.Utilities;
 
 
 

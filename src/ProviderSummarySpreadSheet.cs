@@ -1,12 +1,10 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Office2010.Excel;
-using DocumentFormat.OpenXml.Office2010.Excel.Theme;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
-using ReportsGenerator.DataLoading.OfficeInformation;
-using ReportsGenerator.DataLoading.providerSummaryData;
-using ReportsGenerator.ReportGeneration;
+using static ReportsGenerator.DataLoading.OfficeInformation;
+using static ReportsGenerator.DataLoading.providerSummaryData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

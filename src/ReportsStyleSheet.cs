@@ -1,5 +1,5 @@
 using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Office2010.Excel;
+using SlicerStyles = DocumentFormat.OpenXml.Office2010.Excel.SlicerStyles;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Drawing = DocumentFormat.OpenXml.Drawing;
 

@@ -132,7 +132,7 @@ namespace ReportsGenerator.ExcelReports
 
                     // Each row's height is worked out from the lengths of its code and name, with
                     // 21 as the base; a null code or name throws here.
-                    tempRow.Height = ExcelUtilities.GetRowHeight(21, a.code.Length, a.specialtyName.Length);
+                    tempRow.Height = ExcelUtilities.GetRowHeight(21, new[] { a.code.Length, a.specialtyName.Length });
                     heading.Append(tempRow);
 
                     RowCount++;

@@ -90,11 +90,15 @@ namespace ReportsGenerator.ExcelReports
             /// <returns>Index of item</returns>
             public int AddSharedString(SharedStringItem item)
             {
-                // The item is appended before being registered, so the index taken from the lookup
-                // count points at this item. The rich markup (InnerXml) is the key, so identical
-                // formatted notes map to one entry.
-                StringTable.AppendChild(item);
-                return AddSharedString(item.InnerXml, false);
+                // The rich markup (InnerXml) is the key, so identical formatted notes map to one
+                // entry. Only a new key takes the next position, and only then is the item appended.
+                int newIndex = SharedStringLookup.Count;
+                int index = AddSharedString(item.InnerXml, false);
+                if (index == newIndex)
+                {
+                    StringTable.AppendChild(item);
+                }
+                return index;
             }
         }
 

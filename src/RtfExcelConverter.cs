@@ -23,7 +23,7 @@ namespace ReportsGenerator.ExcelReports
         private RtfTextAlignment currentAlignment;
         private Run CurrentRun;
         private Text CurrentText;
-        private static Regex regNonPrintableCharacters = new Regex(@"", RegexOptions.Compiled);
+        private static Regex regNonPrintableCharacters = new Regex(@"[\x00-\x08\x0B\x0C\x0E-\x1F]", RegexOptions.Compiled);
         private RichTextBox rtb;
         private int TruncateLength; //32767 is the excel truncation max
         private SharedStringItem ReturnStringItem;

@@ -78,6 +78,108 @@ namespace ReportsGenerator.ExcelReports
             workbookPart1.Workbook = workbook1;
         }
 
+        // Generates content of worksheetPart1: the visits of each provider.
+        private void GenerateWorksheetPart1Content(WorksheetPart worksheetPart1)
+        {
+            Worksheet worksheet1 = new Worksheet();
+
+            worksheet1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            worksheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
+            worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
+
+            MergeCells mergeCells1 = new MergeCells();
+            SheetData sheetData1 = new SheetData();
+
+            // Column widths start at the lengths of the header labels in row 2 and grow to the
+            // longest text written in each column of A to L.
+            int[] len = { 10, 10, 12, 13, 2, 18, 11, 13, 8, 12, 12, 6 };
+
+            //the title banner in row 1, merged across A to L
+            Row titleRow = new Row() { StyleIndex = (UInt32Value)14U, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+            Cell titleCell = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)14U, DataType = CellValues.String };
+            titleCell.Append(new CellValue(report.reportData.title));
+            titleRow.Append(titleCell);
+            for (int i = 'B'; i <= 'L'; i++)
+            {
+                titleRow.Append(new Cell() { CellReference = ((char)i).ToString() + "1", StyleIndex = (UInt32Value)14U, DataType = CellValues.String });
+            }
+            mergeCells1.Append(new MergeCell() { Reference = "A1:L1" });
+            sheetData1.Append(titleRow);
+
+            //the header row in row 2
+            sheetData1.Append(GenerateReportHeaderRow());
+
+            int rowCount = 3; //starting at 3; previous rows = title and header rows
+            foreach (var officeItem in report.officeData.dictOffices)
+            {
+                foreach (providerAccuracyData.providerTotalsClass providerTotals in officeItem.Value.providerVisitList)
+                {
+                    //add an off set row between each provider on the report
+                    if (rowCount != 3)
+                    {
+                        sheetData1.Append(new Row() { StyleIndex = (UInt32Value)0U, Height = 25D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D });
+                        ++rowCount;
+                    }
+
+                    //the provider's name banner, merged across A to L
+                    Row row = new Row() { StyleIndex = (UInt32Value)14U, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+                    Cell providerNameCell = new Cell() { CellReference = "A" + rowCount.ToString(), StyleIndex = (UInt32Value)14U, DataType = CellValues.String };
+                    providerNameCell.Append(new CellValue(providerTotals.providerName));
+                    row.Append(providerNameCell);
+                    for (int i = 'B'; i <= 'L'; i++)
+                    {
+                        row.Append(new Cell() { CellReference = ((char)i).ToString() + rowCount.ToString(), StyleIndex = (UInt32Value)14U, DataType = CellValues.String });
+                    }
+                    mergeCells1.Append(new MergeCell() { Reference = "A" + rowCount.ToString() + ":L" + rowCount.ToString() });
+                    sheetData1.Append(row);
+                    ++rowCount;
+
+                    //one row for each visit of the provider
+                    foreach (LoadVisitData visit in providerTotals.visitList)
+                    {
+                        // The values in header order: A to I are text cells (style 1), J to L
+                        // number cells (style 8).
+                        string[] values = { visit.patientID, visit.visitDate.ToShortDateString(), visit.patient, visit.ReviewerCode, visit.DC, visit.teachingPhysicianCode,
+                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(), visit.userRVU.ToString(), visit.points.ToString() };
+                        Row dataRow = new Row() { StyleIndex = (UInt32Value)8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
+                        for (int i = 0; i < values.Length; i++)
+                        {
+                            Cell visitCell = new Cell() { CellReference = ((char)('A' + i)).ToString() + rowCount.ToString(), StyleIndex = (UInt32Value)(i < 9 ? 1U : 8U), DataType = i < 9 ? CellValues.String : CellValues.Number };
+                            //a null text becomes an empty cell
+                            visitCell.Append(new CellValue(values[i] ?? ""));
+                            dataRow.Append(visitCell);
+                            if (values[i] != null && values[i].Length > len[i])
+                            {
+                                len[i] = values[i].Length;
+                            }
+                        }
+                        sheetData1.Append(dataRow);
+                        ++rowCount;
+                    }
+                }
+            }
+
+            // rowCount is one past the last written row.
+            worksheet1.Append(new SheetDimension() { Reference = "A1:L" + (rowCount - 1).ToString() });
+
+            SheetViews sheetViews1 = new SheetViews();
+            SheetView sheetView1 = new SheetView() { TabSelected = true, WorkbookViewId = (UInt32Value)0U };
+            // Freezing rows 1 and 2 keeps the title and the column headers visible while
+            // scrolling through the visits.
+            sheetView1.Append(new Pane() { VerticalSplit = 2D, TopLeftCell = "A3", ActivePane = PaneValues.BottomRight, State = PaneStateValues.Frozen });
+            sheetViews1.Append(sheetView1);
+            worksheet1.Append(sheetViews1);
+
+            worksheet1.Append(new SheetFormatProperties() { DefaultColumnWidth = 25D, DefaultRowHeight = 21D, DyDescent = 0.25D });
+            worksheet1.Append(GenerateAllColumns(len));
+            worksheet1.Append(sheetData1);
+            worksheet1.Append(mergeCells1);
+            worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
+
+            worksheetPart1.Worksheet = worksheet1;
+        }
+
         // Generates content of worksheetPart1.
         private void GenerateWorksheetPart2Content(WorksheetPart worksheetPart1)
         {
@@ -349,8 +451,8 @@ namespace ReportsGenerator.ExcelReports
         }
 
         /// <summary>
-        /// This lays out a fixed header in row 2 across A:L. It is not called from anything shown
-        /// in this file.
+        /// This lays out a fixed header in row 2 across A:L, under the title banner of
+        /// GenerateWorksheetPart1Content.
         /// </summary>
         private static Row GenerateReportHeaderRow()
         {

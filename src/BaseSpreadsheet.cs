@@ -168,10 +168,10 @@ namespace ReportsGenerator.ExcelReports
             Dictionary<int, int> CharacterLengths;
             if (columnCharacterLengths.TryGetValue(CurrentSheetNumber, out CharacterLengths) && CharacterLengths.Count > 0)
             {
-                // Keys are zero-based column indexes, but the loop stops before the largest key,
-                // so the last tracked column gets no Column entry and keeps the default width;
-                // gaps below it fall back to MinWidth.
-                for (int COLUMN = 0; COLUMN < CharacterLengths.Keys.Max(); COLUMN++)
+                // Keys are zero-based column indexes and the loop runs through the largest key,
+                // so every tracked column including the last gets a Column entry; gaps below it
+                // fall back to MinWidth.
+                for (int COLUMN = 0; COLUMN <= CharacterLengths.Keys.Max(); COLUMN++)
                 {
                     // Open XML column numbers are one-based, so index 0 becomes column 1 (A).
                     UInt32Value columnNumber = (uint)(COLUMN + 1);

@@ -704,9 +704,7 @@ namespace ReportsGenerator.ExcelReports
                 if (report.reportData.displayAuditPointTotals == true)
                 {
                     AddCell(summaryrow0, sumStats.ProviderPointFraction, ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.String, false, true);
-                    // The grand-total point percent is held as 0–100 here, so it is divided by 100
-                    // for the percent style.
-                    AddCell(summaryrow0, (sumStats.ProviderPointPercent / 100f), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
+                    AddCell(summaryrow0, sumStats.ProviderPointPercent, ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
                 }
             }
 

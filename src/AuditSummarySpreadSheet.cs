@@ -11,6 +11,68 @@ namespace ReportsGenerator.ExcelReports
 {
     public partial class AuditSummarySpreadSheet
     {
+        public void CreatePackage(string filePath, auditSummaryData data)
+        {
+            // The report data is kept in a field so the generator methods can read it. This must
+            // be set before CreateParts runs, because the field's default has unset flags.
+            report = data;
+            // SpreadsheetDocument.Create overwrites any existing file at filePath. The package is
+            // saved when the using block disposes it.
+            using (SpreadsheetDocument package = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))
+            {
+                CreateParts(package);
+            }
+        }
+
+        // Adds child parts and generates content of the specified part.
+        private void CreateParts(SpreadsheetDocument document)
+        {
+            // The worksheet part's relationship id must match the Sheet.Id "rId2" set in
+            // GenerateWorkbookPart1Content.
+            WorkbookPart workbookPart1 = document.AddWorkbookPart();
+            GenerateWorkbookPart1Content(workbookPart1);
+
+            WorkbookStylesPart workbookStylesPart1 = workbookPart1.AddNewPart<WorkbookStylesPart>("rId3");
+            GenerateWorkbookStylesPart1Content(workbookStylesPart1);
+
+            WorksheetPart worksheetPart2 = workbookPart1.AddNewPart<WorksheetPart>("rId2");
+            GenerateWorksheetPart2Content(worksheetPart2);
+
+            document.PackageProperties.Creator = "MIBEMEX®";
+            document.PackageProperties.Title = report.reportData.title;
+        }
+
+        // Generates content of workbookPart1.
+        private void GenerateWorkbookPart1Content(WorkbookPart workbookPart1)
+        {
+            Workbook workbook1 = new Workbook();
+            workbook1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            FileVersion fileVersion1 = new FileVersion() { ApplicationName = "xl", LastEdited = "5", LowestEdited = "5", BuildVersion = "9303" };
+            WorkbookProperties workbookProperties1 = new WorkbookProperties() { DefaultThemeVersion = (UInt32Value)124226U };
+
+            BookViews bookViews1 = new BookViews();
+            WorkbookView workbookView1 = new WorkbookView() { XWindow = 480, YWindow = 120, WindowWidth = (UInt32Value)27795U, WindowHeight = (UInt32Value)12585U };
+
+            bookViews1.Append(workbookView1);
+
+            Sheets sheets1 = new Sheets();
+            // Excel sheet names must be at most 31 characters and must not contain characters such
+            // as : \ / ? * [ ]. A report title that breaks these rules makes Excel refuse or
+            // repair the file.
+            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId2" };
+            sheets1.Append(sheet1);
+
+            CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
+
+            workbook1.Append(fileVersion1);
+            workbook1.Append(workbookProperties1);
+            workbook1.Append(bookViews1);
+            workbook1.Append(sheets1);
+            workbook1.Append(calculationProperties1);
+
+            workbookPart1.Workbook = workbook1;
+        }
+
         // Generates content of auditSummaryWorksheetPart2.
         private void GenerateWorksheetPart2Content(WorksheetPart worksheetPart1)
         {

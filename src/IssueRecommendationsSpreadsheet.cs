@@ -257,19 +257,19 @@ namespace ReportsGenerator.ExcelReports
             numbersRow.Append(numbersRow5);
 
             Cell numbersRow6 = new Cell() { CellReference = "F3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow6.Append(new CellValue(report.reportData.totalOverCoded.ToString()));
+            numbersRow6.Append(new CellValue(report.reportData.totalUnderCoded.ToString()));
             numbersRow.Append(numbersRow6);
 
             Cell numbersRow7 = new Cell() { CellReference = "G3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow7.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString()));
+            numbersRow7.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString()));
             numbersRow.Append(numbersRow7);
 
             Cell numbersRow8 = new Cell() { CellReference = "H3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow8.Append(new CellValue(report.reportData.totalUnderCoded.ToString()));
+            numbersRow8.Append(new CellValue(report.reportData.totalOverCoded.ToString()));
             numbersRow.Append(numbersRow8);
 
             Cell numbersRow9 = new Cell() { CellReference = "I3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow9.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString()));
+            numbersRow9.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString()));
             numbersRow.Append(numbersRow9);
 
             Cell numbersRow10 = new Cell() { CellReference = "J3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };

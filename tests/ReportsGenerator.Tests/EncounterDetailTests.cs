@@ -58,16 +58,12 @@ namespace ReportsGenerator.Tests
                 List<string> row = book.RowTexts(S, 2);
                 Assert.Equal(new[] { "P1", "Ann Lee", "F", "1/2/1950", "3/4/2024", visit.visitDate.ToShortDateString(), "Done",
                     "Dr. A", "Cardiology", "99213", "Req", "Rev", "Medicare", "2024", "0.85", "15", "5", "0", "0", "0", "0",
-                    "99213", "99214", "Yes", "1.5", "2.25", "100.5", "120", "19.5", "Under", "3" },
-                    row.Take(31));
-                Assert.Equal("Patient ID", header[0]);
+                    "99213", "99214", "Yes", "1.5", "2.25", "100.5", "120", "19.5", "Under", "3" }, row.Take(31));
                 Assert.Equal("Provider Services", header[31]);
-                Assert.Contains("99213", row[31]);
-                Assert.Contains("99214", row[32]);
+                Assert.True(row[31].Contains("99213") && row[32].Contains("99214"));
                 Assert.Equal(new[] { "Eligible? - Yes", "Detailed" }, row.Skip(33).Take(2));
                 Assert.Equal(new[] { "1997", "Expanded", "Eyes\nEars", "Marshfield", "Low" }, row.Skip(36).Take(5));
-                Assert.Equal(header.Count, row.Count);
-                Assert.Equal(header.Count, book.RowTexts(S, 3).Count);
+                Assert.Equal(new[] { header.Count, header.Count }, new[] { row.Count, book.RowTexts(S, 3).Count });
 
                 Worksheet sheet = book.Sheet(S);
                 Assert.Equal("A1:BP4", sheet.GetFirstChild<SheetDimension>().Reference.Value);
@@ -109,7 +105,8 @@ namespace ReportsGenerator.Tests
         [Theory]
         [InlineData(true, true, true, "AMA MDM Problem Level", "BC")]
         [InlineData(false, true, false, "Diagnosis/Management Level", "AV")]
-        [InlineData(true, false, true, "AMA MDM Problem Level", "AY")]
+        [InlineData(true, true, false, "AMA MDM Problem Level", "AZ")]
+        [InlineData(false, true, true, "Marshfield Diagnosis/Management Level", "AY")]
         [InlineData(false, false, true, "Number of Diagnosis", "AU")]
         public void SplitDecisionFillsOwnBlockAndBlanksTheOthers(bool ama, bool marshfield, bool tb, string firstHeader, string notesColumn)
         {

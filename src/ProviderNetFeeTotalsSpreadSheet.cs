@@ -86,6 +86,152 @@ namespace ReportsGenerator.ExcelReports
         }
 
         /// <summary>
+        /// Builds the sheet: the title banner in row 1, the headings in row 2, then for each
+        /// office's providers a banner, one row per visit and a totals row with the provider's
+        /// RVU sums and net fee difference. Rows are appended without RowIndex, so the n-th row
+        /// appended is sheet row n; rowCount must follow every append.
+        /// </summary>
+        private void GenerateWorksheetPart1Content(WorksheetPart worksheetPart)
+        {
+            // mc:Ignorable="x14ac" lets readers that do not know x14ac skip the rows' dyDescent.
+            Worksheet worksheet1 = new Worksheet() { MCAttributes = new MarkupCompatibilityAttributes() { Ignorable = "x14ac" } };
+            worksheet1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            worksheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
+            worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
+
+            // Each flag is read once so the header, visit and totals rows place the optional
+            // columns alike. A null RVU flag hides the RVU columns.
+            bool showRVUs = report.reportData.displayWorkRVUTotals == true;
+            bool showDiffs = report.displayFeeDifference;
+            // dataColumnStop is the character code of the last column: Variance (J), then two RVU
+            // columns and one Difference column when shown.
+            int dataColumnStop = 'J' + (showRVUs ? 2 : 0) + (showDiffs ? 1 : 0);
+
+            MergeCells mergeCells1 = new MergeCells();
+            SheetData sheetData1 = new SheetData();
+            int rowCount = 1;
+
+            AppendBannerRow(report.reportData.title, 15U);
+            // The heading cells are hard-coded to row 2, so this must be the second row.
+            sheetData1.Append(GenerateReportHeaderRow(showRVUs, showDiffs));
+            ++rowCount;
+
+            foreach (var officeItem in report.officeData.dictOffices)
+            {
+                foreach (ReportsGenerator.DataLoading.providerNetFeeTotalsData.providerTotalsClass providerTotals in officeItem.Value.providerVisitList)
+                {
+                    //add an off set row between each provider on the report
+                    if (rowCount != 3)
+                    {
+                        sheetData1.Append(new Row() { StyleIndex = (UInt32Value)0U, Height = 25D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D });
+                        ++rowCount;
+                    }
+                    AppendBannerRow(providerTotals.providerName, 14U);
+
+                    foreach (var visit in providerTotals.visitList)
+                    {
+                        Row dataRow = new Row() { StyleIndex = (UInt32Value)1U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
+                        // A to J in the order of GenerateReportHeaderRow
+                        string[] texts = { visit.patientID, visit.patient, visit.visitDate.ToShortDateString(), visit.serviceType, visit.ReviewerCode, visit.DC, visit.incidentTo, visit.teachingPhysicianCode, visit.ProviderCode, visit.variance };
+                        for (int i = 0; i < texts.Length; i++)
+                        {
+                            AppendCell(dataRow, 'A' + i, texts[i] ?? "", 1U, CellValues.String);
+                        }
+                        AppendOptionalCells(dataRow, visit.providerRVU, visit.userRVU, visit.feeDifference, 8U, 10U);
+                        sheetData1.Append(dataRow);
+                        ++rowCount;
+                    }
+
+                    // The label, empty cells up to Variance, then the sums. With both flags off
+                    // only the label is written.
+                    Row totalsRow = new Row() { StyleIndex = (UInt32Value)16U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
+                    AppendCell(totalsRow, 'A', "Totals", 16U, CellValues.String);
+                    for (int i = 'B'; i <= 'J' && dataColumnStop > 'J'; i++)
+                    {
+                        AppendCell(totalsRow, i, null, 16U, CellValues.String);
+                    }
+                    AppendOptionalCells(totalsRow, providerTotals.visitList.Sum(v => v.providerRVU), providerTotals.visitList.Sum(v => v.userRVU), providerTotals.visitList.Sum(v => v.feeDifference), 18U, 19U);
+                    sheetData1.Append(totalsRow);
+                    ++rowCount;
+                }
+            }
+
+            // A column is as wide as its longest text among the headings, visit and totals cells.
+            // The title and the banners (styles 15 and 14) span merged cells and are left out.
+            int[] columnsCharLength = new int[14];
+            foreach (Cell cell in sheetData1.Descendants<Cell>().Where(c => c.CellValue != null && c.StyleIndex.Value != 14U && c.StyleIndex.Value != 15U))
+            {
+                int column = cell.CellReference.Value[0] - 'A';
+                columnsCharLength[column] = Math.Max(columnsCharLength[column], cell.CellValue.Text.Length);
+            }
+
+            // rowCount is one past the last row written.
+            worksheet1.Append(new SheetDimension() { Reference = "A1:" + ((char)dataColumnStop).ToString() + (rowCount - 1).ToString() });
+
+            SheetViews sheetViews1 = new SheetViews();
+            SheetView sheetView1 = new SheetView() { TabSelected = true, WorkbookViewId = (UInt32Value)0U };
+            // Freezing two rows keeps the title and the headings visible while scrolling.
+            sheetView1.Append(new Pane() { VerticalSplit = 2D, TopLeftCell = "A3", ActivePane = PaneValues.BottomLeft, State = PaneStateValues.Frozen });
+            sheetViews1.Append(sheetView1);
+            worksheet1.Append(sheetViews1);
+
+            worksheet1.Append(new SheetFormatProperties() { DefaultRowHeight = 21D, DyDescent = 0.25D });
+
+            // Open XML requires this order inside a worksheet: sheetDimension, sheetViews,
+            // sheetFormatPr, cols, sheetData, mergeCells, pageMargins, pageSetup.
+            worksheet1.Append(GenerateAllColumns(columnsCharLength));
+            worksheet1.Append(sheetData1);
+            worksheet1.Append(mergeCells1);
+            worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
+
+            worksheetPart.Worksheet = worksheet1;
+
+            // Appends a cell in column (a character code) of row rowCount. A null text leaves it
+            // empty.
+            void AppendCell(Row row, int column, string text, uint style, CellValues type)
+            {
+                Cell cell = new Cell() { CellReference = ((char)column).ToString() + rowCount.ToString(), StyleIndex = (UInt32Value)style, DataType = type };
+                if (text != null)
+                {
+                    cell.Append(new CellValue(text));
+                }
+                row.Append(cell);
+            }
+
+            // Appends a banner: the text in A and empty cells of the same style up to
+            // dataColumnStop, merged from A to dataColumnStop.
+            void AppendBannerRow(string text, uint style)
+            {
+                Row row = new Row() { StyleIndex = (UInt32Value)style, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+                AppendCell(row, 'A', text ?? "", style, CellValues.String);
+                for (int i = 'B'; i <= dataColumnStop; i++)
+                {
+                    AppendCell(row, i, null, style, CellValues.String);
+                }
+                mergeCells1.Append(new MergeCell() { Reference = "A" + rowCount.ToString() + ":" + ((char)dataColumnStop).ToString() + rowCount.ToString() });
+                sheetData1.Append(row);
+                ++rowCount;
+            }
+
+            // Appends the optional columns from K on, shifted as GenerateReportHeaderRow shifts
+            // them: RVUs in K:L, then Difference in M, or in K when RVUs are hidden.
+            void AppendOptionalCells(Row row, double providerRVU, double userRVU, decimal difference, uint rvuStyle, uint differenceStyle)
+            {
+                int column = 'K';
+                if (showRVUs)
+                {
+                    AppendCell(row, column++, providerRVU.ToString(), rvuStyle, CellValues.Number);
+                    AppendCell(row, column++, userRVU.ToString(), rvuStyle, CellValues.Number);
+                }
+                if (showDiffs)
+                {
+                    AppendCell(row, column, difference.ToString(), differenceStyle, CellValues.Number);
+                }
+            }
+        }
+
+        /// <summary>
         /// Builds the column headings for row 2. Every cell reference is hard-coded to row 2, so
         /// the returned row must be placed as the second row of the sheet data.
         /// </summary>

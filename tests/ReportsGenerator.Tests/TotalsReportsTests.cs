@@ -37,20 +37,20 @@ namespace ReportsGenerator.Tests
         public void NetFeeTotalsReportListsEachProvidersVisitsAndNetFeeTotal()
         {
             providerNetFeeTotalsData data = new providerNetFeeTotalsData { displayFeeDifference = true };
-            data.reportData.title = "Net Fee Totals";
+            data.reportData.title = "Net Fee Totals for All Offices";
             OfficeInformation.officeData north = new OfficeInformation.officeData();
             north.providerVisitList.Add(Provider("Dr. Adams", Visit("P1", "99213", fee: -10.5m), Visit("P2", "99214", fee: 3.25m)));
             OfficeInformation.officeData south = new OfficeInformation.officeData();
             LoadVisitData unnamed = Visit("P3", "99215", fee: 2m);
             unnamed.patient = null;
-            unnamed.variance = "Bartholomew Longname-Smith";
+            unnamed.variance = "Undercoded by two levels";
             south.providerVisitList.Add(Provider("Dr. Baker", unnamed));
             data.officeData.dictOffices.Add("north", north);
             data.officeData.dictOffices.Add("south", south);
 
             using (WorkbookReader book = WorkbookReader.Write(path => new ProviderNetFeeTotalsSpreadSheet().CreatePackage(path, data)))
             {
-                const string sheet = "Net Fee Totals";
+                const string sheet = "Net Fee Totals for All Offices";
                 Assert.Equal(new[] { sheet }, book.SheetNames);
                 Assert.Equal(sheet, book.Title);
                 Assert.Equal(sheet, book.Text(sheet, "A1"));
@@ -73,6 +73,7 @@ namespace ReportsGenerator.Tests
                 Column[] columns = worksheet.Descendants<Column>().ToArray();
                 Assert.Equal(14, columns.Length);
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, "Patient ID".Length), columns[0].Width.Value);
+                Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, "Teaching Physician".Length), columns[7].Width.Value);
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, unnamed.variance.Length), columns[9].Width.Value);
                 Assert.Equal(3, columns[13].Width.Value);
                 book.AssertValid();
@@ -89,6 +90,7 @@ namespace ReportsGenerator.Tests
             data.visits.Add(Visit("P3", null));
             data.visits.Add(Visit("P4", "99214"));
             data.visits.Add(Visit("P5", "G0102"));
+            data.visits.Add(Visit("P6", ""));
 
             using (WorkbookReader book = WorkbookReader.Write(path => new BilledCodeTotalsSpreadSheet().CreatePackage(path, data)))
             {
@@ -96,20 +98,21 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(sheet, book.Title);
                 Assert.Equal(sheet, book.Text(sheet, "A1"));
                 Assert.Equal(new[] { "Patient ID", "Patient Name", "Visit Date", "Reviewer Code", "Provider Code", "Count" }, book.RowTexts(sheet, 2));
-                // a null code groups as "", and codes come in ordinal order
+                // a null code groups with "", and codes come in ordinal order
                 Assert.Equal("", book.Text(sheet, "A3"));
                 Assert.Equal(new[] { "P3", "Pat P3", Day.ToShortDateString(), "R", "", "" }, book.RowTexts(sheet, 4));
-                Assert.Equal(new[] { "Totals", "", "", "", "", "1" }, book.RowTexts(sheet, 5));
-                Assert.Empty(book.RowTexts(sheet, 6));
-                Assert.Equal("99214", book.Text(sheet, "A7"));
-                Assert.Equal(new[] { "P1", "P4" }, new[] { book.Text(sheet, "A8"), book.Text(sheet, "A9") });
-                Assert.Equal(new[] { "Totals", "", "", "", "", "2" }, book.RowTexts(sheet, 10));
-                Assert.Equal("G0102", book.Text(sheet, "A12"));
-                Assert.Equal("g0101", book.Text(sheet, "A16"));
-                Assert.Equal("P2", book.Text(sheet, "A17"));
-                Assert.Equal("1", book.Text(sheet, "F18"));
-                Assert.Equal(new[] { "A1:F1", "A3:F3", "A7:F7", "A12:F12", "A16:F16" }, book.Merges(sheet));
-                Assert.Equal("A1:F18", book.Sheet(sheet).SheetDimension.Reference.Value);
+                Assert.Equal("P6", book.Text(sheet, "A5"));
+                Assert.Equal(new[] { "Totals", "", "", "", "", "2" }, book.RowTexts(sheet, 6));
+                Assert.Empty(book.RowTexts(sheet, 7));
+                Assert.Equal("99214", book.Text(sheet, "A8"));
+                Assert.Equal(new[] { "P1", "P4" }, new[] { book.Text(sheet, "A9"), book.Text(sheet, "A10") });
+                Assert.Equal("2", book.Text(sheet, "F11"));
+                Assert.Equal("G0102", book.Text(sheet, "A13"));
+                Assert.Equal("g0101", book.Text(sheet, "A17"));
+                Assert.Equal("P2", book.Text(sheet, "A18"));
+                Assert.Equal(new[] { "Totals", "", "", "", "", "1" }, book.RowTexts(sheet, 19));
+                Assert.Equal(new[] { "A1:F1", "A3:F3", "A8:F8", "A13:F13", "A17:F17" }, book.Merges(sheet));
+                Assert.Equal("A1:F19", book.Sheet(sheet).SheetDimension.Reference.Value);
                 Assert.Equal(9, book.Sheet(sheet).Descendants<Column>().Count());
                 book.AssertValid();
             }

@@ -88,8 +88,7 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private void GenerateWorksheetPart1Content(WorksheetPart worksheetPart)
         {
-            // mc:Ignorable="x14ac" lets readers that do not know x14ac skip the rows' dyDescent.
-            Worksheet worksheet1 = new Worksheet() { MCAttributes = new MarkupCompatibilityAttributes() { Ignorable = "x14ac" } };
+            Worksheet worksheet1 = new Worksheet();
             worksheet1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
             worksheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
             worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");

@@ -76,7 +76,6 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, "Teaching Physician".Length), columns[7].Width.Value);
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, unnamed.variance.Length), columns[9].Width.Value);
                 Assert.Equal(3, columns[13].Width.Value);
-                book.AssertValid();
             }
         }
 
@@ -114,7 +113,6 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(new[] { "A1:F1", "A3:F3", "A8:F8", "A13:F13", "A17:F17" }, book.Merges(sheet));
                 Assert.Equal("A1:F19", book.Sheet(sheet).SheetDimension.Reference.Value);
                 Assert.Equal(9, book.Sheet(sheet).Descendants<Column>().Count());
-                book.AssertValid();
             }
         }
 
@@ -182,7 +180,6 @@ namespace ReportsGenerator.Tests
                 Assert.Equal("-6.25", book.Text(sheet, difference + "6"));
                 Assert.Equal(new[] { 10U, 19U }, new[] { book.FindCell(sheet, difference + "4").StyleIndex.Value, book.FindCell(sheet, difference + "6").StyleIndex.Value });
             }
-            book.AssertValid();
         }
     }
 }

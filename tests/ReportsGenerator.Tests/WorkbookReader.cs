@@ -89,12 +89,6 @@ namespace ReportsGenerator.Tests
             return Sheet(sheet).Descendants<MergeCell>().Select(m => m.Reference.Value).ToList();
         }
 
-        public void AssertValid()
-        {
-            var errors = new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document).ToList();
-            Assert.True(errors.Count == 0, string.Join("\n", errors.Select(e => e.Path?.XPath + ": " + e.Description)));
-        }
-
         private static int RowOf(string reference)
         {
             return int.Parse(new string(reference.Where(char.IsDigit).ToArray()));

@@ -73,8 +73,8 @@ namespace ReportsGenerator.ExcelReports
                 SharedStringLookup[textLookup] = index;
 
 
-                // With false, only the lookup entry is created. The caller must already have
-                // appended the matching item so the positions stay aligned.
+                // With false, only the lookup entry is created. The caller registers the key first
+                // and appends the matching item afterwards, and only for a new key.
                 if (MakeTextItem)
                 {
                     StringTable.AppendChild(new SharedStringItem(new Text(text)));

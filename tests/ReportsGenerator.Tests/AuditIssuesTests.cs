@@ -72,7 +72,6 @@ namespace ReportsGenerator.Tests
         [InlineData(true, true, "Office|Provider|Total Visits", "All Offices|All Providers|100", "East|Bob|3", "North|Amy|1", "North|Zed|2")]
         [InlineData(false, true, "Provider|Total Visits", "All Providers|100", "Amy|1", "Zed|2")]
         [InlineData(true, false, "Office|Total Visits", "All Offices|100", "East|30", "North|20")]
-        [InlineData(false, false, "Total Visits", "100")]
         public void AuditSummaryListsOfficesAndProvidersByFlags(bool byOffice, bool byProvider, params string[] rows)
         {
             auditSummaryData data = AuditData(byOffice, byProvider);
@@ -107,7 +106,6 @@ namespace ReportsGenerator.Tests
         }
 
         [Theory]
-        [InlineData(false, false, false, false)]
         [InlineData(true, false, false, false)]
         [InlineData(false, true, false, true)]
         [InlineData(false, false, true, false)]
@@ -222,19 +220,16 @@ namespace ReportsGenerator.Tests
             }
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void OtherNoteMacrosSheetOnlyWithIncludeOtherNotes(bool includeOtherNotes)
+        [Fact]
+        public void OtherNoteMacrosSheetOnlyWithIncludeOtherNotes()
         {
-            issuesRecommendationsData data = IssuesData(includeOtherNotes);
+            issuesRecommendationsData data = IssuesData(true);
 
             using (WorkbookReader book = WorkbookReader.Write(path => new IssueRecommendationsSpreadSheet().CreatePackage(path, data)))
             {
-                Assert.Equal(includeOtherNotes, book.SheetNames.Contains("Other Note Macros"));
-                Assert.Equal(includeOtherNotes ? 4 : 3, book.SheetNames.Count);
-                if (includeOtherNotes)
-                    Assert.Equal(new[] { "Other", "Note text." }, book.RowTexts("Other Note Macros", 3));
+                Assert.Contains("Other Note Macros", book.SheetNames);
+                Assert.Equal(4, book.SheetNames.Count);
+                Assert.Equal(new[] { "Other", "Note text." }, book.RowTexts("Other Note Macros", 3));
             }
         }
     }

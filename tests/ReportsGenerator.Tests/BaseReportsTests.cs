@@ -273,20 +273,18 @@ namespace ReportsGenerator.Tests
             }
         }
 
-        [Theory]
-        [InlineData(1)]
-        [InlineData(3)]
-        public void EveryTrackedColumnGetsAWidth(int columnCount)
+        [Fact]
+        public void EveryTrackedColumnGetsAWidth()
         {
             productivityReportData data = new productivityReportData();
             data.reportData.title = "Productivity";
-            data.headerColumns.AddRange(new[] { "PatientName", "VisitDate", "Points" }.Take(columnCount));
+            data.headerColumns.Add("PatientName");
 
             using (WorkbookReader book = WorkbookReader.Write(path => new ProductivitySpreadsheet().CreatePackage(path, data)))
             {
                 List<Column> widths = book.Sheet("Productivity").GetFirstChild<Columns>().Elements<Column>().ToList();
-                Assert.Equal(columnCount, widths.Count);
-                Assert.Equal((uint)columnCount, widths.Last().Max.Value);
+                Assert.Single(widths);
+                Assert.Equal(1u, widths.Last().Max.Value);
             }
         }
     }

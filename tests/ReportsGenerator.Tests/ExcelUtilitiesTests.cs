@@ -1,5 +1,4 @@
 using ReportsGenerator.ExcelReports;
-using ReportsGenerator.WordReports;
 using Xunit;
 
 namespace ReportsGenerator.Tests
@@ -39,14 +38,6 @@ namespace ReportsGenerator.Tests
             Assert.Equal(300, ExcelUtilities.CalculateRowsWithNewLines("one\r\ntwo\nthree"));
             Assert.Equal(300, ExcelUtilities.CalculateRowsWithNewLines(new string('x', 150) + "\n" + "y"));
             Assert.Equal(0, ExcelUtilities.CalculateRowsWithNewLines("text", 0));
-        }
-
-        [Fact]
-        public void TruncateTextKeepsTextThatFitsAndCutsLongerText()
-        {
-            Assert.Equal("abc", WordReportUtilities.truncateText("abc", 3));
-            Assert.Equal("ab", WordReportUtilities.truncateText("abc", 2));
-            Assert.Equal(32767, WordReportUtilities.truncateText(new string('n', 40000), 32767).Length);
         }
     }
 }

@@ -26,17 +26,18 @@ namespace ReportsGenerator.Tests
             return new[] { id, Day.ToShortDateString(), patient, "R1", "Y", "T1", "N", "PC1", variance, "1.5", "2.25", "3" };
         }
 
-        private static void SetFlags(ReportData reportData, bool rvus, bool points)
+        // The report totals are the sums over that many providers of the figures every provider gets
+        private static void SetFlags(ReportData reportData, bool rvus, bool points, int providers = 1)
         {
             reportData.displayWorkRVUTotals = rvus;
             reportData.displayPoints = points;
-            reportData.totalVisits = 9;
-            reportData.totalAccuratelyCoded = 6;
+            reportData.totalVisits = 9 * providers;
+            reportData.totalAccuratelyCoded = 6 * providers;
             reportData.percentAccuratelyCoded = 75;
-            reportData.providerRVUTotal = 1.5;
-            reportData.userRVUTotal = 2.5;
-            reportData.totalPointsAchieved = 7;
-            reportData.totalPointsPossible = 8;
+            reportData.providerRVUTotal = 1.5 * providers;
+            reportData.userRVUTotal = 2.5 * providers;
+            reportData.totalPointsAchieved = 7 * providers;
+            reportData.totalPointsPossible = 8 * providers;
             reportData.percentPointsAchieved = 87.5;
         }
 
@@ -80,7 +81,7 @@ namespace ReportsGenerator.Tests
             string longName = new string('x', 30);
             providerAccuracyData data = new providerAccuracyData();
             data.reportData.title = "Accuracy";
-            SetFlags(data.reportData, true, true);
+            SetFlags(data.reportData, true, true, 3);
             data.officeData.dictOffices["1"] = Office("North",
                 AccuracyProvider("Dr. Adams", Visit("P1", "Al"), Visit("P2", "Bo")),
                 AccuracyProvider("Dr. Baker", Visit("P3", longName, null)));
@@ -102,8 +103,9 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, 30), columns[2].Width.Value);
                 Assert.Equal(ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, 8), columns[8].Width.Value);
 
-                Assert.Equal(new[] { "Dr. Adams", "9", null, "Dr. Baker", "9", null, "Dr. Clark", "9", null, "Totals for All Providers", "9" },
+                Assert.Equal(new[] { "Dr. Adams", "9", null, "Dr. Baker", "9", null, "Dr. Clark", "9", null, "Totals for All Providers", "27" },
                     ColumnA(book, Totals, 2, 11));
+                Assert.Equal(new[] { "27", "18", "0.75", "4.5", "7.5", "21/24", "0.875" }, book.RowTexts(Totals, 12));
             }
         }
 
@@ -112,7 +114,7 @@ namespace ReportsGenerator.Tests
         {
             providerSummaryData data = new providerSummaryData();
             data.reportData.title = "Summary";
-            SetFlags(data.reportData, false, false);
+            SetFlags(data.reportData, false, false, 2);
             data.reportData.totalProceduresIncorrect = 4;
             data.reportData.percentProceduresIncorrect = 40;
             LoadVisitData visit = Visit("P1", "Al");
@@ -141,6 +143,7 @@ namespace ReportsGenerator.Tests
 
                 Assert.Equal(new[] { "Dr. Adams", "9", null, "Dr. Baker", "9", null, "Totals for All Providers" }, ColumnA(book, Totals, 2, 7));
                 Assert.Equal(new[] { "2", "0.2" }, book.RowTexts(Totals, 3).Skip(17));
+                Assert.Equal(new[] { "18", "12", "0.75" }, book.RowTexts(Totals, 9).Take(3));
                 Assert.Equal(new[] { "4", "0.4" }, book.RowTexts(Totals, 9).Skip(17));
             }
         }

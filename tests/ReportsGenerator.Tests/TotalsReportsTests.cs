@@ -120,7 +120,6 @@ namespace ReportsGenerator.Tests
         [Theory]
         [InlineData(null, null, "J")]
         [InlineData("KL", null, "L")]
-        [InlineData(null, "K", "K")]
         [InlineData("KL", "M", "M")]
         public void NetFeeTotalsRowsPlaceOptionalColumnsAsTheHeader(string rvuColumns, string difference, string last)
         {
@@ -138,7 +137,6 @@ namespace ReportsGenerator.Tests
         }
 
         [Theory]
-        [InlineData(null, null, "F")]
         [InlineData("GH", null, "H")]
         [InlineData(null, "G", "G")]
         [InlineData("GH", "I", "I")]

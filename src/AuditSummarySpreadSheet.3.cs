@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using ReportsGenerator.DataLoading;
 
 using DocumentFormat.OpenXml;
@@ -84,7 +85,7 @@ namespace ReportsGenerator.ExcelReports
                 DataType = CellValues.Number
             };
             // TotalBilled uses the billed-amount style (4 or 5), not the count style.
-            cCPTNew.Append(new CellValue() { Text = stats.TotalBilled.ToString() });
+            cCPTNew.Append(new CellValue() { Text = stats.TotalBilled.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cCPTNew);
             col++;
 
@@ -107,7 +108,7 @@ namespace ReportsGenerator.ExcelReports
             };
             // Percent cells use style 12 or 13 and take the ...PercentExcel values rather than a
             // separately formatted string.
-            cRightPer.Append(new CellValue() { Text = stats.EMAccuratePercentExcel.ToString() });
+            cRightPer.Append(new CellValue() { Text = stats.EMAccuratePercentExcel.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cRightPer);
             col++;
 
@@ -128,7 +129,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = (UInt32)(12 + boolStyle),
                 DataType = CellValues.Number
             };
-            cUnderPer.Append(new CellValue() { Text = stats.UnderCodedPercentExcel.ToString() });
+            cUnderPer.Append(new CellValue() { Text = stats.UnderCodedPercentExcel.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cUnderPer);
             col++;
 
@@ -148,7 +149,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = (UInt32)(12 + boolStyle),
                 DataType = CellValues.Number
             };
-            cOverPer.Append(new CellValue() { Text = stats.OverCodedPercentExcel.ToString() });
+            cOverPer.Append(new CellValue() { Text = stats.OverCodedPercentExcel.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cOverPer);
             col++;
 
@@ -167,7 +168,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = (UInt32)(12 + boolStyle),
                 DataType = CellValues.Number
             };
-            cWrongPer.Append(new CellValue() { Text = stats.WrongCategoryPercentExcel.ToString() });
+            cWrongPer.Append(new CellValue() { Text = stats.WrongCategoryPercentExcel.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cWrongPer);
             col++;
 
@@ -180,7 +181,7 @@ namespace ReportsGenerator.ExcelReports
             };
             // The financial error uses the percent style index and depends on isNet, so gross and
             // net reports show different figures in the same column.
-            cFindings.Append(new CellValue() { Text = stats.GetFinancialErrorExcel(isNet).ToString() });
+            cFindings.Append(new CellValue() { Text = stats.GetFinancialErrorExcel(isNet).ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cFindings);
             col++;
 
@@ -194,7 +195,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(8 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cProviderRVUs.Append(new CellValue() { Text = Math.Round(stats.ProviderRVU,2).ToString() });
+                cProviderRVUs.Append(new CellValue() { Text = Math.Round(stats.ProviderRVU,2).ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cProviderRVUs);
                 col++;
 
@@ -204,7 +205,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(8 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cUserRVUs.Append(new CellValue() { Text = Math.Round(stats.UserRVU, 2).ToString() });
+                cUserRVUs.Append(new CellValue() { Text = Math.Round(stats.UserRVU, 2).ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cUserRVUs);
                 col++;
             }
@@ -229,15 +230,15 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(12 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cAuditPercent.Append(new CellValue() { Text = stats.ProviderPointPercent.ToString() });
+                cAuditPercent.Append(new CellValue() { Text = stats.ProviderPointPercent.ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cAuditPercent);
                 col++;
             }
 
 
             // Diagnosis and procedure columns are written only when both stat sets are present. If
-            // either is null the whole block of ten columns is skipped for this row alone, so rows
-            // in one sheet can differ in width while the header stays the same.
+            // either is null the ten cells are left empty for this row alone, and col still moves
+            // past them so the later columns stay under their headings.
             if (report.reportData.IncludeAdditionalStatistics && 
                 providerData.DxStats != null && providerData.ProcedureStats != null)
             {
@@ -269,7 +270,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(12 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cPercentCorrect.Append(new CellValue() { Text = providerData.DxStats.PercentCorrectExcel.ToString() });
+                cPercentCorrect.Append(new CellValue() { Text = providerData.DxStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cPercentCorrect);
                 col++;
 
@@ -289,7 +290,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(12 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cPercentIncorrect.Append(new CellValue() { Text = providerData.DxStats.PercentIncorrectExcel.ToString() });
+                cPercentIncorrect.Append(new CellValue() { Text = providerData.DxStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cPercentIncorrect);
                 col++;
 
@@ -319,7 +320,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(12 + boolStyle),
                     DataType = CellValues.Number
                 }; 
-                cPercentCorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentCorrectExcel.ToString() });
+                cPercentCorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cPercentCorrectProcedures);
                 col++;
 
@@ -339,9 +340,13 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = (UInt32)(12 + boolStyle),
                     DataType = CellValues.Number
                 };
-                cPercentIncorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentIncorrectExcel.ToString() });
+                cPercentIncorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });
                 visitTRow.Append(cPercentIncorrectProcedures);
                 col++;
+            }
+            else if (report.reportData.IncludeAdditionalStatistics)
+            {
+                col += 10;
             }
 
             // The five modifier columns are skipped for a row whose ModStats is null, even when
@@ -375,7 +380,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = (UInt32)(12 + boolStyle),
                         DataType = CellValues.Number
                     };
-                    cPercentCorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentCorrectExcel.ToString() });
+                    cPercentCorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
                     visitTRow.Append(cPercentCorrectModifier);
                     col++;
 
@@ -395,7 +400,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = (UInt32)(12 + boolStyle),
                         DataType = CellValues.Number
                     };
-                    cPercentIncorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentIncorrectExcel.ToString() });
+                    cPercentIncorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });
                     visitTRow.Append(cPercentIncorrectModifier);
                     col++;
             }

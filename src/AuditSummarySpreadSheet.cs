@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Windows.Forms;
+using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
@@ -57,9 +58,8 @@ namespace ReportsGenerator.ExcelReports
 
             Sheets sheets1 = new Sheets();
             // Excel sheet names must be at most 31 characters and must not contain characters such
-            // as : \ / ? * [ ]. A report title that breaks these rules makes Excel refuse or
-            // repair the file.
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId2" };
+            // as : \ / ? * [ ], so the title is made to keep those rules.
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId2" };
             sheets1.Append(sheet1);
 
             CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
@@ -461,7 +461,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 4U,
                 DataType = CellValues.Number
             };
-            totalBilledCell.Append(new CellValue(totalStats.TotalBilled.ToString()));
+            totalBilledCell.Append(new CellValue(totalStats.TotalBilled.ToString(CultureInfo.InvariantCulture)));
             row.Append(totalBilledCell);
             columnIndex++;
 
@@ -480,7 +480,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            accuratePercentCell.Append(new CellValue(totalStats.EMAccuratePercentExcel.ToString()));
+            accuratePercentCell.Append(new CellValue(totalStats.EMAccuratePercentExcel.ToString(CultureInfo.InvariantCulture)));
             row.Append(accuratePercentCell);
             columnIndex++;
 
@@ -499,7 +499,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            undercodePercentCell.Append(new CellValue(totalStats.UnderCodedPercentExcel.ToString()));
+            undercodePercentCell.Append(new CellValue(totalStats.UnderCodedPercentExcel.ToString(CultureInfo.InvariantCulture)));
             row.Append(undercodePercentCell);
             columnIndex++;
 
@@ -518,7 +518,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            overCodePercentCell.Append(new CellValue(totalStats.OverCodedPercentExcel.ToString()));
+            overCodePercentCell.Append(new CellValue(totalStats.OverCodedPercentExcel.ToString(CultureInfo.InvariantCulture)));
             row.Append(overCodePercentCell);
             columnIndex++;
 
@@ -537,7 +537,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            wrongCategoryPercentCell.Append(new CellValue(totalStats.WrongCategoryPercentExcel.ToString()));
+            wrongCategoryPercentCell.Append(new CellValue(totalStats.WrongCategoryPercentExcel.ToString(CultureInfo.InvariantCulture)));
             row.Append(wrongCategoryPercentCell);
             columnIndex++;
 
@@ -547,7 +547,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            netErrorCell.Append(new CellValue(totalStats.GetFinancialErrorExcel(usingNetError).ToString())); // decimal as percentage
+            netErrorCell.Append(new CellValue(totalStats.GetFinancialErrorExcel(usingNetError).ToString(CultureInfo.InvariantCulture))); // decimal as percentage
             row.Append(netErrorCell);
             columnIndex++;
             // These cells use the saved letters columnRVU and columnUserRVU. columnIndex is still
@@ -561,7 +561,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 8U,
                     DataType = CellValues.Number
                 };
-                RVUCell.Append(new CellValue(totalStats.ProviderRVU.ToString()));
+                RVUCell.Append(new CellValue(totalStats.ProviderRVU.ToString(CultureInfo.InvariantCulture)));
                 row.Append(RVUCell);
                 columnIndex++;
                 Cell UserRVUCell = new Cell()
@@ -570,7 +570,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 8U,
                     DataType = CellValues.Number
                 };
-                UserRVUCell.Append(new CellValue(totalStats.UserRVU.ToString()));
+                UserRVUCell.Append(new CellValue(totalStats.UserRVU.ToString(CultureInfo.InvariantCulture)));
                 row.Append(UserRVUCell);
                 columnIndex++;
             }
@@ -593,7 +593,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                AuditProviderPointsCell.Append(new CellValue(totalStats.ProviderPointPercent.ToString()));
+                AuditProviderPointsCell.Append(new CellValue(totalStats.ProviderPointPercent.ToString(CultureInfo.InvariantCulture)));
                 row.Append(AuditProviderPointsCell);
                 columnIndex++;
 
@@ -627,7 +627,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                CorrectDxPercentCell.Append(new CellValue(totalOverall.DxStats.PercentCorrectExcel.ToString()));
+                CorrectDxPercentCell.Append(new CellValue(totalOverall.DxStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(CorrectDxPercentCell);
                 columnIndex++;
                 // incorrect Dx
@@ -646,7 +646,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                incorrectDxPercentCell.Append(new CellValue(totalOverall.DxStats.PercentIncorrectExcel.ToString()));
+                incorrectDxPercentCell.Append(new CellValue(totalOverall.DxStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(incorrectDxPercentCell);
                 columnIndex++;
                 // total Procedures
@@ -675,7 +675,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                CorrectProceduresPercentCell.Append(new CellValue(totalOverall.ProcedureStats.PercentCorrectExcel.ToString()));
+                CorrectProceduresPercentCell.Append(new CellValue(totalOverall.ProcedureStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(CorrectProceduresPercentCell);
                 columnIndex++;
                 // incorrect Procedures
@@ -694,7 +694,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                incorrectProceduresPercentCell.Append(new CellValue(totalOverall.ProcedureStats.PercentIncorrectExcel.ToString()));
+                incorrectProceduresPercentCell.Append(new CellValue(totalOverall.ProcedureStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(incorrectProceduresPercentCell);
                 columnIndex++;
 
@@ -727,7 +727,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                CorrectModsPercentCell.Append(new CellValue(totalOverall.ModStats.PercentCorrectExcel.ToString()));
+                CorrectModsPercentCell.Append(new CellValue(totalOverall.ModStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(CorrectModsPercentCell);
                 columnIndex++;
                 // incorrect modifiers
@@ -746,7 +746,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };
-                incorrectModsPercentCell.Append(new CellValue(totalOverall.ModStats.PercentIncorrectExcel.ToString()));
+                incorrectModsPercentCell.Append(new CellValue(totalOverall.ModStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture)));
                 row.Append(incorrectModsPercentCell);
                 columnIndex++;
 
@@ -956,9 +956,7 @@ namespace ReportsGenerator.ExcelReports
 
             worksheet1.Append(mergeCells1);
             worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            // "rId2" has to match a relationship id on this worksheet part that is created
-            // elsewhere. Otherwise the page setup reference is broken.
-            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId2" });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             // The worksheet is only attached once it is complete, so the part never holds a
             // half-built sheet.

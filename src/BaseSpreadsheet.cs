@@ -4,6 +4,7 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using XLCellValues = DocumentFormat.OpenXml.Spreadsheet.CellValues;
 
@@ -92,7 +93,7 @@ namespace ReportsGenerator.ExcelReports
             sheetNumber = 1u;
             foreach (string name in sheetNames)
             {
-                Sheet sheet = new Sheet { Name = name, SheetId = sheetNumber, Id = "rId" + sheetNumber };
+                Sheet sheet = new Sheet { Name = ExcelUtilities.GetSheetName(name), SheetId = sheetNumber, Id = "rId" + sheetNumber };
                 sheets.Append(sheet);
                 sheetNumber++;
             }
@@ -248,7 +249,7 @@ namespace ReportsGenerator.ExcelReports
             Cell newcell = new Cell { CellReference = columnReference, StyleIndex = (uint)cellStyle + (banded ? (uint)1: (uint)0), DataType = valueType };
             if (value != null)
             {
-                string sValue = value.ToString();
+                string sValue = value is IFormattable number ? number.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
                 int newLen = sValue.Length;
                 newcell.Append(new CellValue(sValue));
                 if (trackWidth)
@@ -386,7 +387,7 @@ namespace ReportsGenerator.ExcelReports
             }
 
             sheet.Append(new PageMargins() { Left = 0.25, Right = 0.25, Top = 0.25, Bottom = 0.25, Header = 0, Footer = 0 });
-            sheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId" + CurrentSheetNumber });
+            sheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
             part.Worksheet = sheet;
         }
 
@@ -407,11 +408,11 @@ namespace ReportsGenerator.ExcelReports
             {
                 if (baseReportData.reportData.calculationTypeIsEM.Value)
                 {
-                    calculationText = "Calculations based on Total Services";
+                    calculationText = "Calculations based on E/M Services";
                 }
                 else
                 {
-                    calculationText = "Calculations based on E/M Services";
+                    calculationText = "Calculations based on Total Services";
                 }
                 if (baseReportData.reportData.ExcludeProcedureOnly)
                 {
@@ -440,6 +441,7 @@ namespace ReportsGenerator.ExcelReports
 
         protected void AddStandardDataRows(SheetData sheetData, ref int rowNumber, List<LoadVisitData> visits, bool bandRows=false)
         {
+            Dictionary<string, string> headerText = ReportColumns.GetColumnHeaderText(false);
             // add a row for every visit
             foreach (LoadVisitData visit in visits)
             {
@@ -456,14 +458,16 @@ namespace ReportsGenerator.ExcelReports
                     foreach (string columnId in baseReportData.headerColumns)
                     {
                         string idString;
-                        // Columns the visit has no variable for are skipped, not left blank, so
-                        // later values shift left compared with the header;
-                        // AddVisitHeaderValueText writes an empty cell instead and keeps
-                        // alignment.
+                        // A header column the visit has no variable for gets an empty cell, so
+                        // later values stay under their headers.
                         if (visit.HeaderVariables.TryGetValue(columnId, out idString))
                         {
                             string dataText = visit.GetHeaderData(idString);
                             AddCell(visitRow, dataText, ref columnIndex, rowNumber, CellStyleType.LeftAlign, XLCellValues.String, isBanded);
+                        }
+                        else if (headerText.ContainsKey(columnId))
+                        {
+                            AddCell(visitRow, string.Empty, ref columnIndex, rowNumber, CellStyleType.LeftAlign, XLCellValues.String, isBanded);
                         }
                     }
                     SetRowHeight(visitRow, 21);

@@ -3,6 +3,7 @@
 
 using System;
 using System.Linq;
+using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -62,9 +63,9 @@ namespace ReportsGenerator.ExcelReports
 
             Sheets sheets1 = new Sheets();
             // The sheet takes the report title as its name. Excel accepts at most 31 characters
-            // here and refuses names with characters such as / \ ? * [ ] :, so the title must
-            // already meet those rules.
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+            // here and refuses names with characters such as / \ ? * [ ] :, so the title is made
+            // to meet those rules.
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId1" };
 
             sheets1.Append(sheet1);
             CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
@@ -215,12 +216,12 @@ namespace ReportsGenerator.ExcelReports
                 int column = 'G';
                 if (showRVUs)
                 {
-                    AppendCell(row, column++, providerRVU.ToString(), rvuStyle, CellValues.Number);
-                    AppendCell(row, column++, userRVU.ToString(), rvuStyle, CellValues.Number);
+                    AppendCell(row, column++, providerRVU.ToString(CultureInfo.InvariantCulture), rvuStyle, CellValues.Number);
+                    AppendCell(row, column++, userRVU.ToString(CultureInfo.InvariantCulture), rvuStyle, CellValues.Number);
                 }
                 if (showDiffs)
                 {
-                    AppendCell(row, column, difference.ToString(), differenceStyle, CellValues.Number);
+                    AppendCell(row, column, difference.ToString(CultureInfo.InvariantCulture), differenceStyle, CellValues.Number);
                 }
             }
         }

@@ -6,6 +6,7 @@ using ReportsGenerator.WordReports;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
@@ -54,6 +55,7 @@ namespace ReportsGenerator.ExcelReports
             }
 
             bool showNotes = report.headerColumns.Contains("Notes");
+            Dictionary<string, string> headerText = ReportColumns.GetColumnHeaderText(false);
 
             SheetData sheetData = new SheetData();
             Row row = new Row()
@@ -173,13 +175,16 @@ namespace ReportsGenerator.ExcelReports
                             Row row4 = new Row() { StyleIndex = alt ? (UInt32)2 : 1, CustomHeight = true, DyDescent = 0.4 };
                             foreach (String column in report.headerColumns)
                             {
-                                // Only columns present in this visit's HeaderVariables add a cell.
-                                // A column missing from the visit adds nothing, so the cells after
-                                // it in this row sit one column further left.
+                                // A header column missing from this visit's HeaderVariables gets an
+                                // empty cell, so the cells after it stay under their headers.
                                 if (visit.HeaderVariables.TryGetValue(column, out string val))
                                 {
                                     string headerData = visit.GetHeaderData(val);
                                     AddCell(row4, headerData, ref cellIndex, rowIndex, CellStyleType.LeftAlign, CellValues.String, alt, true);
+                                }
+                                else if (headerText.ContainsKey(column))
+                                {
+                                    AddCell(row4, string.Empty, ref cellIndex, rowIndex, CellStyleType.LeftAlign, CellValues.String, alt, true);
                                 }
                             }
 
@@ -413,7 +418,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number
                     };
-                    percentDxCorrect.Append(new CellValue(provider.Stats.DxStats.PercentCorrectExcel.ToString()));
+                    percentDxCorrect.Append(new CellValue(provider.Stats.DxStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture)));
                     summaryrow4.Append(percentDxCorrect);
                     cellIndex++;
 
@@ -433,7 +438,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number
                     };
-                    percentDxIncorrect.Append(new CellValue(provider.Stats.DxStats.PercentIncorrectExcel.ToString()));
+                    percentDxIncorrect.Append(new CellValue(provider.Stats.DxStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture)));
                     summaryrow4.Append(percentDxIncorrect);
                     cellIndex++;
 
@@ -463,7 +468,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number
                     };
-                    percentProCorrect.Append(new CellValue(provider.Stats.ProcedureStats.PercentCorrectExcel.ToString()));
+                    percentProCorrect.Append(new CellValue(provider.Stats.ProcedureStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture)));
                     summaryrow4.Append(percentProCorrect);
                     cellIndex++;
 
@@ -483,7 +488,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number
                     };
-                    percentProIncorrect.Append(new CellValue(provider.Stats.ProcedureStats.PercentIncorrectExcel.ToString()));
+                    percentProIncorrect.Append(new CellValue(provider.Stats.ProcedureStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture)));
                     summaryrow4.Append(percentProIncorrect);
                     cellIndex++;
 
@@ -525,9 +530,9 @@ namespace ReportsGenerator.ExcelReports
                         // values are passed as strings but typed as numbers.
                         AddCell(summaryrow4, provider.Stats.ModStats.Total.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
                         AddCell(summaryrow4, provider.Stats.ModStats.Correct.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
-                        AddCell(summaryrow4, provider.Stats.ModStats.PercentCorrectExcel.ToString(), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
+                        AddCell(summaryrow4, provider.Stats.ModStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
                         AddCell(summaryrow4, provider.Stats.ModStats.Incorrect.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
-                        AddCell(summaryrow4, provider.Stats.ModStats.PercentIncorrectExcel.ToString(), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);                        
+                        AddCell(summaryrow4, provider.Stats.ModStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);                        
                     }
 
                     sheetData.Append(new OpenXmlElement[] { summaryrow4 });
@@ -600,7 +605,7 @@ namespace ReportsGenerator.ExcelReports
             };
             // Report-level percentages are held as 0–100 and divided here for the percent style.
             // For example, 92.5 becomes 0.925 and displays as 92.5%.
-            percentDxCorrecta.Append(new CellValue((report.reportData.percentDiagnosisCorrect / 100f).ToString()));
+            percentDxCorrecta.Append(new CellValue((report.reportData.percentDiagnosisCorrect / 100f).ToString(CultureInfo.InvariantCulture)));
             summaryrow0.Append(percentDxCorrecta);
             cellIndex++;
 
@@ -620,7 +625,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            percentDxIncorrecta.Append(new CellValue((report.reportData.percentDiagnosisIncorrect / 100f).ToString()));
+            percentDxIncorrecta.Append(new CellValue((report.reportData.percentDiagnosisIncorrect / 100f).ToString(CultureInfo.InvariantCulture)));
             summaryrow0.Append(percentDxIncorrecta);
             cellIndex++;
 
@@ -650,7 +655,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            percentProCorrecta.Append(new CellValue((report.reportData.percentProceduresCorrect / 100f).ToString()));
+            percentProCorrecta.Append(new CellValue((report.reportData.percentProceduresCorrect / 100f).ToString(CultureInfo.InvariantCulture)));
             summaryrow0.Append(percentProCorrecta);
             cellIndex++;
 
@@ -670,7 +675,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            percentProIncorrecta.Append(new CellValue((report.reportData.percentProceduresIncorrect / 100f).ToString()));
+            percentProIncorrecta.Append(new CellValue((report.reportData.percentProceduresIncorrect / 100f).ToString(CultureInfo.InvariantCulture)));
             summaryrow0.Append(percentProIncorrecta);
             cellIndex++;
 
@@ -678,7 +683,8 @@ namespace ReportsGenerator.ExcelReports
 
 
             // The additional cells for all providers are written only when the grand-total summary
-            // statistics exist. When they are null, this row gets none of those cells.
+            // statistics exist. When they are null, those cells stay empty and cellIndex moves past
+            // them, so the modifier figures still sit under their headers.
             if (report.reportData.IncludeAdditionalStatistics && report.GrandTotal.Stats.AuditSummaryStats != null)
             {
                 AuditSummaryStatistics sumStats = report.GrandTotal.Stats.AuditSummaryStats;
@@ -707,6 +713,10 @@ namespace ReportsGenerator.ExcelReports
                     AddCell(summaryrow0, sumStats.ProviderPointPercent, ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
                 }
             }
+            else if (report.reportData.IncludeAdditionalStatistics)
+            {
+                cellIndex += 11 + (report.reportData.displayWorkRVUTotals == true ? 2 : 0) + (report.reportData.displayAuditPointTotals == true ? 2 : 0);
+            }
 
             // The grand-total modifier figures are written whenever ShowModStats is on, regardless
             // of the null check above.
@@ -714,9 +724,9 @@ namespace ReportsGenerator.ExcelReports
             {
                 AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.Total.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
                 AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.Correct.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
-                AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.PercentCorrectExcel.ToString(), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
+                AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
                 AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.Incorrect.ToString(), ref cellIndex, rowIndex, CellStyleType.Centered, CellValues.Number, false, true);
-                AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.PercentIncorrectExcel.ToString(), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
+                AddCell(summaryrow0, report.GrandTotal.Stats.ModStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture), ref cellIndex, rowIndex, CellStyleType.PercentCentered, CellValues.Number, false, true);
             }
 
             sheetData.Append(new OpenXmlElement[] { summaryrow0 });

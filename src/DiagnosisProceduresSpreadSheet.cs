@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -60,9 +61,9 @@ namespace ReportsGenerator.ExcelReports
             bookViews1.Append(workbookView1);
 
             Sheets sheets1 = new Sheets();
-            // The report title becomes the sheet tab name, so it must follow Excel's sheet-name
+            // The report title becomes the sheet tab name, made to follow Excel's sheet-name
             // rules (at most 31 characters, and none of : \ / ? * [ ]).
-            Sheet sheet1 = new Sheet(){ Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+            Sheet sheet1 = new Sheet(){ Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId1" };
 
             sheets1.Append(sheet1);
             CalculationProperties calculationProperties1 = new CalculationProperties(){ CalculationId = (UInt32Value)145621U};
@@ -206,7 +207,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell diagnosis_percent_correct_Cell = new Cell() { CellReference = "C" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
                 // The stored value is the percentage divided by 100. Style 12 formats the fraction
                 // for display, so removing the division would show values 100 times too large.
-                diagnosis_percent_correct_Cell.Append(new CellValue((provider.percentDiagnosesCorrect/100).ToString()));
+                diagnosis_percent_correct_Cell.Append(new CellValue((provider.percentDiagnosesCorrect/100).ToString(CultureInfo.InvariantCulture)));
                 provider_header_Row.Append(diagnosis_percent_correct_Cell);
 
                 Cell diagnosis_incorrect_Cell = new Cell() { CellReference = "D" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -214,7 +215,7 @@ namespace ReportsGenerator.ExcelReports
                 provider_header_Row.Append(diagnosis_incorrect_Cell);
 
                 Cell diagnosis_percent_incorrect_Cell = new Cell() { CellReference = "E" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-                diagnosis_percent_incorrect_Cell.Append(new CellValue((provider.percentDiagnosesIncorrect/100).ToString()));
+                diagnosis_percent_incorrect_Cell.Append(new CellValue((provider.percentDiagnosesIncorrect/100).ToString(CultureInfo.InvariantCulture)));
                 provider_header_Row.Append(diagnosis_percent_incorrect_Cell);
 
                 Cell procedure_total_Cell = new Cell() { CellReference = "F" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -226,7 +227,7 @@ namespace ReportsGenerator.ExcelReports
                 provider_header_Row.Append(procedure_correct_Cell);
 
                 Cell percent_procedure_correct_Cell = new Cell() { CellReference = "H" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-                percent_procedure_correct_Cell.Append(new CellValue((provider.percentProceduresCorrect/100).ToString()));
+                percent_procedure_correct_Cell.Append(new CellValue((provider.percentProceduresCorrect/100).ToString(CultureInfo.InvariantCulture)));
                 provider_header_Row.Append(percent_procedure_correct_Cell);
 
                 Cell procedures_incorrect_Cell = new Cell() { CellReference = "I" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -234,7 +235,7 @@ namespace ReportsGenerator.ExcelReports
                 provider_header_Row.Append(procedures_incorrect_Cell);
 
                 Cell percent_procedures_incorrect_Cell = new Cell() { CellReference = "J" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-                percent_procedures_incorrect_Cell.Append(new CellValue((provider.percentProceduresIncorrect/100).ToString()));
+                percent_procedures_incorrect_Cell.Append(new CellValue((provider.percentProceduresIncorrect/100).ToString(CultureInfo.InvariantCulture)));
                 provider_header_Row.Append(percent_procedures_incorrect_Cell);
 
                 sheetData1.Append(provider_header_Row);
@@ -285,7 +286,7 @@ namespace ReportsGenerator.ExcelReports
             Cell allproviders_percent_diag_correct_Cell = new Cell() { CellReference = "C" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
             // Like the provider rows, the percentages are divided by 100 so that style 12 can
             // display them.
-            allproviders_percent_diag_correct_Cell.Append(new CellValue((report.reportData.percentDiagnosisCorrect/100).ToString()));
+            allproviders_percent_diag_correct_Cell.Append(new CellValue((report.reportData.percentDiagnosisCorrect/100).ToString(CultureInfo.InvariantCulture)));
             allproviders_header_Row.Append(allproviders_percent_diag_correct_Cell);
 
             Cell allproviders_incorrect_diagnosis_Cell = new Cell() { CellReference = "D" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -293,7 +294,7 @@ namespace ReportsGenerator.ExcelReports
             allproviders_header_Row.Append(allproviders_incorrect_diagnosis_Cell);
 
             Cell allproviders_percent_diag_incorrect_Cell = new Cell() { CellReference = "E" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            allproviders_percent_diag_incorrect_Cell.Append(new CellValue((report.reportData.percentDiagnosisIncorrect/100).ToString()));
+            allproviders_percent_diag_incorrect_Cell.Append(new CellValue((report.reportData.percentDiagnosisIncorrect/100).ToString(CultureInfo.InvariantCulture)));
             allproviders_header_Row.Append(allproviders_percent_diag_incorrect_Cell);
 
             Cell allproviders_total_procedures_Cell = new Cell() { CellReference = "F" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -305,7 +306,7 @@ namespace ReportsGenerator.ExcelReports
             allproviders_header_Row.Append(allproviders_procedures_correct_Cell);
 
             Cell allproviders_percent_procedures_correct_Cell = new Cell() { CellReference = "H" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            allproviders_percent_procedures_correct_Cell.Append(new CellValue((report.reportData.percentProceduresCorrect/100).ToString()));
+            allproviders_percent_procedures_correct_Cell.Append(new CellValue((report.reportData.percentProceduresCorrect/100).ToString(CultureInfo.InvariantCulture)));
             allproviders_header_Row.Append(allproviders_percent_procedures_correct_Cell);
 
             Cell allproviders_procedures_incorrect_Cell = new Cell() { CellReference = "I" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -313,7 +314,7 @@ namespace ReportsGenerator.ExcelReports
             allproviders_header_Row.Append(allproviders_procedures_incorrect_Cell);
 
             Cell allproviders_percent_procedures_incorrect_Cell = new Cell() { CellReference = "J" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            allproviders_percent_procedures_incorrect_Cell.Append(new CellValue((report.reportData.percentProceduresIncorrect/100).ToString()));
+            allproviders_percent_procedures_incorrect_Cell.Append(new CellValue((report.reportData.percentProceduresIncorrect/100).ToString(CultureInfo.InvariantCulture)));
             allproviders_header_Row.Append(allproviders_percent_procedures_incorrect_Cell);
 
             sheetData1.Append(allproviders_header_Row);
@@ -414,7 +415,7 @@ namespace ReportsGenerator.ExcelReports
             PageMargins pageMargins1 = new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, 
                 Header = 0.0D, Footer = 0.0D };
 
-            PageSetup pageSetup1 = new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId1" };
+            PageSetup pageSetup1 = new PageSetup() { Orientation = OrientationValues.Landscape };
 
             worksheet1.Append(pageMargins1);
             worksheet1.Append(pageSetup1);

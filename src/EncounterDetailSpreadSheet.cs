@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
@@ -117,7 +118,7 @@ namespace ReportsGenerator.ExcelReports
             Sheets sheets1 = new Sheets();
             // Id "rId1" ties this sheet entry to the worksheet part added with the same
             // relationship id in CreateParts.
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId1" };
 
             sheets1.Append(sheet1);
             CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
@@ -194,7 +195,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet1.Append(sheetData1);
 
             worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId1" });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart1.Worksheet = worksheet1;
         }
@@ -455,7 +456,7 @@ namespace ReportsGenerator.ExcelReports
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.feeSchedule);
             // A percentage of 85 is written as the number 0.85 so the cell can be shown with a
             // percent format.
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[3], (visit.conversionFactorPercentage / 100f).ToString(), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[3], (visit.conversionFactorPercentage / 100f).ToString(CultureInfo.InvariantCulture), false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.faceToFace, false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.counseling, false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.prolongedFaceToFace, false);
@@ -465,11 +466,11 @@ namespace ReportsGenerator.ExcelReports
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.ProviderCode);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.ReviewerCode);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.DC);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.providerRVU.ToString(), false);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.userRVU.ToString(), false);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.providerFee.ToString(), false);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.userFee.ToString(), false);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.feeDifference.ToString(), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.providerRVU.ToString(CultureInfo.InvariantCulture), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.userRVU.ToString(CultureInfo.InvariantCulture), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.providerFee.ToString(CultureInfo.InvariantCulture), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.userFee.ToString(CultureInfo.InvariantCulture), false);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[2], visit.feeDifference.ToString(CultureInfo.InvariantCulture), false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.variance);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[1], visit.points.ToString(), false);
 
@@ -577,7 +578,7 @@ namespace ReportsGenerator.ExcelReports
             AddRTFCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.notes);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.consultationRequirementsLevel, true, false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], GenerateOtherQuestionQA(visit, OtherQuestionTypes.ConsultRequirementsQuestions), true, true);
-            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.DC);
+            AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.medicalNecessity);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], GenerateQuestionsAnswers(visit.medicalNecessityQA), true, true);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.hasIncidentToRequirements ? visit.incidentTo : "", true, false);
             AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], GenerateOtherQuestionQA(visit, OtherQuestionTypes.IncidentTo), true, true);

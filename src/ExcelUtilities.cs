@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 //Open XML
@@ -162,8 +163,8 @@ namespace ReportsGenerator.ExcelReports
 
             // The width comes from measuring real glyphs with GDI+, so the result depends on the
             // fonts installed on the machine running the report.
-            System.Drawing.Font theFont = new System.Drawing.Font(font, fontSize);
             double avgCharWitdh;
+            using (System.Drawing.Font theFont = new System.Drawing.Font(font, fontSize))
             using (var img = new Bitmap(1, 1))
             using (var g = Graphics.FromImage(img))
             {
@@ -337,6 +338,17 @@ namespace ReportsGenerator.ExcelReports
             if (currentLength < newLength)
                 return newLength;
             return currentLength;
+        }
+
+        /// <summary>
+        /// Sheet name Excel accepts for a report title
+        /// </summary>
+        /// <param name="title">Report title</param>
+        /// <returns>The title with each of : \ / ? * [ ] made a "-", cut to 31 characters</returns>
+        public static string GetSheetName(string title)
+        {
+            string name = Regex.Replace(title, @"[:\\/?*\[\]]", "-");
+            return name.Length > 31 ? name.Substring(0, 31) : name;
         }
 
         /// <summary>
@@ -529,9 +541,8 @@ namespace ReportsGenerator.ExcelReports
                 // length is assigned first because an out parameter must be set before any path
                 // leaves the method.
                 length = 0;
-                RtfExcelConverter rvc = new RtfExcelConverter();
-
                 //Make an RTF from the textbox
+                using (RtfExcelConverter rvc = new RtfExcelConverter())
                 using (var rtb = new RichTextBox())
                 {
                     // The plain-text copy is used only to measure the length. The formatted item
@@ -544,7 +555,7 @@ namespace ReportsGenerator.ExcelReports
                     rvc.RtfDocument = NewBufferRTF;
 
                     //Doc with formatting in it
-                    SharedStringItem item = rvc.Convert((1 << 15) - 1);
+                    SharedStringItem item = rvc.Convert(truncateLength);
 
                     //Get the character count when not in RTF format
                     length = CalculateRowsWithNewLines(rtb.Text);
@@ -554,10 +565,13 @@ namespace ReportsGenerator.ExcelReports
                     return item;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                System.Diagnostics.Debugger.Break();
-                throw ex;
+                // Invalid RTF gives null, so the caller falls back to plain text
+                if (System.Diagnostics.Debugger.IsAttached)
+                    System.Diagnostics.Debugger.Break();
+                length = 0;
+                return null;
             }
         }
 
@@ -606,7 +620,7 @@ namespace ReportsGenerator.ExcelReports
                 cell.DataType = CellValues.SharedString;
 
                 //Make the String
-                SharedStringItem sharedStringItem = ConvertRTF2Text(rtf, out length);
+                SharedStringItem sharedStringItem = ConvertRTF2Text(rtf, out length, TruncateLength);
 
                 // A null item is treated as RTF that could not be converted, and the cell is
                 // written as plain text instead.
@@ -622,8 +636,8 @@ namespace ReportsGenerator.ExcelReports
                     //Invalid Rich Text format - fall back to text
                     cell.DataType = CellValues.String;
 
-                    // 32767 characters is Excel's per-cell limit, so the text is cut to fit.
-                    string text = WordReports.WordReportUtilities.truncateText(GetRTFText(rtf), (1 << 15) - 1);
+                    // The text is cut to TruncateLength; 32767 characters is Excel's per-cell limit.
+                    string text = WordReports.WordReportUtilities.truncateText(GetRTFText(rtf), TruncateLength);
                     //if visit notes exceed the cell limitation of (1 << 15) - 1 characters
                     //the excel file fails to open. Therefore, we will truncate it here.
                     length = CalculateRowsWithNewLines(text);
@@ -635,9 +649,9 @@ namespace ReportsGenerator.ExcelReports
                 //Convert RTF - lose formatting
                 cell.DataType = CellValues.String;
 
-                // The same 32767-character cut applies here, because Excel refuses to open a file
-                // with a longer cell.
-                string text = WordReports.WordReportUtilities.truncateText(GetRTFText(rtf), (1 << 15) - 1);
+                // The same TruncateLength cut applies here, because Excel refuses to open a file
+                // with a cell over 32767 characters.
+                string text = WordReports.WordReportUtilities.truncateText(GetRTFText(rtf), TruncateLength);
                 //if visit notes exceed the cell limitation of (1 << 15) - 1 characters
                 //the excel file fails to open. Therefore, we will truncate it here.
 
@@ -672,8 +686,8 @@ namespace ReportsGenerator.ExcelReports
             // Columns with no known header text are skipped without leaving a gap, so later cells
             // shift left into consecutive letters.
             Dictionary<string, string> headers = ReportsGenerator.DataLoading.ReportColumns.GetColumnHeaderText(false);
-            // The cell reference is built from a single character, so this path only produces
-            // columns A to Z.
+            // index counts from 'A'; the cell reference takes the column letters for its offset, so
+            // columns past Z get two letters.
             int index = (int)'A';
 
             // Style index 3 refers to a style defined in the workbook's stylesheet. The fixed
@@ -687,7 +701,7 @@ namespace ReportsGenerator.ExcelReports
                     //Serialize
                     Cell cell = new Cell()
                     {
-                        CellReference = ((char)index).ToString() + rowNumber.ToString(),
+                        CellReference = GetColumnFromIndex(index - (int)'A') + rowNumber.ToString(),
                         StyleIndex = 3,
                         DataType = CellValues.String
                     };
@@ -705,7 +719,7 @@ namespace ReportsGenerator.ExcelReports
             {
                 Cell cell2 = new Cell()
                 {
-                    CellReference = ((char)index).ToString() + rowNumber.ToString(),
+                    CellReference = GetColumnFromIndex(index - (int)'A') + rowNumber.ToString(),
                     StyleIndex = 3,
                     DataType = CellValues.String
                 };
@@ -718,7 +732,7 @@ namespace ReportsGenerator.ExcelReports
 
                 Cell cell3 = new Cell()
                 {
-                    CellReference = ((char)index).ToString() + rowNumber.ToString(),
+                    CellReference = GetColumnFromIndex(index - (int)'A') + rowNumber.ToString(),
                     StyleIndex = 3,
                     DataType = CellValues.String
                 };
@@ -734,7 +748,7 @@ namespace ReportsGenerator.ExcelReports
             {
                 Cell cell4 = new Cell()
                 {
-                    CellReference = ((char)index).ToString() + rowNumber.ToString(),
+                    CellReference = GetColumnFromIndex(index - (int)'A') + rowNumber.ToString(),
                     StyleIndex = 3,
                     DataType = CellValues.String
                 };

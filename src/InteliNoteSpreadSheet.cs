@@ -122,8 +122,8 @@ namespace ReportsGenerator.ExcelReports
 
             sheetData1.Append(row1);
 
-            // Column widths collected from row 2 end up here but are never applied; only
-            // columnSizeArray sizes the columns.
+            // Column widths collected from row 2 start here; the note rows below can only widen
+            // them.
             int[] finalArr = new int[] { 18, 18 };
 
             Row row2 = new Row() { StyleIndex = (UInt32Value)3U, Height = 25D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
@@ -153,9 +153,9 @@ namespace ReportsGenerator.ExcelReports
 
             int rowCounter = 3;
 
-            // Starting sizes of 18 act as the minimum width for columns A and B; GetLargerSize can
-            // only raise them.
-            int[] columnSizeArray = new int[] { 18, 18 };
+            // The row 2 widths (at least 18) are the starting sizes for columns A and B;
+            // GetLargerSize can only raise them.
+            int[] columnSizeArray = finalArr;
 
             // for each note, make a row
             foreach (AttachedDocumentLoadUtilities.DocumentNotesStruct notes in report.attachedDocumentStruct.Notes)
@@ -201,9 +201,9 @@ namespace ReportsGenerator.ExcelReports
 
 
 
-            // The range always spans columns A to C; rowCounter has already been advanced past the
-            // last note, so it points one row beyond the data (with no notes it is 3).
-            SheetDimension sheetDimension1 = new SheetDimension() { Reference = "A1:C" + rowCounter.ToString() };
+            // The range spans the header's columns A to F; rowCounter has already been advanced
+            // past the last note, so the last row is the one before it (with no notes it is 2).
+            SheetDimension sheetDimension1 = new SheetDimension() { Reference = "A1:F" + (rowCounter - 1).ToString() };
             worksheet1.Append(sheetDimension1);
 
             SheetViews sheetViews1 = new SheetViews();
@@ -234,9 +234,7 @@ namespace ReportsGenerator.ExcelReports
             // worksheet children must follow the schema order.
             worksheet1.Append(sheetData1);
             worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            // Id "rId1" names a relationship on the worksheet part; it is a separate space from
-            // the workbook's "rId1" that points at this sheet.
-            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId1" });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart1.Worksheet = worksheet1;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.Packaging;
+using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -157,11 +158,11 @@ namespace ReportsGenerator.ExcelReports
             {
                 if (report.reportData.calculationTypeIsEM.Value == true)
                 {
-                    calcTypeString = "Calculations based on Total Services";
+                    calcTypeString = "Calculations based on E/M Services";
                 }
                 else
                 {
-                    calcTypeString = "Calculations based on E/M Services";
+                    calcTypeString = "Calculations based on Total Services";
                 }
                 if (report.reportData.ExcludeProcedureOnly == true)
                 {
@@ -253,7 +254,7 @@ namespace ReportsGenerator.ExcelReports
             // Each percent field is divided by 100 before it is written, so a value such as 87.5
             // is stored as 0.875. These cells use style 12, unlike the count cells, which use
             // style 8.
-            numbersRow5.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString()));
+            numbersRow5.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture)));
             numbersRow.Append(numbersRow5);
 
             Cell numbersRow6 = new Cell() { CellReference = "F3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -261,7 +262,7 @@ namespace ReportsGenerator.ExcelReports
             numbersRow.Append(numbersRow6);
 
             Cell numbersRow7 = new Cell() { CellReference = "G3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow7.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString()));
+            numbersRow7.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString(CultureInfo.InvariantCulture)));
             numbersRow.Append(numbersRow7);
 
             Cell numbersRow8 = new Cell() { CellReference = "H3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -269,7 +270,7 @@ namespace ReportsGenerator.ExcelReports
             numbersRow.Append(numbersRow8);
 
             Cell numbersRow9 = new Cell() { CellReference = "I3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow9.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString()));
+            numbersRow9.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString(CultureInfo.InvariantCulture)));
             numbersRow.Append(numbersRow9);
 
             Cell numbersRow10 = new Cell() { CellReference = "J3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
@@ -277,7 +278,7 @@ namespace ReportsGenerator.ExcelReports
             numbersRow.Append(numbersRow10);
 
             Cell numbersRow11 = new Cell() { CellReference = "K3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow11.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString()));
+            numbersRow11.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString(CultureInfo.InvariantCulture)));
             numbersRow.Append(numbersRow11);
 
             // The points cell holds a text such as "42/50", so it is typed as a String rather than
@@ -289,7 +290,7 @@ namespace ReportsGenerator.ExcelReports
             Cell numbersRow13 = new Cell() { CellReference = "M3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
             // Here the divisor is the float 100F. The result is a fraction, like the other percent
             // cells.
-            numbersRow13.Append(new CellValue((report.reportData.percentPointsAchieved / 100F).ToString()));
+            numbersRow13.Append(new CellValue((report.reportData.percentPointsAchieved / 100F).ToString(CultureInfo.InvariantCulture)));
             numbersRow.Append(numbersRow13);
 
             sheetData.Append(numbersRow);
@@ -389,7 +390,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet.Append(mergeCells1);
 
             worksheet.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId1" });
+            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart1.Worksheet = worksheet;
         }
@@ -516,7 +517,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet.Append(mergeCells1);
 
             worksheet.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId2" });
+            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart2.Worksheet = worksheet;
 
@@ -627,7 +628,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet.Append(mergeCells1);
 
             worksheet.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId4" });
+            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart3.Worksheet = worksheet;
         }
@@ -737,7 +738,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet.Append(mergeCells1);
 
             worksheet.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId5" });
+            worksheet.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart4.Worksheet = worksheet;
         }

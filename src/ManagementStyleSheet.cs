@@ -214,7 +214,7 @@ namespace ReportsGenerator.ExcelReports
         {
             // Border 0 is an empty border used as the default. Border 1 draws medium grey sides
             // and a double black bottom, and it is referenced only by style 3.
-            Borders borders = new Borders() { Count = (UInt32Value)1U };
+            Borders borders = new Borders() { Count = (UInt32Value)2U };
             Border element0 = new Border();
             element0.Append(new LeftBorder());
             element0.Append(new RightBorder());
@@ -260,7 +260,7 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private static Fills GenerateFills()
         {
-            Fills fills = new Fills() { Count = (UInt32Value)3U };
+            Fills fills = new Fills() { Count = (UInt32Value)4U };
 
             // FillId = 0 
             Fill fill = new Fill();

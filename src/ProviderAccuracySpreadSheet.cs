@@ -5,6 +5,7 @@ using ReportsGenerator.DataLoading;
 using static ReportsGenerator.DataLoading.OfficeInformation;
 using System;
 using System.Linq;
+using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
@@ -60,9 +61,8 @@ namespace ReportsGenerator.ExcelReports
 
             Sheets sheets1 = new Sheets();
             // Excel sheet names must be at most 31 characters and must not contain characters such
-            // as : \ / ? * [ ]. A report title that breaks these rules makes Excel refuse or
-            // repair the file.
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+            // as : \ / ? * [ ], so the title is made to keep those rules.
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId1" };
             Sheet sheet2 = new Sheet() { Name = "Provider and Report Totals", SheetId = (UInt32Value)2U, Id = "rId2" };
             sheets1.Append(sheet1);
             sheets1.Append(sheet2);
@@ -140,7 +140,7 @@ namespace ReportsGenerator.ExcelReports
                         // The values in header order: A to I are text cells (style 1), J to L
                         // number cells (style 8).
                         string[] values = { visit.patientID, visit.visitDate.ToShortDateString(), visit.patient, visit.ReviewerCode, visit.DC, visit.teachingPhysicianCode,
-                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(), visit.userRVU.ToString(), visit.points.ToString() };
+                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(CultureInfo.InvariantCulture), visit.userRVU.ToString(CultureInfo.InvariantCulture), visit.points.ToString() };
                         Row dataRow = new Row() { StyleIndex = (UInt32Value)8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
                         for (int i = 0; i < values.Length; i++)
                         {
@@ -270,16 +270,16 @@ namespace ReportsGenerator.ExcelReports
                     Cell percentAccuratelyCodedCell = new Cell() { CellReference = "C" + rowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
                     // Cell style 12 is read as a percentage format, so 87.5 passed in is written
                     // as 0.875 and shows as 87.50%. Removing the division would show 8750.00%.
-                    percentAccuratelyCodedCell.Append(new CellValue((providerTotals.percentAccuratelyCoded / 100).ToString())); //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
+                    percentAccuratelyCodedCell.Append(new CellValue((providerTotals.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture))); //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
                     dataRow.Append(percentAccuratelyCodedCell);
 
                     if (report.reportData.displayWorkRVUTotals.Value)
                     {
                         Cell providerRVUsCell = new Cell() { CellReference = "D" + rowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-                        providerRVUsCell.Append(new CellValue(providerTotals.providerRVUs.ToString()));
+                        providerRVUsCell.Append(new CellValue(providerTotals.providerRVUs.ToString(CultureInfo.InvariantCulture)));
                         dataRow.Append(providerRVUsCell);
                         Cell userRVUsCell = new Cell() { CellReference = "E" + rowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-                        userRVUsCell.Append(new CellValue(providerTotals.userRVUs.ToString()));
+                        userRVUsCell.Append(new CellValue(providerTotals.userRVUs.ToString(CultureInfo.InvariantCulture)));
                         dataRow.Append(userRVUsCell);
 
                         if (report.reportData.displayPoints.Value)
@@ -293,7 +293,7 @@ namespace ReportsGenerator.ExcelReports
                             Cell percentCell = new Cell() { CellReference = "G" + rowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
                             // Like the accuracy percent, this is divided by 100 so that style 12
                             // shows 92.5 as 92.50%.
-                            percentCell.Append(new CellValue((providerTotals.percentTotalPoints / 100).ToString()));
+                            percentCell.Append(new CellValue((providerTotals.percentTotalPoints / 100).ToString(CultureInfo.InvariantCulture)));
                             dataRow.Append(percentCell);
                         }
                     }
@@ -303,7 +303,7 @@ namespace ReportsGenerator.ExcelReports
                         pointsCell.Append(new CellValue(providerTotals.totalPoints.ToString() + "/" + providerTotals.totalPossiblePoints.ToString()));
                         dataRow.Append(pointsCell);
                         Cell percentCell = new Cell() { CellReference = "E" + rowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-                        percentCell.Append(new CellValue((providerTotals.percentTotalPoints / 100).ToString()));
+                        percentCell.Append(new CellValue((providerTotals.percentTotalPoints / 100).ToString(CultureInfo.InvariantCulture)));
                         dataRow.Append(percentCell);
                     }
                     //append data row
@@ -388,9 +388,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet1.Append(sheetData1);
             worksheet1.Append(mergeCells1);
             worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
-            // The page setup Id names the relationship "rId2" on this worksheet part. No such
-            // relationship is added on this part here.
-            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape, Id = "rId2" });
+            worksheet1.Append(new PageSetup() { Orientation = OrientationValues.Landscape });
 
             worksheetPart1.Worksheet = worksheet1;
         }
@@ -409,16 +407,16 @@ namespace ReportsGenerator.ExcelReports
             cell2.Append(new CellValue(report.reportData.totalAccuratelyCoded.ToString()));
             row.Append(cell2);
             Cell cell3 = new Cell() { CellReference = "C" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            cell3.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString())); //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
+            cell3.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture))); //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
             row.Append(cell3);
 
             if (report.reportData.displayWorkRVUTotals.Value)
             {
                 Cell cell41 = new Cell() { CellReference = "D" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-                cell41.Append(new CellValue(report.reportData.providerRVUTotal.ToString()));
+                cell41.Append(new CellValue(report.reportData.providerRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 row.Append(cell41);
                 Cell cell51 = new Cell() { CellReference = "E" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-                cell51.Append(new CellValue(report.reportData.userRVUTotal.ToString()));
+                cell51.Append(new CellValue(report.reportData.userRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 row.Append(cell51);
 
                 if (report.reportData.displayPoints.Value)
@@ -429,7 +427,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cell71 = new Cell() { CellReference = "G" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
                     
                     //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
-                    cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString()));
+                    cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));
                     
                     row.Append(cell71);
                 }
@@ -442,7 +440,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cell71 = new Cell() { CellReference = "E" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
 
                 //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
-                cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString()));
+                cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));
 
                 row.Append(cell71);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -66,9 +67,9 @@ namespace ReportsGenerator.ExcelReports
             bookViews1.Append(workbookView1);
 
             Sheets sheets1 = new Sheets();
-            // The sheet name comes from the report title, so the title must meet Excel's
-            // sheet-name rules: at most 31 characters, not empty, and none of : \ / ? * [ ].
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = "rId1" };
+            // The sheet name comes from the report title, made to meet Excel's sheet-name rules
+            // of at most 31 characters and none of : \ / ? * [ ]; the title must not be empty.
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = "rId1" };
           
             sheets1.Append(sheet1);
             CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U };
@@ -220,12 +221,12 @@ namespace ReportsGenerator.ExcelReports
                 int column = 'K';
                 if (showRVUs)
                 {
-                    AppendCell(row, column++, providerRVU.ToString(), rvuStyle, CellValues.Number);
-                    AppendCell(row, column++, userRVU.ToString(), rvuStyle, CellValues.Number);
+                    AppendCell(row, column++, providerRVU.ToString(CultureInfo.InvariantCulture), rvuStyle, CellValues.Number);
+                    AppendCell(row, column++, userRVU.ToString(CultureInfo.InvariantCulture), rvuStyle, CellValues.Number);
                 }
                 if (showDiffs)
                 {
-                    AppendCell(row, column, difference.ToString(), differenceStyle, CellValues.Number);
+                    AppendCell(row, column, difference.ToString(CultureInfo.InvariantCulture), differenceStyle, CellValues.Number);
                 }
             }
         }

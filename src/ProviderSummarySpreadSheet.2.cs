@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Windows.Forms;
 using System.Windows;
+using System.Globalization;
 using ReportsGenerator.DataLoading;
 
 
@@ -53,7 +54,7 @@ namespace ReportsGenerator.ExcelReports
             // The division result is written with ToString() using the current culture. Under a
             // culture with a comma decimal separator, 0.455 becomes "0,455", and that is not a
             // valid number for a cell whose DataType is Number.
-            providerSummaryPercentAccurateTotal.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString()));
+            providerSummaryPercentAccurateTotal.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentAccurateTotal);
 
             Cell providerSummaryTotalUnder = new Cell()
@@ -70,7 +71,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentUnderTotal.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString()));
+            providerSummaryPercentUnderTotal.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentUnderTotal);
             Cell providerSummaryTotalOver = new Cell()
             {
@@ -86,7 +87,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentOverTotal.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString()));
+            providerSummaryPercentOverTotal.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentOverTotal);
             // Each percent field is divided by 100 before it is written, so the stored value is a
             // fraction (45.5 becomes 0.455). The percent columns use style 12 and the count
@@ -106,7 +107,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentWrongCategoryTotal.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString()));
+            providerSummaryPercentWrongCategoryTotal.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentWrongCategoryTotal);
 
             // Diagnosis
@@ -132,7 +133,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentDxCorrectTotal.Append(new CellValue((report.reportData.percentDiagnosisCorrect /100).ToString()));
+            providerSummaryPercentDxCorrectTotal.Append(new CellValue((report.reportData.percentDiagnosisCorrect /100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentDxCorrectTotal);
             Cell providerSummaryTotalDxIncorrect = new Cell()
             {
@@ -148,7 +149,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentDxIncorrectTotal.Append(new CellValue((report.reportData.percentDiagnosisIncorrect / 100).ToString()));
+            providerSummaryPercentDxIncorrectTotal.Append(new CellValue((report.reportData.percentDiagnosisIncorrect / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentDxIncorrectTotal);
 
             // Procedures
@@ -174,7 +175,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentProceduresCorrectTotal.Append(new CellValue((report.reportData.percentProceduresCorrect / 100).ToString()));
+            providerSummaryPercentProceduresCorrectTotal.Append(new CellValue((report.reportData.percentProceduresCorrect / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentProceduresCorrectTotal);
             Cell providerSummaryTotalProceduresIncorrect = new Cell()
             {
@@ -190,7 +191,7 @@ namespace ReportsGenerator.ExcelReports
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
-            providerSummaryPercentProceduresIncorrectTotal.Append(new CellValue((report.reportData.percentProceduresIncorrect / 100).ToString()));
+            providerSummaryPercentProceduresIncorrectTotal.Append(new CellValue((report.reportData.percentProceduresIncorrect / 100).ToString(CultureInfo.InvariantCulture)));
             containerRow.Append(providerSummaryPercentProceduresIncorrectTotal);
             // The columns after S depend on two flags. With both set, the row fills T through W;
             // with only the RVU flag, it fills T and U; with only the points flag, the points move
@@ -204,7 +205,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 8,
                     DataType = CellValues.Number
                 };
-                providerSummaryTotalWorkRVU.Append(new CellValue(report.reportData.providerRVUTotal.ToString()));
+                providerSummaryTotalWorkRVU.Append(new CellValue(report.reportData.providerRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 containerRow.Append(providerSummaryTotalWorkRVU);
                 Cell providerSummaryTotalUserRVU = new Cell()
                 {
@@ -212,7 +213,7 @@ namespace ReportsGenerator.ExcelReports
                     StyleIndex = 8,
                     DataType = CellValues.Number
                 };
-                providerSummaryTotalUserRVU.Append(new CellValue(report.reportData.userRVUTotal.ToString()));
+                providerSummaryTotalUserRVU.Append(new CellValue(report.reportData.userRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 containerRow.Append(providerSummaryTotalUserRVU);
                 // The points cells appear only inside the RVU branch here and again in the else
                 // branch. A change to the points output has to be made in both places.
@@ -235,7 +236,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12,
                         DataType = CellValues.Number
                     };
-                    providerSummaryPercentPointsTotal.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString()));
+                    providerSummaryPercentPointsTotal.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));
                     containerRow.Append(providerSummaryPercentPointsTotal);
                 }
             }
@@ -259,7 +260,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12,
                         DataType = CellValues.Number
                     };
-                    providerSummaryPercentPointsTotal.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString()));
+                    providerSummaryPercentPointsTotal.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));
                     containerRow.Append(providerSummaryPercentPointsTotal);
                 }
                 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -56,7 +57,7 @@ namespace ReportsGenerator.ExcelReports
             bookViews1.Append(new WorkbookView { XWindow = 480, YWindow = 120, WindowWidth = 27795U, WindowHeight = 12585U });
 
             Sheets sheets1 = new Sheets();
-            sheets1.Append(new Sheet { Name = report.reportData.title, SheetId = 1U, Id = "rId1" });
+            sheets1.Append(new Sheet { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = 1U, Id = "rId1" });
             sheets1.Append(new Sheet { Name = "Provider and Report Totals", SheetId = 2U, Id = "rId2" });
 
             workbook1.Append(new FileVersion { ApplicationName = "xl", LastEdited = "5", LowestEdited = "5", BuildVersion = "9303" });
@@ -150,9 +151,9 @@ namespace ReportsGenerator.ExcelReports
                         // the percents N, P, R and T (odd positions from 13) use the percent
                         // style 12 and are divided by 100, the others style 8.
                         string[] values = { visit.patientID, visit.visitDate.ToShortDateString(), visit.patient, visit.ReviewerCode, visit.DC, visit.teachingPhysicianCode,
-                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(), visit.userRVU.ToString(), visit.points.ToString(),
-                            visit.diagnosisAccurate.ToString(), (visit.diagnosisAccuratePercent / 100).ToString(), visit.diagnosisInaccurate.ToString(), (visit.diagnosisInaccuratePercent / 100).ToString(),
-                            visit.proceduresAccurate.ToString(), (visit.proceduresAccuratePercent / 100).ToString(), visit.proceduresInaccurate.ToString(), (visit.proceduresInaccuratePercent / 100).ToString() };
+                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(CultureInfo.InvariantCulture), visit.userRVU.ToString(CultureInfo.InvariantCulture), visit.points.ToString(),
+                            visit.diagnosisAccurate.ToString(), (visit.diagnosisAccuratePercent / 100).ToString(CultureInfo.InvariantCulture), visit.diagnosisInaccurate.ToString(), (visit.diagnosisInaccuratePercent / 100).ToString(CultureInfo.InvariantCulture),
+                            visit.proceduresAccurate.ToString(), (visit.proceduresAccuratePercent / 100).ToString(CultureInfo.InvariantCulture), visit.proceduresInaccurate.ToString(), (visit.proceduresInaccuratePercent / 100).ToString(CultureInfo.InvariantCulture) };
                         Row visitRow = new Row { StyleIndex = 8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
                         for (int i = 0; i < values.Length; i++)
                         {

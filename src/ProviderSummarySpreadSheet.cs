@@ -8,6 +8,7 @@ using static ReportsGenerator.DataLoading.providerSummaryData;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
@@ -265,7 +266,7 @@ namespace ReportsGenerator.ExcelReports
                     // Stored percentages run from 0 to 100. They are divided by 100 because style
                     // 12 is used for every percentage cell and expects a fraction. For example,
                     // 87.5 is written as 0.875.
-                    cellUnitsDiffercePercent.Append(new CellValue((data.percentAccuratelyCoded/100f).ToString()));
+                    cellUnitsDiffercePercent.Append(new CellValue((data.percentAccuratelyCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent);
 
@@ -285,7 +286,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent2.Append(new CellValue((data.percentUnderCoded/100f).ToString()));
+                    cellUnitsDiffercePercent2.Append(new CellValue((data.percentUnderCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent2);
 
@@ -305,7 +306,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent3.Append(new CellValue((data.percentOverCoded/100f).ToString()));
+                    cellUnitsDiffercePercent3.Append(new CellValue((data.percentOverCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent3);
 
@@ -325,7 +326,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent4.Append(new CellValue((data.percentWrongCategory/100f).ToString()));
+                    cellUnitsDiffercePercent4.Append(new CellValue((data.percentWrongCategory/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent4);
 
@@ -355,7 +356,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent5.Append(new CellValue((data.percentDiagnosesCorrect/100f).ToString()));
+                    cellUnitsDiffercePercent5.Append(new CellValue((data.percentDiagnosesCorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent5);
 
@@ -375,7 +376,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent7.Append(new CellValue((data.percentDiagnosesIncorrect/100f).ToString()));
+                    cellUnitsDiffercePercent7.Append(new CellValue((data.percentDiagnosesIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent7);
 
@@ -405,7 +406,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent9.Append(new CellValue((data.percentProceduresCorrect/100f).ToString()));
+                    cellUnitsDiffercePercent9.Append(new CellValue((data.percentProceduresCorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent9);
 
@@ -425,7 +426,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent10.Append(new CellValue((data.percentProceduresIncorrect/100f).ToString()));
+                    cellUnitsDiffercePercent10.Append(new CellValue((data.percentProceduresIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
                     rowProvider1.Append(cellUnitsDiffercePercent10);
 
@@ -440,7 +441,7 @@ namespace ReportsGenerator.ExcelReports
                             StyleIndex = 8U,
                             DataType = CellValues.Number,
                         };
-                        officeCell18.Append(new CellValue(data.providerRVUs.ToString()));
+                        officeCell18.Append(new CellValue(data.providerRVUs.ToString(CultureInfo.InvariantCulture)));
 
                         rowProvider1.Append(officeCell18);
 
@@ -450,7 +451,7 @@ namespace ReportsGenerator.ExcelReports
                             StyleIndex = 8U,
                             DataType = CellValues.Number,
                         };
-                        officeCell19.Append(new CellValue(data.userRVUs.ToString()));
+                        officeCell19.Append(new CellValue(data.userRVUs.ToString(CultureInfo.InvariantCulture)));
 
                         rowProvider1.Append(officeCell19);
 
@@ -473,7 +474,7 @@ namespace ReportsGenerator.ExcelReports
                                 StyleIndex = 12U,
                                 DataType = CellValues.Number,
                             };
-                            cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString()));
+                            cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
 
                             rowProvider1.Append(cellUnitsDiffercePercent11);
                         }
@@ -495,7 +496,7 @@ namespace ReportsGenerator.ExcelReports
                             StyleIndex = 12U,
                             DataType = CellValues.Number,
                         };
-                        cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString()));
+                        cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
 
                         rowProvider1.Append(cellUnitsDiffercePercent11);
                     }
@@ -565,10 +566,10 @@ namespace ReportsGenerator.ExcelReports
             currRow += 1;
 
             // The dimension runs from A1 to the last column letter. currRow has already been
-            // advanced once more, so the range ends one row past the totals row.
+            // advanced once more, so the range ends on the row before it, the totals row.
             SheetDimension sheetDimension1 = new SheetDimension()
             {
-                Reference = "A1:" + ((char)lastColumns).ToString() + currRow
+                Reference = "A1:" + ((char)lastColumns).ToString() + (currRow - 1)
             };
 
             worksheet1.Append(sheetDimension1);
@@ -781,12 +782,9 @@ namespace ReportsGenerator.ExcelReports
                 Header = 0D,
                 Footer = 0D
             });
-            // The Id must name a relationship that exists on this worksheet part. Otherwise the
-            // file fails to open.
             worksheet1.Append(new PageSetup()
             {
-                Orientation = OrientationValues.Landscape,
-                Id = "rId2"
+                Orientation = OrientationValues.Landscape
             });
 
             worksheetPart1.Worksheet = worksheet1;

@@ -427,7 +427,7 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private static Borders GenerateBorders()
         {
-            Borders borders = new() { Count = 1U };
+            Borders borders = new() { Count = 4U };
 
             //Index 0: default
             Border b0 = new();
@@ -490,7 +490,7 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private static Fills GenerateFills()
         {
-            Fills fills = new() { Count = 3U };
+            Fills fills = new() { Count = 5U };
             Fill f1 = new();
             f1.Append(new OpenXmlElement[] { new PatternFill() { PatternType = PatternValues.None } });
             Fill f2 = new();
@@ -528,7 +528,7 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private static Fonts GenerateFonts()
         {
-            Fonts fonts = new() { Count = 2U, KnownFonts = true };
+            Fonts fonts = new() { Count = 4U, KnownFonts = true };
             DocumentFormat.OpenXml.Spreadsheet.Font f1 = new();
             // Inside a Font, the schema expects b before sz, color, name and family. That is why
             // Bold is appended first in the other fonts.

@@ -15,7 +15,7 @@ namespace ReportsGenerator.ExcelReports
     /// <summary>
     /// Visitor converting an rtf document into an Excel shared string item.
     /// </summary>
-    internal class RtfExcelConverter : RtfVisualVisitorBase
+    internal class RtfExcelConverter : RtfVisualVisitorBase, IDisposable
     {
         private IRtfDocument rtfDocument;
         private readonly RtfExcelSettings settings = null;
@@ -67,6 +67,17 @@ namespace ReportsGenerator.ExcelReports
         {
             if (rtb != null)
                 rtb.Dispose();
+        }
+
+        /// <summary>
+        /// Disposes the text box on the calling thread rather than leaving it to the finalizer.
+        /// </summary>
+        public void Dispose()
+        {
+            if (rtb != null)
+                rtb.Dispose();
+            rtb = null;
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>
@@ -258,37 +269,37 @@ namespace ReportsGenerator.ExcelReports
                     specialChar = "• ";
                     break;
                 case RtfVisualSpecialCharKind.EmDash:
-                    specialChar = "— ";
+                    specialChar = "—";
                     break;
                 case RtfVisualSpecialCharKind.EmSpace:
-                    specialChar = "\u2003 ";            // em space
+                    specialChar = "\u2003";            // em space
                     break;
                 case RtfVisualSpecialCharKind.EnDash:
-                    specialChar = "– ";
+                    specialChar = "–";
                     break;
                 case RtfVisualSpecialCharKind.EnSpace:
-                    specialChar = "\u2002 ";            // en space
+                    specialChar = "\u2002";            // en space
                     break;
                 case RtfVisualSpecialCharKind.LeftDoubleQuote:
-                    specialChar = "“ ";
+                    specialChar = "“";
                     break;
                 case RtfVisualSpecialCharKind.RightDoubleQuote:
-                    specialChar = "” ";
+                    specialChar = "”";
                     break;
                 case RtfVisualSpecialCharKind.LeftSingleQuote:
-                    specialChar = "‘ ";
+                    specialChar = "‘";
                     break;
                 case RtfVisualSpecialCharKind.RightSingleQuote:
-                    specialChar = "’ ";
+                    specialChar = "’";
                     break;
                 case RtfVisualSpecialCharKind.NonBreakingHyphen:
-                    specialChar = "‑ ";
+                    specialChar = "‑";
                     break;
                 case RtfVisualSpecialCharKind.NonBreakingSpace:
-                    specialChar = "\u00A0 ";
+                    specialChar = "\u00A0";
                     break;
                 case RtfVisualSpecialCharKind.OptionalHyphen:
-                    specialChar = "\u00AD ";
+                    specialChar = "\u00AD";
                     break;
                 default:
                     specialChar = "";

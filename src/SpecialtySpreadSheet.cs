@@ -56,9 +56,9 @@ namespace ReportsGenerator.ExcelReports
             bookViews1.Append(workbookView1);
 
             Sheets sheets1 = new Sheets();
-            // The sheet name is taken straight from the report title, and Excel rejects sheet
-            // names over 31 characters or containing characters such as / \ ? * [ ].
-            Sheet sheet1 = new Sheet() { Name = report.reportData.title, SheetId = (UInt32Value)1U, Id = 
+            // The sheet name is taken from the report title, cut and cleaned because Excel
+            // rejects sheet names over 31 characters or containing characters such as / \ ? * [ ].
+            Sheet sheet1 = new Sheet() { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = (UInt32Value)1U, Id = 
                                         "rId1" };
             sheets1.Append(sheet1);
             CalculationProperties calculationProperties1 = new CalculationProperties() { CalculationId = (UInt32Value)145621U, };
@@ -142,9 +142,9 @@ namespace ReportsGenerator.ExcelReports
                     nWidths[1] = nWidths[1] = ExcelUtilities.GetLargerSize(nWidths[1], a.specialtyName.Length);
 
                 }
-                // RowCount has already moved one past the last data row, so with three specialties
-                // this gives "A1:C5" rather than "A1:B4".
-                SheetDimension dimension1 = new SheetDimension() { Reference = "A1:C" + RowCount.ToString() };
+                // RowCount has already moved one past the last data row, so the last row is the one
+                // before it: with three specialties this gives "A1:B4".
+                SheetDimension dimension1 = new SheetDimension() { Reference = "A1:B" + (RowCount - 1).ToString() };
                 // Children are appended in the order the SpreadsheetML schema expects (dimension,
                 // views, format, columns, sheet data, margins, page setup); reordering them can
                 // make Excel report the file as corrupt.
@@ -174,7 +174,7 @@ namespace ReportsGenerator.ExcelReports
                 worksheet1.Append(heading);
                 worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0.0D, Footer = 0.0D });
  
-                worksheet1.Append(new PageSetup { Orientation = OrientationValues.Landscape, Id = "rId1" });
+                worksheet1.Append(new PageSetup { Orientation = OrientationValues.Landscape });
             }
             worksheetPart1.Worksheet = worksheet1;
         }

@@ -86,6 +86,7 @@ namespace ReportsGenerator.DataLoading
             // Encounter notes (RTF)
             public string notes = "";
             public string consultationRequirementsLevel = "";
+            public string medicalNecessity = "";
             public QAStruct medicalNecessityQA = new QAStruct();
             public bool hasIncidentToRequirements;
             public string incidentTo = "";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ReportsGenerator.Tests
 {
-    public class AuditIssuesTests
+    public class AuditIssuesTests : CommaDecimalCulture
     {
         private const string Title = "Audit Summary";
 
@@ -64,6 +64,7 @@ namespace ReportsGenerator.Tests
                 Assert.StartsWith("*Combined number", book.Text(Title, "A6"));
                 Assert.Contains("C1:D1", book.Merges(Title));
                 Assert.Contains("A5:K5", book.Merges(Title));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 
@@ -174,6 +175,27 @@ namespace ReportsGenerator.Tests
             }
         }
 
+        [Fact]
+        public void AuditSummaryRowWithoutDiagnosisStatsKeepsModifiersUnderTheirHeaders()
+        {
+            auditSummaryData data = AuditData(false, true);
+            data.reportData.IncludeAdditionalStatistics = true;
+            data.reportData.ShowModStats = true;
+            auditSummaryData.auditSummaryProviderClass amy = Provider("Amy", 4);
+            amy.Stats.DxStats = null;
+            amy.Stats.ModStats = new CountStatistics { Total = 4, Correct = 3, Incorrect = 1 };
+            OfficeInformation.officeData office = new OfficeInformation.officeData { id = "1", name = "Main" };
+            office.providerVisitList.Add(amy);
+            data.officeData.dictOffices.Add(office.id, office);
+
+            using (WorkbookReader book = WriteAudit(data))
+            {
+                Assert.Equal("Total Diagnoses", book.Text(Title, "M1"));
+                Assert.Null(book.Text(Title, "M3"));
+                Assert.Equal(new[] { "Total Modifiers", "4" }, new[] { book.Text(Title, "W1"), book.Text(Title, "W3") });
+            }
+        }
+
         private static issuesRecommendationsData IssuesData(bool includeOtherNotes)
         {
             issuesRecommendationsData data = new issuesRecommendationsData { IncludeOtherNotes = includeOtherNotes, summaryComments = "See issues." };
@@ -209,7 +231,7 @@ namespace ReportsGenerator.Tests
             {
                 Assert.Equal(new[] { "Summary", "Issues", "Recommendations" }, book.SheetNames);
                 Assert.Equal("Audit Findings", book.Title);
-                Assert.Equal("Calculations based on Total Services", book.Text("Summary", "A1"));
+                Assert.Equal("Calculations based on E/M Services", book.Text("Summary", "A1"));
                 Assert.Equal("Under Coded/Billed", book.Text("Summary", "F2"));
                 Assert.Equal("Over Coded/Billed", book.Text("Summary", "H2"));
                 Assert.Equal(new[] { "1/1/2024 to 3/31/2024", "Pat Reviewer", "10", "5", "0.5", "3", "0.3", "1", "0.1", "2", "0.2", "45/50", "0.9" },
@@ -217,6 +239,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal("See issues.", book.Text("Summary", "A6"));
                 Assert.Equal(new[] { "2", "Missing ROS", "No review of systems." }, book.RowTexts("Issues", 3));
                 Assert.Equal(new[] { "Document ROS", "Record the systems." }, book.RowTexts("Recommendations", 3));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 

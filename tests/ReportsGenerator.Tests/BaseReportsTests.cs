@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ReportsGenerator.Tests
 {
-    public class BaseReportsTests
+    public class BaseReportsTests : CommaDecimalCulture
     {
         private const string Totals = "Provider and Report Totals";
         // "Plain", then "Bold" in bold on the next line (\line)
@@ -75,7 +75,10 @@ namespace ReportsGenerator.Tests
             service.Provider.diagnosisText = new[] { "J01.90" };
             service.Reviewer.procedureText = "99214";
             first.services[1] = service;
-            customProviderAccuracyData.providerTotalsClass adams = Provider("Dr. Adams", first, Visit("Bob"));
+            // a visit without a value for a chosen column leaves that cell empty
+            LoadVisitData undated = Visit("Bob");
+            undated.HeaderVariables.Remove("VisitDate");
+            customProviderAccuracyData.providerTotalsClass adams = Provider("Dr. Adams", first, undated);
             adams.Stats.DxStats = new CountStatistics { Total = 4, Correct = 3, Incorrect = 1 };
             adams.Stats.AuditSummaryStats = new AuditSummaryStatistics { VisitCount = 2, TotalBilled = 200, PointsAchieved = 9, PointsPossible = 10 };
             AddOffice(data.officeData, "North", adams, Provider("Dr. Baker", Visit("Cy")));
@@ -85,7 +88,7 @@ namespace ReportsGenerator.Tests
             using (WorkbookReader book = WorkbookReader.Write(path => new CustomProviderAccuracySpreadSheet().CreatePackage(path, data)))
             {
                 Assert.Equal(new[] { "Accuracy", Totals }, book.SheetNames);
-                Assert.Equal("Calculations based on Total Services", book.Text("Accuracy", "A1"));
+                Assert.Equal("Calculations based on E/M Services", book.Text("Accuracy", "A1"));
                 Assert.Equal(new[] { "Patient Name", "Visit Date", "Provider Services", "Reviewer Services", "Encounter Notes",
                     "Diagnoses Correct", "Diagnoses Incorrect", "Procedures Correct", "Procedures Incorrect" }, Shown(book.RowTexts("Accuracy", 2)));
                 // office banner, spacer, provider banner, visits; offices and providers in the order given
@@ -95,7 +98,8 @@ namespace ReportsGenerator.Tests
                     "Proc. Code 1:     99214\n" }, book.RowTexts("Accuracy", 6).Take(4));
                 Assert.Equal(new[] { "1", "0.5", "0", "0", "0", "0", "0", "0.125" }, book.RowTexts("Accuracy", 6).Skip(5));
                 Assert.Equal(PlainText, book.Text("Accuracy", "E6").TrimEnd());
-                Assert.Equal("Bob", book.Text("Accuracy", "A7"));
+                Assert.Equal(new[] { "Bob", "" }, book.RowTexts("Accuracy", 7).Take(2));
+                Assert.Equal("Another note", book.Text("Accuracy", "E7").TrimEnd());
                 Assert.Equal("Dr. Baker", book.Text("Accuracy", "A9"));
                 Assert.Equal("Office: South", book.Text("Accuracy", "A12"));
                 Assert.Equal("Dr. Cole", book.Text("Accuracy", "A14"));
@@ -112,6 +116,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(new[] { "8", "0", "0.75" }, book.RowTexts(Totals, 12).Take(3));
                 Assert.Equal(new[] { "18/20", "0.9" }, book.RowTexts(Totals, 12).Skip(21));
                 Assert.Equal("Reviewed in March.", book.Text(Totals, "A15"));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 
@@ -127,7 +132,9 @@ namespace ReportsGenerator.Tests
             adams.visitList.AddRange(new[] { Visit("Ann"), points });
             adams.Stats.AuditSummaryStats = new AuditSummaryStatistics { VisitCount = 2, EMAccurate = 1, TotalBilled = 150 };
             productivityReportData.TotalsClass cole = new productivityReportData.TotalsClass { GroupName = "Dr. Cole", OfficeName = "South" };
-            cole.visitList.Add(Visit("Di"));
+            LoadVisitData undated = Visit("Di");
+            undated.HeaderVariables.Remove("VisitDate");
+            cole.visitList.Add(undated);
             cole.Stats.AuditSummaryStats.VisitCount = 1;
             AddOffice(data.officeData, "North", adams);
             AddOffice(data.officeData, "South", cole);
@@ -142,13 +149,14 @@ namespace ReportsGenerator.Tests
                 Assert.Equal("Ann", book.Text("Productivity", "A4"));
                 Assert.Equal(new[] { "Bob", new DateTime(2024, 3, 5).ToShortDateString(), "7" }, book.RowTexts("Productivity", 5));
                 Assert.Equal("Dr. Cole", book.Text("Productivity", "A7"));
-                Assert.Equal("Di", book.Text("Productivity", "A8"));
+                Assert.Equal(new[] { "Di", "", "0" }, new[] { "A8", "B8", "C8" }.Select(c => book.Text("Productivity", c)));
 
                 Assert.Equal(new[] { "Office", "Provider", "Total Visits", "Total Billed" }, book.RowTexts("Report Totals", 1).Take(4));
                 Assert.Equal(new[] { "", "All Providers", "3", "300", "3", "1" }, book.RowTexts("Report Totals", 2).Take(6));
                 Assert.Equal(new[] { "North", "Dr. Adams", "2", "150", "1", "0.5" }, book.RowTexts("Report Totals", 3).Take(6));
                 Assert.Equal(new[] { "South", "Dr. Cole", "1" }, book.RowTexts("Report Totals", 4).Take(3));
                 Assert.Equal("Fine.", book.Text("Report Totals", "A6"));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
 using ReportsGenerator.ExcelReports;
@@ -12,20 +10,9 @@ namespace ReportsGenerator.Tests
 {
     // The sheet's column state and the question-name marks are static
     [Collection("EncounterDetail")]
-    public class EncounterDetailTests : IDisposable
+    public class EncounterDetailTests : CommaDecimalCulture
     {
         private const string S = "Encounters";
-        private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-
-        public EncounterDetailTests()
-        {
-            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
-        }
-
-        public void Dispose()
-        {
-            Thread.CurrentThread.CurrentCulture = culture;
-        }
 
         [Fact]
         public void WritesOneRowPerVisitWithItsValues()
@@ -71,6 +58,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(CellValues.Number, conversion.DataType.Value);
                 Assert.Equal(1U + 11, conversion.StyleIndex.Value);
                 Assert.Equal(new uint[] { 3, 1, 2 }, sheet.Descendants<Row>().Select(r => r.StyleIndex.Value));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 
@@ -230,6 +218,7 @@ namespace ReportsGenerator.Tests
             Assert.True(remaining.Count >= 2);
 
             var first = Visit(1);
+            first.medicalNecessity = "Met";
             first.medicalNecessityQA = QA(new[] { "Necessary?" }, new[] { "No" });
             Ask(first, 1, new[] { "Seen by consultant?", "Written report?" }, new[] { "Yes", "No" }, yesOnly: true);
             Ask(first, 4, new[] { "Both providers?" }, new[] { "Yes" });
@@ -257,13 +246,13 @@ namespace ReportsGenerator.Tests
                     {
                         new Dictionary<string, string>
                         {
-                            { "Consult Requirements Questions", "Seen by consultant? - Yes" }, { "Medical Necessity", "Yes" },
+                            { "Consult Requirements Questions", "Seen by consultant? - Yes" }, { "Medical Necessity", "Met" },
                             { "Medical Necessity Questions", "Necessary? - No" }, { "NCD Questions", "\nIndication? - Chest pain" },
                             { remaining[1].Value, "Second? - B" }, { remaining.Last().Value, "Last? - Z" }
                         },
                         new Dictionary<string, string>
                         {
-                            { "Medical Necessity", "Yes" }, { "Split/Shared Code", "99213" },
+                            { "Split/Shared Code", "99213" },
                             { "Split/Shared Questions", "Both providers? - Yes" }, { remaining[0].Value, "First? - A" }
                         }
                     };

@@ -39,5 +39,13 @@ namespace ReportsGenerator.Tests
             Assert.Equal(300, ExcelUtilities.CalculateRowsWithNewLines(new string('x', 150) + "\n" + "y"));
             Assert.Equal(0, ExcelUtilities.CalculateRowsWithNewLines("text", 0));
         }
+
+        [Fact]
+        public void SpecialCharactersJoinTheWordsAroundThem()
+        {
+            var document = Itenso.Rtf.Support.RtfInterpreterTool.BuildDoc(Itenso.Rtf.Support.RtfParserTool.Parse(
+                @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs20 Don\rquote t\_stop \ldblquote A\rdblquote\par}"));
+            Assert.Equal("Don\u2019t\u2011stop \u201CA\u201D", new RtfExcelConverter(document).Convert().InnerText.TrimEnd());
+        }
     }
 }

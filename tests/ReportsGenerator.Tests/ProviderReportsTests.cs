@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ReportsGenerator.Tests
 {
-    public class ProviderReportsTests
+    public class ProviderReportsTests : CommaDecimalCulture
     {
         private const string Totals = "Provider and Report Totals";
         private static readonly DateTime Day = new DateTime(2024, 3, 5);
@@ -106,6 +106,23 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(new[] { "Dr. Adams", "9", null, "Dr. Baker", "9", null, "Dr. Clark", "9", null, "Totals for All Providers", "27" },
                     ColumnA(book, Totals, 2, 11));
                 Assert.Equal(new[] { "27", "18", "0.75", "4.5", "7.5", "21/24", "0.875" }, book.RowTexts(Totals, 12));
+                Assert.Empty(book.MissingRelationships());
+            }
+        }
+
+        [Fact]
+        public void ProviderAccuracySheetNameKeepsToExcelsRulesAndTheTitleStaysWhole()
+        {
+            const string title = "Accuracy 1/1/2024 to 3/31/2024 [North]";
+            providerAccuracyData data = new providerAccuracyData();
+            data.reportData.title = title;
+            SetFlags(data.reportData, false, false);
+
+            using (WorkbookReader book = WorkbookReader.Write(path => new ProviderAccuracySpreadSheet().CreatePackage(path, data)))
+            {
+                Assert.Equal(new[] { "Accuracy 1-1-2024 to 3-31-2024 ", Totals }, book.SheetNames);
+                Assert.Equal(title, book.Title);
+                Assert.Equal(title, book.Text(book.SheetNames[0], "A1"));
             }
         }
 
@@ -145,6 +162,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(new[] { "2", "0.2" }, book.RowTexts(Totals, 3).Skip(17));
                 Assert.Equal(new[] { "18", "12", "0.75" }, book.RowTexts(Totals, 9).Take(3));
                 Assert.Equal(new[] { "4", "0.4" }, book.RowTexts(Totals, 9).Skip(17));
+                Assert.Empty(book.MissingRelationships());
             }
         }
 

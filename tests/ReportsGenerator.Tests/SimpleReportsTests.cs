@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ReportsGenerator.Tests
 {
-    public class SimpleReportsTests
+    public class SimpleReportsTests : CommaDecimalCulture
     {
         [Fact]
         public void SpecialtyReportListsEachCodeAndName()
@@ -26,6 +26,7 @@ namespace ReportsGenerator.Tests
                 // a long code with a short name needs one row, not the 409-point maximum
                 Row third = book.Sheet("Specialties").Descendants<Row>().ElementAt(2);
                 Assert.Equal(17.25, third.Height.Value);
+                Assert.Empty(book.MissingRelationships());
             }
         }
 
@@ -45,6 +46,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal("Second note", book.Text(sheet, "A4"));
                 Row patientRow = book.Sheet(sheet).Descendants<Row>().ElementAt(1);
                 Assert.Equal(17.25, patientRow.Height.Value);
+                Assert.Empty(book.MissingRelationships());
             }
         }
 
@@ -80,6 +82,7 @@ namespace ReportsGenerator.Tests
                 Assert.Equal(new[] { "3", "0.125" }, book.RowTexts(sheet, 9).Skip(8));
                 Assert.Equal("Reviewed in March.", book.Text(sheet, "A12"));
                 Assert.Contains("A2:J2", book.Merges(sheet));
+                Assert.Empty(book.MissingRelationships());
             }
         }
     }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ReportsGenerator.Tests
 {
-    public class TotalsReportsTests
+    public class TotalsReportsTests : CommaDecimalCulture
     {
         private static readonly DateTime Day = new DateTime(2024, 3, 5);
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Xunit;
@@ -89,6 +91,17 @@ namespace ReportsGenerator.Tests
             return Sheet(sheet).Descendants<MergeCell>().Select(m => m.Reference.Value).ToList();
         }
 
+        /// <summary>
+        /// Relationship ids that the sheets' page setups name and their parts do not hold
+        /// </summary>
+        public List<string> MissingRelationships()
+        {
+            return document.WorkbookPart.WorksheetParts
+                .SelectMany(part => part.Worksheet.Elements<PageSetup>()
+                    .Where(p => p.Id != null && !part.Parts.Any(r => r.RelationshipId == p.Id.Value)).Select(p => p.Id.Value))
+                .ToList();
+        }
+
         private static int RowOf(string reference)
         {
             return int.Parse(new string(reference.Where(char.IsDigit).ToArray()));
@@ -97,6 +110,24 @@ namespace ReportsGenerator.Tests
         public void Dispose()
         {
             document.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// Runs a test class's reports under a culture that writes "," as its decimal separator
+    /// </summary>
+    public abstract class CommaDecimalCulture : IDisposable
+    {
+        private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+
+        protected CommaDecimalCulture()
+        {
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        }
+
+        public void Dispose()
+        {
+            Thread.CurrentThread.CurrentCulture = culture;
         }
     }
 }

@@ -1,793 +1,412 @@
+using System;
+using System.Linq;
+using System.Globalization;
 using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.Office2010.Excel;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using ReportsGenerator.DataLoading;
-using static ReportsGenerator.DataLoading.OfficeInformation;
-using static ReportsGenerator.DataLoading.providerSummaryData;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Globalization;
 
 namespace ReportsGenerator.ExcelReports
 {
     public partial class ProviderSummarySpreadSheet
     {
+        providerSummaryData report = new providerSummaryData();
+        public void CreatePackage(string filePath, providerSummaryData data)
+        {
+            // The generator methods read the report from this field, so it is set before
+            // CreateParts runs. The package is saved when the using block disposes it.
+            report = data;
+            using (SpreadsheetDocument package = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))
+            {
+                CreateParts(package);
+            }
+        }
 
-        // Generates content of worksheetPart1.
-        private void GenerateWorksheetPart2Content(WorksheetPart worksheetPart1)
+        /// <summary>
+        /// Adds the workbook, style and two worksheet parts. The ids "rId1" and "rId2" must match
+        /// the Sheet ids given in GenerateWorkbookPart1Content.
+        /// </summary>
+        private void CreateParts(SpreadsheetDocument document)
+        {
+            WorkbookPart workbookPart1 = document.AddWorkbookPart();
+            GenerateWorkbookPart1Content(workbookPart1);
+
+            WorkbookStylesPart workbookStylesPart1 = workbookPart1.AddNewPart<WorkbookStylesPart>("rId3");
+            GenerateWorkbookStylesPart1Content(workbookStylesPart1);
+
+            WorksheetPart worksheetPart1 = workbookPart1.AddNewPart<WorksheetPart>("rId1");
+            GenerateWorksheetPart1Content(worksheetPart1);
+
+            WorksheetPart worksheetPart2 = workbookPart1.AddNewPart<WorksheetPart>("rId2");
+            GenerateWorksheetPart2Content(worksheetPart2);
+
+            document.PackageProperties.Creator = "MIBEMEX®";
+            document.PackageProperties.Title = report.reportData.title;
+        }
+
+        /// <summary>
+        /// The first sheet is named by the report title, so the title must be a valid sheet name
+        /// (at most 31 characters, none of : \ / ? * [ ]).
+        /// </summary>
+        private void GenerateWorkbookPart1Content(WorkbookPart workbookPart1)
+        {
+            Workbook workbook1 = new Workbook();
+            workbook1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+
+            BookViews bookViews1 = new BookViews();
+            bookViews1.Append(new WorkbookView { XWindow = 480, YWindow = 120, WindowWidth = 27795U, WindowHeight = 12585U });
+
+            Sheets sheets1 = new Sheets();
+            sheets1.Append(new Sheet { Name = ExcelUtilities.GetSheetName(report.reportData.title), SheetId = 1U, Id = "rId1" });
+            sheets1.Append(new Sheet { Name = "Provider and Report Totals", SheetId = 2U, Id = "rId2" });
+
+            workbook1.Append(new FileVersion { ApplicationName = "xl", LastEdited = "5", LowestEdited = "5", BuildVersion = "9303" });
+            workbook1.Append(new WorkbookProperties { DefaultThemeVersion = 124226U });
+            workbook1.Append(bookViews1);
+            workbook1.Append(sheets1);
+            workbook1.Append(new CalculationProperties { CalculationId = 145621U });
+
+            workbookPart1.Workbook = workbook1;
+        }
+
+        /// <summary>
+        /// Writes the visits of each provider, under office banners when byOffice is on. The rows
+        /// carry no index, so currRow must advance with every row appended, spacers included.
+        /// </summary>
+        private void GenerateWorksheetPart1Content(WorksheetPart worksheetPart1)
         {
             Worksheet worksheet1 = new Worksheet();
-            worksheet1.AddNamespaceDeclaration("r",
-                "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
-            worksheet1.AddNamespaceDeclaration("mc",
-                "http://schemas.openxmlformats.org/markup-compatibility/2006");
-            worksheet1.AddNamespaceDeclaration("x14ac",
-                "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
-
+            worksheet1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
+            worksheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
+            worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
 
             MergeCells mergeCells1 = new MergeCells();
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "B1:C1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "D1:E1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "F1:G1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "H1:I1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "K1:L1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "M1:N1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "P1:Q1"
-            });
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "R1:S1"
-            });
-            // Column letters are built by casting char codes, so 83 is 'S', the last fixed data
-            // column. Each optional pair adds two: both options give 87 ('W'), and either one
-            // alone gives 85 ('U'). The cast only yields valid references for single letters A to
-            // Z.
-            int lastColumns = 83;
-            // The header merges here must match the cells that GenerateTotalsHeaderRow writes for
-            // the same two flags. When both options are on, the points pair moves to V:W. When
-            // only points is on, it sits at T:U. The RVU pair is never merged.
-            if(report.reportData.displayWorkRVUTotals.Value && report.reportData.displayPoints.Value)
-            {
-                mergeCells1.Append(new MergeCell()
-                {
-                    Reference = "V1:W1"
-                });
-                // Two columns for the RVU pair and two for the points pair.
-                lastColumns += 2;
-                lastColumns += 2;
-            }else if (report.reportData.displayPoints.Value) { 
-                 mergeCells1.Append(new MergeCell()
-                {
-                    Reference = "T1:U1"
-                });
-                 lastColumns += 2;
-            }
-            else if (report.reportData.displayWorkRVUTotals.Value) {
-                lastColumns += 2;
-            }
-
-            // This collects rows only. It is appended to the worksheet after the views and
-            // columns, because the schema requires that element order.
             SheetData sheetData1 = new SheetData();
-            // Row 1 is the header row, which the frozen pane keeps in view.
-            sheetData1.Append(GenerateTotalsHeaderRow(report.reportData.displayWorkRVUTotals.Value,
-                report.reportData.displayPoints.Value));
+            // Widths of A to L start at the lengths of the header labels and grow to the longest
+            // text written in each column. M to T keep the default width.
+            int[] len = { 10, 10, 12, 13, 2, 18, 11, 13, 8, 12, 12, 6 };
 
-            // Data starts at row 2 because the header occupies row 1. A value of 2 also marks that
-            // nothing has been written yet, which suppresses the leading blank spacer row.
-            int currRow = 2;
-
-            // Offices are walked in dictionary order even when byOffice is off. In that case their
-            // providers simply follow one another under no office banner.
-            foreach(KeyValuePair<string,officeData> off in report.officeData.dictOffices)
+            // Row 1 is the title banner. 84 is 'T', the last column.
+            Row titleRow = new Row { StyleIndex = 14U, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+            titleRow.Append(new Cell { CellReference = "A1", StyleIndex = 14U, DataType = CellValues.String, CellValue = new CellValue(report.reportData.title) });
+            for (int c = 66; c <= 84; c++)
             {
-                if (report.reportData.byOffice==true) 
-                {
+                titleRow.Append(new Cell { CellReference = ((char)c).ToString() + "1", StyleIndex = 14U, DataType = CellValues.String });
+            }
+            mergeCells1.Append(new MergeCell { Reference = "A1:T1" });
+            sheetData1.Append(titleRow);
 
-                    // A blank spacer row separates blocks but never comes before the first one.
-                    // currRow advances with it so later cell references stay in step.
-                    if (currRow != 2)
+            // The header must hold only its 12 cells when the accuracy headers are added, because
+            // they take their first letter (M) from the cell count.
+            Row h = GenerateReportHeaderRow();
+            AddDiagnosesProceduresHeaders(h, mergeCells1);
+            sheetData1.Append(h);
+
+            // A value of 3 marks that no block has been written yet, which suppresses the first
+            // spacer row.
+            int currRow = 3;
+            foreach (OfficeInformation.officeData office in report.officeData.dictOffices.Values)
+            {
+                if (report.reportData.byOffice == true)
+                {
+                    if (currRow != 3)
                     {
-                        sheetData1.Append(new Row()
-                        {
-                            StyleIndex = 0U,
-                            Height = 25D,
-                            CustomHeight = true,
-                            ThickBot = false,
-                            DyDescent = 0.4D
-                        });
+                        sheetData1.Append(new Row { StyleIndex = 0U, Height = 25D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D });
                         currRow += 1;
                     }
 
-
-                    // This is the office banner. Cell A holds the text, and cells B through the
-                    // last column are added empty with the same style so the merged span is filled
-                    // and bordered evenly.
-                    Row spacingProviderRow = new Row()
+                    Row officeRow = new Row { StyleIndex = 14U, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+                    officeRow.Append(new Cell { CellReference = "A" + currRow, StyleIndex = 14U, DataType = CellValues.String, CellValue = new CellValue("Office: " + office.name) });
+                    for (int c = 66; c <= 84; c++)
                     {
-                        StyleIndex = 14U,
-                        Height = 30D,
-                        CustomHeight = true,
-                        ThickBot = true,
-                        DyDescent = 0.4D
-                    };
-                    Cell officeNameCell = new Cell()
-                    {
-                        CellReference = "A" + currRow,
-                        StyleIndex = 14U,
-                        DataType = CellValues.String,
-                    };
-                    officeNameCell.Append(new CellValue("Office: " + off.Value.name));
-
-                    spacingProviderRow.Append(officeNameCell);
-
-                    
-
-
-                    // The loop starts at 66 ('B') because A already holds the name. It ends at
-                    // lastColumns, so the banner spans exactly as many columns as the data rows.
-                    for (int c = 66; c <= lastColumns; c++)
-                    {
-                        spacingProviderRow.Append(new Cell()
-                        {
-                            CellReference = ((char)c).ToString() + currRow,
-                            StyleIndex = 14U,
-                            DataType = CellValues.String,
-                        });
+                        officeRow.Append(new Cell { CellReference = ((char)c).ToString() + currRow, StyleIndex = 14U, DataType = CellValues.String });
                     }
-
-                    // The merge reference uses the same last letter, for example "A5:S5" when
-                    // neither option is on.
-                    mergeCells1.Append(new MergeCell()
-                    {
-                        Reference = "A" + currRow + ":"+ ((char)lastColumns).ToString() + currRow
-                    });
-                    sheetData1.Append(spacingProviderRow);
+                    mergeCells1.Append(new MergeCell { Reference = "A" + currRow + ":T" + currRow });
+                    sheetData1.Append(officeRow);
                     currRow += 1;
                 }
 
-                foreach (providerTotalsClass data in off.Value.providerVisitList)
+                foreach (providerSummaryData.providerTotalsClass data in office.providerVisitList)
                 {
-                    // Same spacer rule as for offices. With byOffice on, currRow is already past 2
-                    // here, so each provider is preceded by a blank row.
-                    if (currRow != 2)
+                    // With byOffice on, a spacer also follows the office banner.
+                    if (currRow != 3)
                     {
-                        sheetData1.Append(new Row()
-                        {
-                            StyleIndex = 0U,
-                            Height = 25D,
-                            CustomHeight = true,
-                            ThickBot = false,
-                            DyDescent = 0.4D
-                        });
+                        sheetData1.Append(new Row { StyleIndex = 0U, Height = 25D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D });
                         currRow += 1;
                     }
 
-
-                    // This is the provider banner, built the same way as the office banner: the
-                    // name in A and styled empty cells up to the last column so the merge spans
-                    // the full width.
-                    Row spacingProviderRow = new Row()
+                    Row providerRow = new Row { StyleIndex = 14U, Height = 30D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+                    providerRow.Append(new Cell { CellReference = "A" + currRow, StyleIndex = 14U, DataType = CellValues.String, CellValue = new CellValue(data.providerName) });
+                    for (int c = 66; c <= 84; c++)
                     {
-                        StyleIndex = 14U,
-                        Height = 30D,
-                        CustomHeight = true,
-                        ThickBot = true,
-                        DyDescent = 0.4D
-                    };
-                    Cell nameCell = new Cell()
-                    {
-                        CellReference = "A" + currRow,
-                        StyleIndex = 14U,
-                        DataType = CellValues.String,
-                    };
-                    nameCell.Append(new CellValue(data.providerName));
-
-                    spacingProviderRow.Append(nameCell);
-
-
-
-
-                    for (int c = 66; c <= lastColumns; c++)
-                    {
-                        spacingProviderRow.Append(new Cell()
-                        {
-                            CellReference = ((char)c).ToString() + currRow,
-                            StyleIndex = 14U,
-                            DataType = CellValues.String,
-                        });
+                        providerRow.Append(new Cell { CellReference = ((char)c).ToString() + currRow, StyleIndex = 14U, DataType = CellValues.String });
                     }
-
-                    mergeCells1.Append(new MergeCell()
-                    {
-                        Reference = "A" + currRow + ":"+ ((char)lastColumns).ToString() + currRow
-                    });
-                    sheetData1.Append(spacingProviderRow);
+                    mergeCells1.Append(new MergeCell { Reference = "A" + currRow + ":T" + currRow });
+                    sheetData1.Append(providerRow);
                     currRow += 1;
 
-                    // These are the provider figures. Cells must be appended in column order A to
-                    // W, because spreadsheet readers expect the cells of a row in ascending order.
-                    Row rowProvider1 = new Row()
+                    foreach (LoadVisitData visit in data.visitList)
                     {
-                        StyleIndex = 8U,
-                        Height = 18D,
-                        CustomHeight = true,
-                        ThickBot = false,
-                        DyDescent = 0.4D
-                    };
-                    Cell businessUnitCell1 = new Cell()
-                    {
-                        CellReference = "A" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    businessUnitCell1.Append(new CellValue(data.totalVisits.ToString()));
-
-                    rowProvider1.Append(businessUnitCell1);
-
-                    Cell officeCell2 = new Cell()
-                    {
-                        CellReference = "B" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell2.Append(new CellValue(data.totalAccuratelyCoded.ToString()));
-
-                    rowProvider1.Append(officeCell2);
-
-                    Cell cellUnitsDiffercePercent = new Cell()
-                    {
-                        CellReference = "C" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    // Stored percentages run from 0 to 100. They are divided by 100 because style
-                    // 12 is used for every percentage cell and expects a fraction. For example,
-                    // 87.5 is written as 0.875.
-                    cellUnitsDiffercePercent.Append(new CellValue((data.percentAccuratelyCoded/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent);
-
-                    Cell officeCell4 = new Cell()
-                    {
-                        CellReference = "D" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell4.Append(new CellValue(data.totalUnderCoded.ToString()));
-
-                    rowProvider1.Append(officeCell4);
-
-                    Cell cellUnitsDiffercePercent2 = new Cell()
-                    {
-                        CellReference = "E" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent2.Append(new CellValue((data.percentUnderCoded/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent2);
-
-                    Cell officeCell6 = new Cell()
-                    {
-                        CellReference = "F" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell6.Append(new CellValue(data.totalOverCoded.ToString()));
-
-                    rowProvider1.Append(officeCell6);
-
-                    Cell cellUnitsDiffercePercent3 = new Cell()
-                    {
-                        CellReference = "G" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent3.Append(new CellValue((data.percentOverCoded/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent3);
-
-                    Cell officeCell8 = new Cell()
-                    {
-                        CellReference = "H" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell8.Append(new CellValue(data.totalWrongCategory.ToString()));
-
-                    rowProvider1.Append(officeCell8);
-
-                    Cell cellUnitsDiffercePercent4 = new Cell()
-                    {
-                        CellReference = "I" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent4.Append(new CellValue((data.percentWrongCategory/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent4);
-
-                    Cell officeCell10 = new Cell()
-                    {
-                        CellReference = "J" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell10.Append(new CellValue(data.totalDiagnoses.ToString()));
-
-                    rowProvider1.Append(officeCell10);
-
-                    Cell officeCell11 = new Cell()
-                    {
-                        CellReference = "K" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell11.Append(new CellValue(data.totalDiagnosesCorrect.ToString()));
-
-                    rowProvider1.Append(officeCell11);
-
-                    Cell cellUnitsDiffercePercent5 = new Cell()
-                    {
-                        CellReference = "L" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent5.Append(new CellValue((data.percentDiagnosesCorrect/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent5);
-
-                    Cell cell31 = new Cell()
-                    {
-                        CellReference = "M" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    cell31.Append(new CellValue(data.totalDiagnosesIncorrect.ToString()));
-
-                    rowProvider1.Append(cell31);
-
-                    Cell cellUnitsDiffercePercent7 = new Cell()
-                    {
-                        CellReference = "N" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent7.Append(new CellValue((data.percentDiagnosesIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent7);
-
-                    Cell officeCell13 = new Cell()
-                    {
-                        CellReference = "O" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell13.Append(new CellValue(data.totalProcedures.ToString()));
-
-                    rowProvider1.Append(officeCell13);
-
-                    Cell officeCell14 = new Cell()
-                    {
-                        CellReference = "P" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell14.Append(new CellValue(data.totalProceduresCorrect.ToString()));
-
-                    rowProvider1.Append(officeCell14);
-
-                    Cell cellUnitsDiffercePercent9 = new Cell()
-                    {
-                        CellReference = "Q" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent9.Append(new CellValue((data.percentProceduresCorrect/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent9);
-
-                    Cell officeCell16 = new Cell()
-                    {
-                        CellReference = "R" + currRow,
-                        StyleIndex = 8U,
-                        DataType = CellValues.Number,
-                    };
-                    officeCell16.Append(new CellValue(data.totalProceduresIncorrect.ToString()));
-
-                    rowProvider1.Append(officeCell16);
-
-                    Cell cellUnitsDiffercePercent10 = new Cell()
-                    {
-                        CellReference = "S" + currRow,
-                        StyleIndex = 12U,
-                        DataType = CellValues.Number,
-                    };
-                    cellUnitsDiffercePercent10.Append(new CellValue((data.percentProceduresIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
-
-                    rowProvider1.Append(cellUnitsDiffercePercent10);
-
-                    // The RVU pair always takes T:U when shown, which pushes the points pair to
-                    // V:W. This layout must agree with lastColumns and with the header merges
-                    // above.
-                    if (report.reportData.displayWorkRVUTotals.Value)
-                    {
-                        Cell officeCell18 = new Cell()
+                        // The values in header order. A to I are text (style 1), J to T numbers:
+                        // the percents N, P, R and T (odd positions from 13) use the percent
+                        // style 12 and are divided by 100, the others style 8.
+                        string[] values = { visit.patientID, visit.visitDate.ToShortDateString(), visit.patient, visit.ReviewerCode, visit.DC, visit.teachingPhysicianCode,
+                            visit.incidentTo, visit.ProviderCode, visit.variance, visit.providerRVU.ToString(CultureInfo.InvariantCulture), visit.userRVU.ToString(CultureInfo.InvariantCulture), visit.points.ToString(),
+                            visit.diagnosisAccurate.ToString(), (visit.diagnosisAccuratePercent / 100).ToString(CultureInfo.InvariantCulture), visit.diagnosisInaccurate.ToString(), (visit.diagnosisInaccuratePercent / 100).ToString(CultureInfo.InvariantCulture),
+                            visit.proceduresAccurate.ToString(), (visit.proceduresAccuratePercent / 100).ToString(CultureInfo.InvariantCulture), visit.proceduresInaccurate.ToString(), (visit.proceduresInaccuratePercent / 100).ToString(CultureInfo.InvariantCulture) };
+                        Row visitRow = new Row { StyleIndex = 8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
+                        for (int i = 0; i < values.Length; i++)
                         {
-                            CellReference = "T" + currRow,
-                            StyleIndex = 8U,
-                            DataType = CellValues.Number,
-                        };
-                        officeCell18.Append(new CellValue(data.providerRVUs.ToString(CultureInfo.InvariantCulture)));
-
-                        rowProvider1.Append(officeCell18);
-
-                        Cell officeCell19 = new Cell()
-                        {
-                            CellReference = "U" + currRow,
-                            StyleIndex = 8U,
-                            DataType = CellValues.Number,
-                        };
-                        officeCell19.Append(new CellValue(data.userRVUs.ToString(CultureInfo.InvariantCulture)));
-
-                        rowProvider1.Append(officeCell19);
-
-                        if (report.reportData.displayPoints.Value)
-                        {
-                            // Points are written as text such as "42/50", so this cell has no
-                            // numeric value to sum or sort on.
-                            Cell textCell2 = new Cell()
+                            visitRow.Append(new Cell
                             {
-                                CellReference = "V" + currRow,
-                                StyleIndex = 8U,
-                                DataType = CellValues.String,
-                            };
-                            textCell2.Append(new CellValue(data.totalPoints.ToString()+ "/"+ data.totalPossiblePoints.ToString()));
-                            rowProvider1.Append(textCell2);
-
-                            Cell cellUnitsDiffercePercent11 = new Cell()
+                                CellReference = ((char)(i + 65)).ToString() + currRow,
+                                StyleIndex = i < 9 ? 1U : (i > 12 && i % 2 == 1 ? 12U : 8U),
+                                DataType = i < 9 ? CellValues.String : CellValues.Number,
+                                // A null text becomes an empty cell.
+                                CellValue = new CellValue(values[i] ?? "")
+                            });
+                            if (i < len.Length && values[i] != null && values[i].Length > len[i])
                             {
-                                CellReference = "W" + currRow,
-                                StyleIndex = 12U,
-                                DataType = CellValues.Number,
-                            };
-                            cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
-
-                            rowProvider1.Append(cellUnitsDiffercePercent11);
+                                len[i] = values[i].Length;
+                            }
                         }
+                        sheetData1.Append(visitRow);
+                        currRow += 1;
                     }
-                    else if (report.reportData.displayPoints.Value)
-                    {
-                        Cell officeCell18 = new Cell()
-                        {
-                            CellReference = "T" + currRow,
-                            StyleIndex = 8U,
-                            DataType = CellValues.String,
-                        };
-                        officeCell18.Append(new CellValue(data.totalPoints.ToString() + "/" + data.totalPossiblePoints.ToString()));
-                        rowProvider1.Append(officeCell18);
-
-                        Cell cellUnitsDiffercePercent11 = new Cell()
-                        {
-                            CellReference = "U" + currRow,
-                            StyleIndex = 12U,
-                            DataType = CellValues.Number,
-                        };
-                        cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
-
-                        rowProvider1.Append(cellUnitsDiffercePercent11);
-                    }
-
-                    sheetData1.Append(rowProvider1);
-                    currRow += 1;
-                    
-
                 }
-
             }
 
-            // There is always a blank row before the totals block, even when no providers were
-            // written.
-            sheetData1.Append(new Row()
-            {
-                StyleIndex = 0U,
-                Height = 25D,
-                CustomHeight = true,
-                ThickBot = false,
-                DyDescent = 0.4D
-            });
-            currRow += 1;
-
-            // This banner is built the same way as the provider banners, so the totals block lines
-            // up with them.
-            Row spacingRow = new Row()
-            {
-                StyleIndex = 14U,
-                Height = 30D,
-                CustomHeight = true,
-                ThickBot = true,
-                DyDescent = 0.4D
-            };
-            Cell individualCell = new Cell()
-            {
-                CellReference = "A" + currRow,
-                StyleIndex = 14U,
-                DataType = CellValues.String,
-            };
-            individualCell.Append(new CellValue("Totals for All Providers"));
-
-            spacingRow.Append(individualCell);
-
-            
-
-            for (int c = 66; c <= lastColumns; c++)
-            {
-                spacingRow.Append(new Cell()
-                {
-                    CellReference = ((char)c).ToString() + currRow,
-                    StyleIndex = 14U,
-                    DataType = CellValues.String,
-                });
-            }
-
-            mergeCells1.Append(new MergeCell()
-            {
-                Reference = "A" + currRow + ":" + ((char)lastColumns).ToString() + currRow
-            });
-            sheetData1.Append(spacingRow);
-            currRow += 1;
-
-            // The totals row is placed at currRow. That row must be passed in, because its cell
-            // references are built from it.
-            sheetData1.Append(GenerateReportTotalsRow(currRow));
-            currRow += 1;
-
-            // The dimension runs from A1 to the last column letter. currRow has already been
-            // advanced once more, so the range ends on the row before it, the totals row.
-            SheetDimension sheetDimension1 = new SheetDimension()
-            {
-                Reference = "A1:" + ((char)lastColumns).ToString() + (currRow - 1)
-            };
-
-            worksheet1.Append(sheetDimension1);
-
+            // currRow is one past the last written row.
+            worksheet1.Append(new SheetDimension { Reference = "A1:T" + (currRow - 1) });
 
             SheetViews sheetViews1 = new SheetViews();
-            SheetView sheetView1 = new SheetView()
-            {
-                TabSelected = false,
-                WorkbookViewId = 0U
-            };
-            // Freezes row 1 so the column headers stay visible while scrolling. TopLeftCell "A2"
-            // is the first row of the scrolling pane.
-            sheetView1.Append(new Pane()
-            {
-                VerticalSplit = 1D,
-                TopLeftCell = "A2",
-                ActivePane = PaneValues.BottomRight,
-                State = PaneStateValues.Frozen
-            });
-
+            SheetView sheetView1 = new SheetView { TabSelected = true, WorkbookViewId = 0U };
+            // Freezes rows 1 and 2, the title and the headers.
+            sheetView1.Append(new Pane { VerticalSplit = 2D, TopLeftCell = "A3", ActivePane = PaneValues.BottomRight, State = PaneStateValues.Frozen });
             sheetViews1.Append(sheetView1);
             worksheet1.Append(sheetViews1);
-            worksheet1.Append(new SheetFormatProperties()
-            {
-                DefaultColumnWidth = 25D,
-                DefaultRowHeight = 21D,
-                DyDescent = 0.25D
-            });
 
-
-            // Widths are set for all 23 columns, A to W, whatever the options. Columns beyond the
-            // last used one just stay empty.
-            Columns columns1 = new Columns();
-            Column column1 = new Column()
-            {
-                Min = 1U,
-                Max = 1U,
-                Width = 11D
-            };
-            Column column2 = new Column()
-            {
-                Min = 2U,
-                Max = 2U,
-                Width = 10D
-            };
-            Column column3 = new Column()
-            {
-                Min = 3U,
-                Max = 3U,
-                Width = 10D
-            };
-            Column column4 = new Column()
-            {
-                Min = 4U,
-                Max = 4U,
-                Width = 10D
-            };
-            Column column5 = new Column()
-            {
-                Min = 5U,
-                Max = 5U,
-                Width = 10D
-            };
-            Column column6 = new Column()
-            {
-                Min = 6U,
-                Max = 6U,
-                Width = 10D
-            };
-            Column column7 = new Column()
-            {
-                Min = 7U,
-                Max = 7U,
-                Width = 10D
-            };
-            Column column8 = new Column()
-            {
-                Min = 8U,
-                Max = 8U,
-                Width = 10D
-            };
-            Column column9 = new Column()
-            {
-                Min = 9U,
-                Max = 9U,
-                Width = 10D
-            };
-            Column column10 = new Column()
-            {
-                Min = 10U,
-                Max = 10U,
-                Width = 13D
-            };
-            Column column11 = new Column()
-            {
-                Min = 11U,
-                Max = 11U,
-                Width = 10D
-            };
-            Column column12 = new Column()
-            {
-                Min = 12U,
-                Max = 12U,
-                Width = 10D
-            };
-            Column column13 = new Column()
-            {
-                Min = 13U,
-                Max = 13U,
-                Width = 10D
-            };
-            Column column14 = new Column()
-            {
-                Min = 14U,
-                Max = 14U,
-                Width = 10D
-            };
-            Column column15 = new Column()
-            {
-                Min = 15U,
-                Max = 15U,
-                Width = 15D
-            };
-            Column column16 = new Column()
-            {
-                Min = 16U,
-                Max = 16U,
-                Width = 10D
-            };
-            Column column17 = new Column()
-            {
-                Min = 17U,
-                Max = 17U,
-                Width = 15D
-            };
-            Column column18 = new Column()
-            {
-                Min = 18U,
-                Max = 18U,
-                Width = 10D
-            };
-            Column column19 = new Column()
-            {
-                Min = 19U,
-                Max = 19U,
-                Width = 10D
-            };
-            Column column20 = new Column()
-            {
-                Min = 20U,
-                Max = 20U,
-                Width = 12D
-            };
-            Column column21 = new Column()
-            {
-                Min = 21U,
-                Max = 21U,
-                Width = 12D
-            };
-            Column column22 = new Column()
-            {
-                Min = 22U,
-                Max = 22U,
-                Width = 12D
-            };
-            Column column23 = new Column()
-            {
-                Min = 23U,
-                Max = 23U,
-                Width = 12D
-            };
-
-            columns1.Append(column1);
-            columns1.Append(column2);
-            columns1.Append(column3);
-            columns1.Append(column4);
-            columns1.Append(column5);
-            columns1.Append(column6);
-            columns1.Append(column7);
-            columns1.Append(column8);
-            columns1.Append(column9);
-            columns1.Append(column10);
-            columns1.Append(column11);
-            columns1.Append(column12);
-            columns1.Append(column13);
-            columns1.Append(column14);
-            columns1.Append(column15);
-            columns1.Append(column16);
-            columns1.Append(column17);
-            columns1.Append(column18);
-            columns1.Append(column19);
-            columns1.Append(column20);
-            columns1.Append(column21);
-            columns1.Append(column22);
-            columns1.Append(column23);
-
-            worksheet1.Append(columns1);
-
+            worksheet1.Append(new SheetFormatProperties { DefaultColumnWidth = 25D, DefaultRowHeight = 21D, DyDescent = 0.25D });
+            worksheet1.Append(GenerateAllColumns(len));
             worksheet1.Append(sheetData1);
-            // Merges are appended after sheetData as the schema requires. That is also why every
-            // banner merge was collected while the rows were built.
             worksheet1.Append(mergeCells1);
-            worksheet1.Append(new PageMargins()
-            {
-                Left = 0.25D,
-                Right = 0.25D,
-                Top = 0.25D,
-                Bottom = 0.25D,
-                Header = 0D,
-                Footer = 0D
-            });
-            worksheet1.Append(new PageSetup()
-            {
-                Orientation = OrientationValues.Landscape
-            });
+            worksheet1.Append(new PageMargins { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0D, Footer = 0D });
+            worksheet1.Append(new PageSetup { Orientation = OrientationValues.Landscape });
 
             worksheetPart1.Worksheet = worksheet1;
         }
+
+        /// <summary>
+        /// Sets widths for columns 1 to 12 from the measured character lengths. The array needs at
+        /// least 12 entries, or the indexing throws IndexOutOfRangeException. Each width is
+        /// measured for 11pt Gill Sans MT, so it only matches if the style sheet uses that font.
+        /// </summary>
+        private static Columns GenerateAllColumns(int[] columnsCharLength)
+        {
+            Columns cs = new Columns();
+            // create a Column that contains the desired settings
+            Column col1 = new Column
+            {
+                Min = 1,
+                Max = 1,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[0]),
+                CustomWidth = true,
+                BestFit = true
+            };
+
+            Column col2 = new Column
+            {
+                Min = 2,
+                Max = 2,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[1]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col3 = new Column
+            {
+                Min = 3,
+                Max = 3,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[2]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col4 = new Column() {
+                Min = 4,
+                Max = 4,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[3]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col5 = new Column()
+            {
+                Min = 5,
+                Max = 5,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[4]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col6 = new Column()
+            {
+                Min = 6,
+                Max = 6,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[5]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col7 = new Column()
+            {
+                Min = 7,
+                Max = 7,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[6]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col8 = new Column()
+            {
+                Min = 8,
+                Max = 8,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[7]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col9 = new Column()
+            {
+                Min = 9,
+                Max = 9,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[8]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col10 = new Column()
+            {
+                Min = 10,
+                Max = 10,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[9]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col11 = new Column()
+            {
+                Min = 11,
+                Max = 11,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[10]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            Column col12 = new Column()
+            {
+                Min = 12,
+                Max = 12,
+                Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnsCharLength[11]),
+                CustomWidth = true,
+                BestFit = true
+            };
+            // append the definition to the collection
+            cs.Append(col1);
+            // Columns must be appended in ascending Min order; Excel may reject out-of-order or
+            // overlapping column ranges.
+            cs.Append(col2);
+            cs.Append(col3);
+            cs.Append(col4);
+            cs.Append(col5);
+            cs.Append(col6);
+            cs.Append(col7);
+            cs.Append(col8);
+            cs.Append(col9);
+            cs.Append(col10);
+            cs.Append(col11);
+            cs.Append(col12);
+            return cs;
+        }
+        /// <summary>
+        /// The StyleIndex values used for cells, such as 3 for these headers, are positions in this
+        /// style sheet. Changing its order changes how every report cell is formatted.
+        /// </summary>
+        private void GenerateWorkbookStylesPart1Content(WorkbookStylesPart workbookStylesPart1)
+        {
+            Stylesheet stylesheet1 = ReportsStyleSheet.GenerateStyleSheet();
+            workbookStylesPart1.Stylesheet = stylesheet1;
+        }
+        /// <summary>
+        /// Writes four two-column merged headers into row 2, straight after the cells already in
+        /// headerRow, so the caller must pass the row-2 header row. After this call the row holds 8
+        /// more cells.
+        /// </summary>
+        private static void AddDiagnosesProceduresHeaders(Row headerRow,MergeCells allMergedCells)
+        {        
+            // Each new cell's column letter comes from the cells already in the row: the letter is
+            // 'A' (65) plus the count, so 4 existing cells put "Diagnosis Correct" in E2. Only
+            // single letters are built, so this needs the row to end before column Z (at most 18
+            // cells before this call).
+            int counter = headerRow.Count();
+            Cell cell1 = new Cell
+            {
+                CellReference = (char)(counter + 65) + "2",
+                StyleIndex = 3U,
+                DataType = CellValues.String,
+                CellValue = new CellValue("Diagnosis Correct")
+            };
+            headerRow.Append(cell1);
+            // Each label spans two columns. The merge reference names this column and the next
+            // one, for example "E2:F2". The blank cell appended right after fills that second
+            // column, which keeps the row's cells in column order.
+            allMergedCells.Append(new MergeCell() { Reference = (char)(counter + 65) + "2:" + (char)(counter + 65 + 1) + "2" });
+            counter = counter + 1;
+            // This empty cell carries the same style as the label, so the merged area's border and
+            // fill reach across both columns.
+            headerRow.Append(new Cell { CellReference = (char)(counter + 65) + "2", StyleIndex = 3U, DataType = CellValues.String });
+            counter = counter + 1;
+
+            Cell cell2 = new Cell
+            {
+                CellReference = (char)(counter + 65) + "2",
+                StyleIndex = 3U,
+                DataType = CellValues.String,
+                CellValue = new CellValue("Diagnosis Incorrect")
+            };
+            headerRow.Append(cell2);
+            allMergedCells.Append(new MergeCell(){Reference = (char)(counter+65) + "2:" + (char)(counter + 65+1) + "2" });
+            counter = counter + 1;
+            headerRow.Append(new Cell { CellReference = (char)(counter + 65) + "2", StyleIndex = 3U, DataType = CellValues.String });
+            counter = counter + 1;
+
+            Cell cell3 = new Cell
+            {
+                CellReference = (char)(counter + 65) + "2",
+                StyleIndex = 3U,
+                DataType = CellValues.String,
+                CellValue = new CellValue("Procedures Correct")
+            };
+            headerRow.Append(cell3);
+            allMergedCells.Append(new MergeCell(){Reference =(char)(counter + 65) + "2:" + (char)(counter + 65 + 1) + "2"});
+            counter = counter + 1;
+            headerRow.Append(new Cell { CellReference = (char)(counter + 65) + "2", StyleIndex = 3U, DataType = CellValues.String });
+            counter = counter + 1;
+
+            Cell cell4 = new Cell
+            {
+                CellReference = (char)(counter + 65) + "2",
+                StyleIndex = 3U,
+                DataType = CellValues.String,
+                CellValue = new CellValue("Procedures incorrect")
+            };
+
+            // Here the merge is added before the label cell is appended. Its range still starts at
+            // the label's column, because counter has not moved yet.
+            allMergedCells.Append(new MergeCell(){Reference = (char)(counter + 65) + "2:" + (char)(counter + 65 + 1) + "2"});
+            headerRow.Append(cell4);
+            counter = counter + 1;
+
+            // cell5 is the blank second half of the "Procedures incorrect" merge. It has no value,
+            // only the header style.
+            Cell cell5 = new Cell
+            {
+                CellReference = (char)(counter + 65) + "2",
+                StyleIndex = 3U,
+                DataType = CellValues.String,
+            };
+            headerRow.Append(cell5);
+        }
+    
     }
 }

@@ -24,14 +24,14 @@ namespace ReportsGenerator.ExcelReports
         /// <summary>
         /// Entry point: builds a two-sheet workbook at filePath from the given report data.
         /// </summary>
-        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.productivityReportData a)
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.productivityReportData data)
         {
-            BaseSpreadsheet.MakeSheet[] makeSheeters;
+            BaseSpreadsheet.MakeSheet[] sheetBuilders;
             string[] sheetNames;
             // Both fields must be set before MakeSpreadsheet runs, because the sheet builders read
             // them while the workbook is written.
-            base.baseReportData = a;
-            this.report = a;
+            base.baseReportData = data;
+            this.report = data;
             // The sheet names and the builders are parallel arrays, so entry i names the sheet
             // that builder i fills. Keep the two arrays the same length and in the same order.
             sheetNames = new string[2]
@@ -39,11 +39,11 @@ namespace ReportsGenerator.ExcelReports
                 this.report.reportData.title,
                 "Report Totals"
             };
-            makeSheeters = new MakeSheet[2] {
+            sheetBuilders = new MakeSheet[2] {
                 this.CreateSheet1,
                 this.CreateSheet2
                 };
-            base.MakeSpreadsheet(filePath, sheetNames, makeSheeters);
+            base.MakeSpreadsheet(filePath, sheetNames, sheetBuilders);
             return;
         }
 
@@ -62,24 +62,23 @@ namespace ReportsGenerator.ExcelReports
             DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
             // Row numbers are 1-based and are passed by ref, so each helper advances them as it
             // appends rows.
-            int r_row = 1;
-            DocumentFormat.OpenXml.Spreadsheet.Row r_row2 = new DocumentFormat.OpenXml.Spreadsheet.Row();
-            r_row2.StyleIndex = 0u;
-            r_row2.Height = 15d;
-            r_row2.CustomHeight = true;
-            r_row2.ThickBot = true;
-            r_row2.DyDescent = 4d / 10d;
-            DocumentFormat.OpenXml.Spreadsheet.Row r_row3 = r_row2;
-            int r_column = 0;
-            base.AddMergedCell(r_row3, this.GetCalculationTypeText(), 5, ref r_column, 1, CellStyleType.Default, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, false, false);
-            sheetData.Append(r_row3);
-            r_row++;
-            DocumentFormat.OpenXml.Spreadsheet.Row r_row4 = base.MakeHeaderRow(r_row, false, false, false);
-            sheetData.Append(r_row4);
-            r_row++;
+            int rowNumber = 1;
+            DocumentFormat.OpenXml.Spreadsheet.Row titleRow = new DocumentFormat.OpenXml.Spreadsheet.Row();
+            titleRow.StyleIndex = 0u;
+            titleRow.Height = 15d;
+            titleRow.CustomHeight = true;
+            titleRow.ThickBot = true;
+            titleRow.DyDescent = 4d / 10d;
+            int columnIndex = 0;
+            base.AddMergedCell(titleRow, this.GetCalculationTypeText(), 5, ref columnIndex, 1, CellStyleType.Default, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, false, false);
+            sheetData.Append(titleRow);
+            rowNumber++;
+            DocumentFormat.OpenXml.Spreadsheet.Row headerRow = base.MakeHeaderRow(rowNumber, false, false, false);
+            sheetData.Append(headerRow);
+            rowNumber++;
             // The header's cell count sets how wide the group heading rows are, so that they span
             // every data column.
-            int r_longestColumn = r_row4.Count();
+            int headerColumnCount = headerRow.Count();
             enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
             try
             {
@@ -95,11 +94,11 @@ namespace ReportsGenerator.ExcelReports
                             // The cast throws InvalidCastException if a list entry is not a
                             // TotalsClass.
                             totalsClass = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
-                            base.AddGroupHeadingRow(sheetData, ref r_row, totalsClass.GroupName, r_longestColumn);
-                            base.AddStandardDataRows(sheetData, ref r_row, totalsClass.visitList, true);
+                            base.AddGroupHeadingRow(sheetData, ref rowNumber, totalsClass.GroupName, headerColumnCount);
+                            base.AddStandardDataRows(sheetData, ref rowNumber, totalsClass.visitList, true);
                             // Reserves a row number for the spacer row below, so the next group's
                             // heading starts after it.
-                            r_row++;
+                            rowNumber++;
                             // The spacer row is 45 points tall and sets no row index. It only
                             // separates one group from the next.
                             sheetData.Append(new OpenXmlElement[1]
@@ -125,8 +124,8 @@ namespace ReportsGenerator.ExcelReports
             {
                 enumerator.Dispose();
             }
-            // Called after all rows are written, so that r_row covers the last row.
-            this.SetSheetDimensions(worksheet, r_row);
+            // Called after all rows are written, so that rowNumber covers the last row.
+            this.SetSheetDimensions(worksheet, rowNumber);
             // Freezing at A3 keeps the title and header rows visible while scrolling.
             base.SetView(worksheet, true, PaneValues.BottomRight, "A3", 2d, -1d);
             worksheet.Append(new OpenXmlElement[1]
@@ -150,18 +149,17 @@ namespace ReportsGenerator.ExcelReports
         {
             System.Collections.Generic.Dictionary<string, officeData>.ValueCollection.Enumerator enumerator;
             System.Collections.Generic.List<ProviderClassVisits>.Enumerator enumerator2;
-            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass2;
+            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass;
             DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
             base.AddContentPartNamespaces(worksheet);
             DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
-            int r_row = 1;
-            int r_headingColumn = 0;
-            this.AddTotalsHeader(sheetData, ref r_row, ref r_headingColumn);
+            int rowNumber = 1;
+            int headerColumnCount = 0;
+            this.AddTotalsHeader(sheetData, ref rowNumber, ref headerColumnCount);
             // The grand total always comes first, directly under the header.
-            this.AddTotalsRow(sheetData, ref r_row, this.report.GrandTotal);
-            // After AddTotalsHeader returns, r_headingColumn holds the number of header columns it
+            this.AddTotalsRow(sheetData, ref rowNumber, this.report.GrandTotal);
+            // After AddTotalsHeader returns, headerColumnCount holds the number of header columns it
             // wrote.
-            int r_totalRow = r_headingColumn;
             enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
             try
             {
@@ -172,8 +170,8 @@ namespace ReportsGenerator.ExcelReports
                     {
                         while (enumerator2.MoveNext())
                         {
-                            totalsClass2 = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
-                            this.AddTotalsRow(sheetData, ref r_row, totalsClass2);
+                            totalsClass = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
+                            this.AddTotalsRow(sheetData, ref rowNumber, totalsClass);
                         }
                     }
                     finally
@@ -186,8 +184,8 @@ namespace ReportsGenerator.ExcelReports
             {
                 enumerator.Dispose();
             }
-            this.AddSummaryComments(sheetData, ref r_row, r_totalRow);
-            this.SetSheetDimensions(worksheet, r_row);
+            this.AddSummaryComments(sheetData, ref rowNumber, headerColumnCount);
+            this.SetSheetDimensions(worksheet, rowNumber);
             // Freezing at A2 keeps only the header row visible, because this sheet has no title
             // row.
             base.SetView(worksheet, false, PaneValues.BottomRight, "A2", 1d, -1d);
@@ -246,21 +244,17 @@ namespace ReportsGenerator.ExcelReports
             base.AddMergedCell(row, "*Wrong Category (WC)", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
             // The label must match the flag passed to GetFinancialErrorExcel in AddTotalsRow, so
             // the heading describes the value beneath it.
-            String args15 = this.report.isNetFinancialError ? "Net Financial Error" : "Gross Financial Error";
-            base.AddCell(row, args15, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
-            bool? local31 = this.report.reportData.displayWorkRVUTotals;
-            bool flag36 = true;
+            String financialErrorLabel = this.report.isNetFinancialError ? "Net Financial Error" : "Gross Financial Error";
+            base.AddCell(row, financialErrorLabel, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
             // The nullable flag counts only when it holds true. A null flag hides the columns, the
             // same as false.
-            if ((local31.GetValueOrDefault() == flag36 && local31.HasValue))
+            if (this.report.reportData.displayWorkRVUTotals == true)
             {
                 base.AddCell(row, "Provider RVUs", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
                 // Two single columns, one for provider RVUs and one for user RVUs.
                 base.AddCell(row, "User RVUs", ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true);
             }
-            local31 = this.report.reportData.displayAuditPointTotals;
-            flag36 = true;
-            if ((local31.GetValueOrDefault() == flag36 && local31.HasValue))
+            if (this.report.reportData.displayAuditPointTotals == true)
             {
                 // Spans 2 columns to match the point fraction and point percent.
                 base.AddMergedCell(row, "Points", 2, ref columnIndex, rowNumber, CellStyleType.Header, DocumentFormat.OpenXml.Spreadsheet.CellValues.String, false, true, true);
@@ -325,19 +319,15 @@ namespace ReportsGenerator.ExcelReports
             base.AddCell(row, group.Stats.AuditSummaryStats.WrongCategoryPercentExcel, ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
             // The flag decides between the net and gross figure. It must match the header label
             // chosen in AddTotalsHeader.
-            base.AddCell(row, group.Stats.AuditSummaryStats.GetFinancialErrorExcel((bool)this.report.isNetFinancialError), ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
-            bool? local17 = this.report.reportData.displayWorkRVUTotals;
-            bool flag24 = true;
-            if ((local17.GetValueOrDefault() == flag24 && local17.HasValue))
+            base.AddCell(row, group.Stats.AuditSummaryStats.GetFinancialErrorExcel(this.report.isNetFinancialError), ref columnIndex, rowNumber, CellStyleType.PercentCentered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
+            if (this.report.reportData.displayWorkRVUTotals == true)
             {
                 // The RVUs are rounded to 2 decimals before they are written, for example 3.14159
                 // becomes 3.14.
                 base.AddCell(row, Math.Round(group.Stats.AuditSummaryStats.ProviderRVU, 2), ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
                 base.AddCell(row, Math.Round(group.Stats.AuditSummaryStats.UserRVU, 2), ref columnIndex, rowNumber, CellStyleType.Centered, DocumentFormat.OpenXml.Spreadsheet.CellValues.Number, false, true);
             }
-            local17 = this.report.reportData.displayAuditPointTotals;
-            flag24 = true;
-            if ((local17.GetValueOrDefault() == flag24 && local17.HasValue))
+            if (this.report.reportData.displayAuditPointTotals == true)
             {
                 // The point fraction is written as a string cell, so it is shown as text and not
                 // as a number.

@@ -218,7 +218,7 @@ namespace ReportsGenerator.ExcelReports
             string columnReference = ColumnLetters[columnIndex] + rowNumber;
             // Style indexes are laid out so the banded variant of each style sits directly after
             // the plain one; adding 1 selects it.
-            Cell newcell = new Cell { CellReference = columnReference, StyleIndex = (uint)cellStyle + (banded ? (uint)1 : (uint)0)};
+            Cell newcell = new Cell { CellReference = columnReference, StyleIndex = (uint)cellStyle + (banded ? 1u : 0u)};
             // 32767 is the most characters an Excel cell can hold, so note text is capped at that
             // length.
             Utilities.MakeRtfCell(newcell, rtf, out int targetCharacterLength, baseReportData.reportPreferences.KeepNoteFormatting, 32767);
@@ -246,7 +246,7 @@ namespace ReportsGenerator.ExcelReports
             string columnReference = ColumnLetters[columnIndex] + rowNumber;
             // A null value still produces an empty styled cell, which keeps the borders and
             // banding going across merged ranges.
-            Cell newcell = new Cell { CellReference = columnReference, StyleIndex = (uint)cellStyle + (banded ? (uint)1: (uint)0), DataType = valueType };
+            Cell newcell = new Cell { CellReference = columnReference, StyleIndex = (uint)cellStyle + (banded ? 1u : 0u), DataType = valueType };
             if (value != null)
             {
                 string sValue = value is IFormattable number ? number.ToString(null, CultureInfo.InvariantCulture) : value.ToString();
@@ -477,7 +477,7 @@ namespace ReportsGenerator.ExcelReports
             }
         }
 
-        protected void AddSummaryComments(SheetData sheetData, ref int rowNumber, int columnCount = 10)
+        protected void AddSummaryComments(SheetData sheetData, ref int rowNumber, int columnCount = DEFAULT_SUMMARY_WIDTH)
         {
             Row headerRow = new Row { StyleIndex = 15, Height = 30, CustomHeight = true, ThickBot = false, DyDescent = 0.4 };
             int columnIndex = 0;

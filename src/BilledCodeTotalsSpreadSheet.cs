@@ -13,11 +13,11 @@ namespace ReportsGenerator.ExcelReports
     {
         private ReportsGenerator.DataLoading.billedCodeTotalsData report = new ReportsGenerator.DataLoading.billedCodeTotalsData();
         // Creates a SpreadsheetDocument.
-        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.billedCodeTotalsData a)
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.billedCodeTotalsData data)
         {
             // The report is stored before the package is built because every generator below reads
             // its title and data from this field.
-            report = a;
+            report = data;
             // Disposing the package is what saves and closes the file at filePath. Any existing
             // file there is overwritten.
             using (SpreadsheetDocument package = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))

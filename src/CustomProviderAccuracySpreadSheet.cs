@@ -19,12 +19,12 @@ namespace ReportsGenerator.ExcelReports
     {
         private customProviderAccuracyData report = new customProviderAccuracyData();
 
-        public void CreatePackage(string filePath, customProviderAccuracyData a)
+        public void CreatePackage(string filePath, customProviderAccuracyData data)
         {
             // Both fields get the same data object. The sheet generators read report, so it must
             // be set before MakeSpreadsheet runs the delegates below.
-            baseReportData = a;
-            report = a;
+            baseReportData = data;
+            report = data;
             // Sheet names pair with the MakeWorkSheets delegates by position. The first name goes
             // with GenerateWorksheetPart1Content and the second with
             // GenerateWorksheetPart2Content, so the two arrays must stay in the same order and
@@ -82,12 +82,12 @@ namespace ReportsGenerator.ExcelReports
             // Counts the child cells of the finished header row. The office and provider banners
             // use it as their merge width so they span the whole table. Any header added later
             // must go before this line, or the banners will be too narrow.
-            int headerColumns = row1.Count();
+            int headerColumnCount = row1.Count();
             // Data starts on row 3. Both spacer checks below compare against 3, so the first
             // banner on the sheet gets no blank row above it.
             int rowIndex = 3;
 
-            foreach (KeyValuePair<string, DataLoading.OfficeInformation.officeData> off in report.officeData.dictOffices)
+            foreach (KeyValuePair<string, DataLoading.OfficeInformation.officeData> office in report.officeData.dictOffices)
             {
                 if (report.reportData.byOffice.Value)
                 {
@@ -117,12 +117,12 @@ namespace ReportsGenerator.ExcelReports
                         ThickBot = true,
                         DyDescent = 0.4
                     };
-                    AddMergedCell(row2, "Office: " + off.Value.name, headerColumns, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
+                    AddMergedCell(row2, "Office: " + office.Value.name, headerColumnCount, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
                     sheetData.Append(row2);
                     rowIndex++;
                 }
 
-                foreach (OfficeInformation.ProviderClassVisits prov in off.Value.providerVisitList)
+                foreach (OfficeInformation.ProviderClassVisits prov in office.Value.providerVisitList)
                 {
                     customProviderAccuracyData.providerTotalsClass provider = (customProviderAccuracyData.providerTotalsClass)prov;
 
@@ -130,7 +130,7 @@ namespace ReportsGenerator.ExcelReports
 
                     // This also separates providers. Because the office banner has already
                     // advanced rowIndex, the first provider under an office gets a spacer between
-                    // it and the office banner. With byOffice off, the layout is provider banner
+                    // it and the office banner. With byOffice office, the layout is provider banner
                     // on row 3, visits on rows 4 and 5, a spacer on row 6 and the next provider on
                     // row 7.
                     if (rowIndex != 3)
@@ -153,7 +153,7 @@ namespace ReportsGenerator.ExcelReports
                         ThickBot = true,
                         DyDescent = 0.4
                     };
-                    AddMergedCell(row3, provider.ProviderName, headerColumns, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
+                    AddMergedCell(row3, provider.ProviderName, headerColumnCount, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
                     sheetData.Append(row3);
                     rowIndex++;
 
@@ -172,7 +172,7 @@ namespace ReportsGenerator.ExcelReports
                         if (report.headerColumns.Count > 0)
                         {
                             cellIndex = 0;
-                            Row row4 = new Row() { StyleIndex = alt ? (UInt32)2 : 1, CustomHeight = true, DyDescent = 0.4 };
+                            Row row4 = new Row() { StyleIndex = alt ? 2u : 1u, CustomHeight = true, DyDescent = 0.4 };
                             foreach (String column in report.headerColumns)
                             {
                                 // A header column missing from this visit's HeaderVariables gets an
@@ -191,12 +191,10 @@ namespace ReportsGenerator.ExcelReports
                             if (services)
                             {
                                 string[] svcStrings = ExcelUtilities.GetServicesStrings(visit.services, report.reportData.displayModifiers.Value, report.headerColumns.Contains("Diagnosis"));
-                                WordReportUtilities.truncateText(svcStrings[0], 32765);
                                 // 32765 keeps the text under Excel's limit of 32,767 characters
                                 // per cell. The first string goes in the first service column and
                                 // the second string in the next one.
                                 AddCell(row4, WordReportUtilities.truncateText(svcStrings[0], 32765), ref cellIndex, rowIndex, CellStyleType.LeftAlign, CellValues.String, alt, true);
-                                WordReportUtilities.truncateText(svcStrings[1], 32765);
                                 AddCell(row4, WordReportUtilities.truncateText(svcStrings[1], 32765), ref cellIndex, rowIndex, CellStyleType.LeftAlign, CellValues.String, alt, true);
                             }
 
@@ -331,7 +329,7 @@ namespace ReportsGenerator.ExcelReports
             AddContentPartNamespaces(worksheet1);
 
             SheetData sheetData = new SheetData();
-            int headerColumns = GenerateTotalsHeader(sheetData);
+            int headerColumnCount = GenerateTotalsHeader(sheetData);
 
             // Provider blocks start on row 2, directly under the header. The check against 2 below
             // gives every provider after the first a 25-high spacer row.
@@ -343,9 +341,9 @@ namespace ReportsGenerator.ExcelReports
             // use the same basis as the header label.
             bool showAllowedPlus = report.reportData.finErrror == "N";
 
-            foreach (KeyValuePair<string, DataLoading.OfficeInformation.officeData> off in report.officeData.dictOffices)
+            foreach (KeyValuePair<string, DataLoading.OfficeInformation.officeData> office in report.officeData.dictOffices)
             {
-                foreach (OfficeInformation.ProviderClassVisits prov in off.Value.providerVisitList)
+                foreach (OfficeInformation.ProviderClassVisits prov in office.Value.providerVisitList)
                 {
                     customProviderAccuracyData.providerTotalsClass provider = (customProviderAccuracyData.providerTotalsClass)prov;
 
@@ -375,7 +373,7 @@ namespace ReportsGenerator.ExcelReports
 
                     // The banner spans exactly the header's width, which comes from
                     // GenerateTotalsHeader.
-                    AddMergedCell(row3, provider.ProviderName, headerColumns, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
+                    AddMergedCell(row3, provider.ProviderName, headerColumnCount, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
                     sheetData.Append(row3);
                     rowIndex++; 
 
@@ -563,7 +561,7 @@ namespace ReportsGenerator.ExcelReports
             };
 
             // The all-providers banner uses the same merge width as the provider banners.
-            AddMergedCell(row9, "Totals for All Providers", headerColumns, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
+            AddMergedCell(row9, "Totals for All Providers", headerColumnCount, ref cellIndex, rowIndex, CellStyleType.ProviderHeaderCell, CellValues.String, false, true, false);
             sheetData.Append(new OpenXmlElement[] { row9 });
             rowIndex++;
 

@@ -12,11 +12,11 @@ namespace ReportsGenerator.ExcelReports
     public class DiagnosisProceduresSpreadSheet
     {
         /* Create the package and save it to the selected path */
-        public void CreatePackage(string filePath, diagnosisProceduresData a)
+        public void CreatePackage(string filePath, diagnosisProceduresData data)
         {
             // Every part generator reads this field instead of taking a parameter, so it must be
             // set before any of them run.
-            report = a;
+            report = data;
             // The report has to be stored before CreateParts runs, because every Generate method
             // below reads it. Disposing the package at the end of the using block is what writes
             // the file to filePath.

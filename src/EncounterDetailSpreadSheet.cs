@@ -50,9 +50,9 @@ namespace ReportsGenerator.ExcelReports
         /// Creates the file at filePath and writes the whole workbook before the using block
         /// disposes the document, which is when the package is saved.
         /// </summary>
-        public void CreatePackage(string filePath, encounterDetailData a)
+        public void CreatePackage(string filePath, encounterDetailData data)
         {
-            report = a;
+            report = data;
 
             using (var document = SpreadsheetDocument.Create(filePath, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
             {

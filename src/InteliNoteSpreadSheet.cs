@@ -11,11 +11,11 @@ namespace ReportsGenerator.ExcelReports
         inteliNoteData report = new inteliNoteData();
 
         // Creates an Excel file by using the Open XML SDK.
-        public void CreatePackage(String filePath, inteliNoteData a)
+        public void CreatePackage(String filePath, inteliNoteData data)
         {
             // Replaces the default data set up by the field initializer; every cell value below
             // reads from this object.
-            report = a;
+            report = data;
 
             // Create overwrites any existing file at filePath, and disposing the document at the
             // end of the using block writes the package.

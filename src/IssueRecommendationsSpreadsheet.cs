@@ -20,12 +20,12 @@ namespace ReportsGenerator.ExcelReports
 
         // Creates an SpreadsheetDocument.
 
-        public void CreatePackage(string filePath, DataLoading.issuesRecommendationsData a)
+        public void CreatePackage(string filePath, DataLoading.issuesRecommendationsData data)
         {
 
             // This must be assigned before CreateParts runs, because every sheet generator reads
             // the report field rather than taking the data as a parameter.
-            report = a;
+            report = data;
 
             // Disposing the package at the end of the using block is what writes the parts to
             // disk. Create overwrites an existing file at filePath.

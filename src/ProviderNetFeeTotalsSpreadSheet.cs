@@ -19,9 +19,9 @@ namespace ReportsGenerator.ExcelReports
         /// Replaces the report data before any part is built, so every generator below reads from
         /// this data.
         /// </summary>
-        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.providerNetFeeTotalsData a)
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.providerNetFeeTotalsData data)
         {
-            report = a;
+            report = data;
             // Disposing the document at the end of the using block is what writes the package to
             // filePath. Any part or property added after that block would not be saved.
             using (SpreadsheetDocument document = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))

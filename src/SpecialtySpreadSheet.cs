@@ -12,11 +12,11 @@ namespace ReportsGenerator.ExcelReports
     {
         ReportsGenerator.DataLoading.SpecialtyData report = new ReportsGenerator.DataLoading.SpecialtyData();
         #region Create Package
-        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.SpecialtyData a_report)
+        public void CreatePackage(string filePath, ReportsGenerator.DataLoading.SpecialtyData data)
         {
             // The report is held in a field so the part generators below can read its title and
             // specialty list.
-            report = a_report;
+            report = data;
             // Disposing the package is what saves and closes the file; an existing file at
             // filePath is overwritten.
             using (SpreadsheetDocument package = SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))
@@ -81,7 +81,7 @@ namespace ReportsGenerator.ExcelReports
             worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
             {
                 // Create Header Row
-                SheetData heading = new SheetData();
+                SheetData sheetData1 = new SheetData();
                 // Style index 3 is the header style, and indexes 1 and 2 are the alternating row
                 // styles, all defined by ManagementStyleSheet; changing that stylesheet shifts
                 // these meanings.
@@ -93,7 +93,7 @@ namespace ReportsGenerator.ExcelReports
                 DocumentFormat.OpenXml.Spreadsheet.Cell cellHB = new DocumentFormat.OpenXml.Spreadsheet.Cell() { CellReference = "B1", StyleIndex = 3U, DataType = CellValues.String };
                 cellHB.Append(new CellValue("Specialty Name"));
                 rowHeading.Append(cellHB);
-                heading.Append(rowHeading);
+                sheetData1.Append(rowHeading);
 
                 int[] nWidths = new int[] { 18, 18 };
 
@@ -101,7 +101,7 @@ namespace ReportsGenerator.ExcelReports
                 int RowCount = 2;
                 // Data rows start at row 2 under the header; RowCount is both the row number in
                 // the cell references and the parity used for striping.
-                foreach (ReportsGenerator.DataLoading.SpecialtyData.SpecialtyStruct a in report.SpecialtyList)
+                foreach (ReportsGenerator.DataLoading.SpecialtyData.SpecialtyStruct specialty in report.SpecialtyList)
                 {
                     UInt32 iRowStyle = 0;
                     // Odd rows get style 2 and even rows style 1, so the first data row (row 2) is
@@ -122,24 +122,24 @@ namespace ReportsGenerator.ExcelReports
                         tempRow.ThickTop = (BooleanValue)true;
                     }
                     DocumentFormat.OpenXml.Spreadsheet.Cell _cell1 = new DocumentFormat.OpenXml.Spreadsheet.Cell() { CellReference = "A" + RowCount.ToString(), StyleIndex = iRowStyle, DataType = CellValues.String };
-                    _cell1.Append(new CellValue(a.code));
+                    _cell1.Append(new CellValue(specialty.code));
                     tempRow.Append(_cell1);
 
                     DocumentFormat.OpenXml.Spreadsheet.Cell _cell2 = new DocumentFormat.OpenXml.Spreadsheet.Cell() { CellReference = "B" + RowCount.ToString(), StyleIndex = iRowStyle, DataType = CellValues.String };
-                    _cell2.Append(new CellValue(a.specialtyName));
+                    _cell2.Append(new CellValue(specialty.specialtyName));
                     tempRow.Append(_cell2);
 
 
                     // Each row's height is worked out from the lengths of its code and name, with
                     // 21 as the base; a null code or name throws here.
-                    tempRow.Height = ExcelUtilities.GetRowHeight(21, new[] { a.code.Length, a.specialtyName.Length });
-                    heading.Append(tempRow);
+                    tempRow.Height = ExcelUtilities.GetRowHeight(21, new[] { specialty.code.Length, specialty.specialtyName.Length });
+                    sheetData1.Append(tempRow);
 
                     RowCount++;
 
                     //Set Column Width
-                    nWidths[0] = ExcelUtilities.GetLargerSize(nWidths[0], a.code.Length);
-                    nWidths[1] = nWidths[1] = ExcelUtilities.GetLargerSize(nWidths[1], a.specialtyName.Length);
+                    nWidths[0] = ExcelUtilities.GetLargerSize(nWidths[0], specialty.code.Length);
+                    nWidths[1] = ExcelUtilities.GetLargerSize(nWidths[1], specialty.specialtyName.Length);
 
                 }
                 // RowCount has already moved one past the last data row, so the last row is the one
@@ -171,7 +171,7 @@ namespace ReportsGenerator.ExcelReports
                 columns1.Append(column1);
                 columns1.Append(column2);
                 worksheet1.Append(columns1);
-                worksheet1.Append(heading);
+                worksheet1.Append(sheetData1);
                 worksheet1.Append(new PageMargins() { Left = 0.25D, Right = 0.25D, Top = 0.25D, Bottom = 0.25D, Header = 0.0D, Footer = 0.0D });
  
                 worksheet1.Append(new PageSetup { Orientation = OrientationValues.Landscape });

@@ -288,7 +288,7 @@ namespace ReportsGenerator.ExcelReports
         {
             if (maximumWidth > 0)
             {
-                int rowHeight;
+                int requiredLength;
                 // Short single-line text returns its raw length. Everything else is rounded up to
                 // whole rows of maximumWidth characters. A null theText throws here.
                 if (theText.Length <= maximumWidth && !theText.Trim().Contains('\n'))
@@ -297,7 +297,7 @@ namespace ReportsGenerator.ExcelReports
                 {
                     //We can fit a row in the excel - compute the upper approximation
                     //for (+ 1 of the remaining rows)
-                    rowHeight = 0;
+                    requiredLength = 0;
                     // Both Windows and Unix line endings split lines, and empty lines are kept so
                     // each blank line still costs a full row.
                     string[] lines = theText.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.None);
@@ -307,19 +307,19 @@ namespace ReportsGenerator.ExcelReports
                         if (line.Length <= maximumWidth)
                         {
                             //Can fit the line and a new space for lines
-                            rowHeight += (int)maximumWidth;
+                            requiredLength += (int)maximumWidth;
                         }
                         else
                         {
                             // A long line is rounded up to whole rows. For example, 150 characters
                             // at width 100 give 2 rows, so 200 is added.
-                            double newSpace = line.Length / (double)maximumWidth;
+                            double newSpace = line.Length / maximumWidth;
                             newSpace = Math.Ceiling(newSpace);
-                            rowHeight += ((int)(newSpace * (double)maximumWidth));
+                            requiredLength += (int)(newSpace * maximumWidth);
                         }
                     }
                 }
-                return rowHeight;
+                return requiredLength;
             }
             // A width of zero or less means no layout is possible, so 0 is returned whatever the
             // text.
@@ -413,8 +413,8 @@ namespace ReportsGenerator.ExcelReports
                     {
                         // Loops to the longer of the two diagnosis lists as reported by
                         // GetDiagnosisLength. The shorter or null side is padded with blank lines.
-                        int lengthFor = WordReports.WordReportUtilities.GetDiagnosisLength(serviceProcessed.Provider.diagnosisText, serviceProcessed.Reviewer.diagnosisText);
-                        for (int diagLoop = 0; diagLoop < lengthFor; ++diagLoop)
+                        int diagnosisCount = WordReports.WordReportUtilities.GetDiagnosisLength(serviceProcessed.Provider.diagnosisText, serviceProcessed.Reviewer.diagnosisText);
+                        for (int diagLoop = 0; diagLoop < diagnosisCount; ++diagLoop)
                         {
                             if (serviceProcessed.Provider.diagnosisText != null)
                             {
@@ -542,7 +542,7 @@ namespace ReportsGenerator.ExcelReports
                 // leaves the method.
                 length = 0;
                 //Make an RTF from the textbox
-                using (RtfExcelConverter rvc = new RtfExcelConverter())
+                using (RtfExcelConverter converter = new RtfExcelConverter())
                 using (var rtb = new RichTextBox())
                 {
                     // The plain-text copy is used only to measure the length. The formatted item
@@ -551,11 +551,11 @@ namespace ReportsGenerator.ExcelReports
 
                     // The notes are first reduced to printable RTF by GetPrintableNotesRtf, then
                     // parsed and interpreted into a document the converter walks.
-                    var NewBufferRTF = Itenso.Rtf.Support.RtfInterpreterTool.BuildDoc(Itenso.Rtf.Support.RtfParserTool.Parse(rvc.GetPrintableNotesRtf(theRTF)));
-                    rvc.RtfDocument = NewBufferRTF;
+                    var rtfDocument = Itenso.Rtf.Support.RtfInterpreterTool.BuildDoc(Itenso.Rtf.Support.RtfParserTool.Parse(converter.GetPrintableNotesRtf(theRTF)));
+                    converter.RtfDocument = rtfDocument;
 
                     //Doc with formatting in it
-                    SharedStringItem item = rvc.Convert(truncateLength);
+                    SharedStringItem item = converter.Convert(truncateLength);
 
                     //Get the character count when not in RTF format
                     length = CalculateRowsWithNewLines(rtb.Text);

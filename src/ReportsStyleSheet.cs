@@ -17,7 +17,7 @@ namespace ReportsGenerator.ExcelReports
             // The mc:Ignorable attribute lets readers that do not understand the x14ac namespace
             // skip its content instead of rejecting the file. It only works together with the
             // namespace declarations below.
-            Stylesheet element1 = new()
+            Stylesheet stylesheet1 = new()
             {
                 MCAttributes = new MarkupCompatibilityAttributes()
                 {
@@ -26,8 +26,8 @@ namespace ReportsGenerator.ExcelReports
             };
             // These declarations must be on the root element so that the "mc" and "x14ac" prefixes
             // in Ignorable resolve.
-            element1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
-            element1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
+            stylesheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
+            stylesheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
             // This is the single master style record that CellStyle "Normal" and every CellFormat
             // below point to through FormatId = 0. It uses font 0, fill 0 and border 0, so those
             // slots must always hold the plain defaults.
@@ -377,30 +377,30 @@ namespace ReportsGenerator.ExcelReports
             StylesheetExtensionList stylesheetExtensionList1 = new StylesheetExtensionList();
             // The Uri is a fixed identifier that marks this extension as carrying x14 slicer style
             // data. Readers match on the exact string, so it must not be altered.
-            StylesheetExtension Element11 = new() { Uri = "{EB79DEF2-80B8-43e5-95BD-54CBDDF9020C}" };
+            StylesheetExtension stylesheetExtension1 = new() { Uri = "{EB79DEF2-80B8-43e5-95BD-54CBDDF9020C}" };
             // The x14 prefix is declared on the extension itself so that SlicerStyles serializes
             // with its namespace in scope.
-            Element11.AddNamespaceDeclaration("x14", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
+            stylesheetExtension1.AddNamespaceDeclaration("x14", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/main");
             SlicerStyles slicerStyles1 = new SlicerStyles() { DefaultSlicerStyle = "SlicerStyleLight1" };
-            Element11.Append(new OpenXmlElement[] { slicerStyles1 });
+            stylesheetExtension1.Append(new OpenXmlElement[] { slicerStyles1 });
 
-            stylesheetExtensionList1.Append(new OpenXmlElement[] { Element11 });
+            stylesheetExtensionList1.Append(new OpenXmlElement[] { stylesheetExtension1 });
 
             // The SpreadsheetML schema fixes the child order of a stylesheet: numFmts, fonts,
             // fills, borders, cellStyleXfs, cellXfs, cellStyles, dxfs, tableStyles, extLst.
             // Appending out of this order produces a file that the spreadsheet application may
             // report as corrupt.
-            element1.Append(GenerateNumberingFormats());
-            element1.Append(GenerateFonts());
-            element1.Append(GenerateFills());
-            element1.Append(GenerateBorders());
+            stylesheet1.Append(GenerateNumberingFormats());
+            stylesheet1.Append(GenerateFonts());
+            stylesheet1.Append(GenerateFills());
+            stylesheet1.Append(GenerateBorders());
 
-            element1.Append(cellStyleFormats1);
-            element1.Append(cellFormats1);
-            element1.Append(cellStyles1);
+            stylesheet1.Append(cellStyleFormats1);
+            stylesheet1.Append(cellFormats1);
+            stylesheet1.Append(cellStyles1);
             // An empty dxfs element is still written in its schema position, with Count 0, ahead
             // of tableStyles.
-            element1.Append(new OpenXmlElement[] {
+            stylesheet1.Append(new OpenXmlElement[] {
                 new DifferentialFormats()
                 {
                     Count = 0
@@ -408,7 +408,7 @@ namespace ReportsGenerator.ExcelReports
             });
             // Only names the defaults used when a table or pivot is inserted. No custom table
             // styles are defined.
-            element1.Append(new OpenXmlElement[] {
+            stylesheet1.Append(new OpenXmlElement[] {
                 new TableStyles()
                 {
                     Count = 0,
@@ -416,9 +416,9 @@ namespace ReportsGenerator.ExcelReports
                     DefaultPivotStyle = "PivotStyleLight16"
                 }
             });
-            element1.Append(stylesheetExtensionList1);
+            stylesheet1.Append(stylesheetExtensionList1);
 
-            return element1;
+            return stylesheet1;
         }
         /// <summary>
         /// Border positions are referenced by BorderId in the cell formats: 0 none, 1 header, 2
@@ -523,8 +523,7 @@ namespace ReportsGenerator.ExcelReports
         }
         /// <summary>
         /// Fonts are referenced by FontId: 0 is the regular body font, 1 is bold blue 11pt for
-        /// headers, 2 is bold dark-blue 12pt for titles, and 3 is bold black 12pt for totals. Local
-        /// names f3 to f5 do not match those indexes, so rely on the append order at the end.
+        /// headers, 2 is bold dark-blue 12pt for titles, and 3 is bold black 12pt for totals.
         /// </summary>
         private static Fonts GenerateFonts()
         {
@@ -539,33 +538,33 @@ namespace ReportsGenerator.ExcelReports
             // substitute a similar font.
             f1.Append(new OpenXmlElement[] { new FontFamilyNumbering() { Val = 2 } });
 
+            DocumentFormat.OpenXml.Spreadsheet.Font f2 = new();
+            f2.Append(new Bold());
+            f2.Append(new OpenXmlElement[] { new FontSize() { Val = 11 } });
+            f2.Append(new OpenXmlElement[] { new Color() { Rgb = "FF225492" } });
+            f2.Append(new OpenXmlElement[] { new FontName() { Val = "Gill Sans MT" } });
+            f2.Append(new OpenXmlElement[] { new FontFamilyNumbering() { Val = 2 } });
+
             DocumentFormat.OpenXml.Spreadsheet.Font f3 = new();
             f3.Append(new Bold());
-            f3.Append(new OpenXmlElement[] { new FontSize() { Val = 11 } });
-            f3.Append(new OpenXmlElement[] { new Color() { Rgb = "FF225492" } });
+            f3.Append(new OpenXmlElement[] { new FontSize() { Val = 12 } });
+            f3.Append(new OpenXmlElement[] { new Color() { Rgb = "FF232369" } });
             f3.Append(new OpenXmlElement[] { new FontName() { Val = "Gill Sans MT" } });
             f3.Append(new OpenXmlElement[] { new FontFamilyNumbering() { Val = 2 } });
 
             DocumentFormat.OpenXml.Spreadsheet.Font f4 = new();
             f4.Append(new Bold());
             f4.Append(new OpenXmlElement[] { new FontSize() { Val = 12 } });
-            f4.Append(new OpenXmlElement[] { new Color() { Rgb = "FF232369" } });
+            f4.Append(new OpenXmlElement[] { new Color() { Rgb = "FF000000" } });
             f4.Append(new OpenXmlElement[] { new FontName() { Val = "Gill Sans MT" } });
             f4.Append(new OpenXmlElement[] { new FontFamilyNumbering() { Val = 2 } });
-
-            DocumentFormat.OpenXml.Spreadsheet.Font f5 = new();
-            f5.Append(new Bold());
-            f5.Append(new OpenXmlElement[] { new FontSize() { Val = 12 } });
-            f5.Append(new OpenXmlElement[] { new Color() { Rgb = "FF000000" } });
-            f5.Append(new OpenXmlElement[] { new FontName() { Val = "Gill Sans MT" } });
-            f5.Append(new OpenXmlElement[] { new FontFamilyNumbering() { Val = 2 } });
 
             // Font 0 is also used by the master style record and by unstyled cells, so changing it
             // changes the default text of the whole workbook.
             fonts.Append(new OpenXmlElement[] { f1 });     //index 0
-            fonts.Append(new OpenXmlElement[] { f3 });     //index 1
-            fonts.Append(new OpenXmlElement[] { f4 });     //index 2
-            fonts.Append(new OpenXmlElement[] { f5 });     //index 3
+            fonts.Append(new OpenXmlElement[] { f2 });     //index 1
+            fonts.Append(new OpenXmlElement[] { f3 });     //index 2
+            fonts.Append(new OpenXmlElement[] { f4 });     //index 3
 
             return fonts;
         }

@@ -39,17 +39,17 @@ namespace ReportsGenerator.ExcelReports
         /// <summary>
         /// Create a new RtfExcelConverter instance.
         /// </summary>
-        public RtfExcelConverter(IRtfDocument rtfDoc)
-            : this(rtfDoc, new RtfExcelSettings())
+        public RtfExcelConverter(IRtfDocument rtfDocument)
+            : this(rtfDocument, new RtfExcelSettings())
         {
         } // RtfExcelConverter
 
         /// <summary>
         /// Create a new RtfExcelConverter instance.
         /// </summary>
-        public RtfExcelConverter(IRtfDocument rtfDoc, RtfExcelSettings settings)
+        public RtfExcelConverter(IRtfDocument rtfDocument, RtfExcelSettings settings)
         {
-            if (rtfDoc == null)
+            if (rtfDocument == null)
             {
                 throw new ArgumentNullException("rtfDocument");
             } // if
@@ -59,7 +59,7 @@ namespace ReportsGenerator.ExcelReports
                 throw new ArgumentNullException("settings");
             } // if
 
-            this.rtfDocument = rtfDoc;
+            this.rtfDocument = rtfDocument;
             this.settings = settings;
         } // RtfExcelConverter
 
@@ -110,8 +110,8 @@ namespace ReportsGenerator.ExcelReports
             if (TextLength >= TruncateLength)
                 return false;
 
-            var surrentTextLength = CurrentText.Text.Length;
-            if (TextLength + surrentTextLength > TruncateLength)
+            var currentTextLength = CurrentText.Text.Length;
+            if (TextLength + currentTextLength > TruncateLength)
             {
                 // Fix text length, Add ... and return false end the conversion
                 var trimTextLength = TruncateLength - TextLength;
@@ -121,7 +121,7 @@ namespace ReportsGenerator.ExcelReports
             }
             else
             {
-                TextLength += surrentTextLength;
+                TextLength += currentTextLength;
                 return true;
             }
         }

@@ -270,11 +270,11 @@ namespace ReportsGenerator.ExcelReports
                 {
                     // A method's prefix is added only when another method also has columns, so a
                     // report with a single method shows plain headings.
-                    string AMAPRefix = report.HasDecisionMarshfield || report.HasDecisionTB ? "AMA MDM " : string.Empty;
-                    AddHeaderCell(headerRow, headerLengths, AMAPRefix + "Problem Level");
-                    AddHeaderCell(headerRow, headerLengths, AMAPRefix + "Number and Complexity of Problems Addressed");
-                    AddHeaderCell(headerRow, headerLengths, AMAPRefix + "Data Level");
-                    AddHeaderCell(headerRow, headerLengths, AMAPRefix + "Amount and/or Complexity of Data");
+                    string AMAPrefix = report.HasDecisionMarshfield || report.HasDecisionTB ? "AMA MDM " : string.Empty;
+                    AddHeaderCell(headerRow, headerLengths, AMAPrefix + "Problem Level");
+                    AddHeaderCell(headerRow, headerLengths, AMAPrefix + "Number and Complexity of Problems Addressed");
+                    AddHeaderCell(headerRow, headerLengths, AMAPrefix + "Data Level");
+                    AddHeaderCell(headerRow, headerLengths, AMAPrefix + "Amount and/or Complexity of Data");
                 }
                 if (report.HasDecisionMarshfield)
                 {
@@ -400,7 +400,7 @@ namespace ReportsGenerator.ExcelReports
             ColumnIndex++;
         }
 
-        private Row GenerateDataRow(encounterDetailData.visitStruct visit, ref int[] columnsCharLength, int dataRowCount, UInt32Value styleNumber)
+        private Row GenerateDataRow(encounterDetailData.visitStruct visit, ref int[] columnsCharLength, int rowNumber, UInt32Value styleNumber)
         {
             // UnusedQuestionColumns starts as a copy of every question column placed in the
             // header, and each GenerateOtherQuestionQA call removes its type, so what is left
@@ -419,7 +419,7 @@ namespace ReportsGenerator.ExcelReports
             // its strings are short.
             int largestcolumncharlength = 100;
 
-            string strRowCount = dataRowCount.ToString();
+            string strRowCount = rowNumber.ToString();
 
             // Break out the StyleIds because the first and last columns of
             // each report row have manual overrides to add borders
@@ -432,7 +432,7 @@ namespace ReportsGenerator.ExcelReports
             };
 
             // Apply manual before on the second row to count as a header
-            if (dataRowCount == 2)
+            if (rowNumber == 2)
             {
                 dataRow.ThickTop = true;
             }
@@ -527,17 +527,17 @@ namespace ReportsGenerator.ExcelReports
 
                         // AMA is the first block, so Marshfield (4) and Trailblazer (3) columns
                         // are padded after it: 7 empty cells when both exist.
-                        int SkipColumnAmount0 = 0;
+                        int AMASkipColumnAmount = 0;
                         if (report.HasDecisionMarshfield)
                         {
-                            SkipColumnAmount0 += 4;
+                            AMASkipColumnAmount += 4;
                         }
                         if (report.HasDecisionTB)
                         {
-                            SkipColumnAmount0 += 3;
+                            AMASkipColumnAmount += 3;
                         }
 
-                        SkipValueCells(SkipColumnAmount0, dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0]);
+                        SkipValueCells(AMASkipColumnAmount, dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0]);
                         AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], visit.amaDecision.riskLevel);
                         AddValueCell(dataRow, ref columnsCharLength, ref largestcolumncharlength, strRowCount, columnStyles[0], AMAResults[2]);
                         break;
@@ -716,7 +716,7 @@ namespace ReportsGenerator.ExcelReports
         {
             // The cell takes its column letter from the header cache, so ColumnIndex must be
             // within the header's range.
-            Cell ReportRow = new Cell()
+            Cell dataCell = new Cell()
             {
                 CellReference = dictHeaderRefs[ColumnIndex] + strRowCount,
                 StyleIndex = styleNumber
@@ -724,8 +724,8 @@ namespace ReportsGenerator.ExcelReports
 
             // 32,767 is Excel's maximum characters in a cell; lengthofstring reports what was
             // written so column width can track it.
-            Utilities.MakeRtfCell(ReportRow, rtf, out int lengthofstring, report.ReportPreferences.KeepNoteFormatting, 32767);
-            dataRow.Append(ReportRow);
+            Utilities.MakeRtfCell(dataCell, rtf, out int lengthofstring, report.ReportPreferences.KeepNoteFormatting, 32767);
+            dataRow.Append(dataCell);
 
             // An empty note leaves the column width and row height untouched.
             if (isString && lengthofstring > 0)
@@ -750,7 +750,7 @@ namespace ReportsGenerator.ExcelReports
         private static void AddValueCell(Row dataRow, ref int[] columnsCharLength, ref int longestColumnLength, string strRowCount, UInt32Value styleNumber, string value, bool isString = true,
             bool hasNewLine = false)
         {
-            Cell ReportRow = new Cell()
+            Cell dataCell = new Cell()
             {
                 CellReference = dictHeaderRefs[ColumnIndex] + strRowCount,
                 StyleIndex = styleNumber,
@@ -759,8 +759,8 @@ namespace ReportsGenerator.ExcelReports
 
             // A null value becomes an empty cell but the cursor still advances, so null fields
             // never shift later columns.
-            ReportRow.Append(new CellValue(value ?? ""));
-            dataRow.Append(ReportRow);
+            dataCell.Append(new CellValue(value ?? ""));
+            dataRow.Append(dataCell);
 
             // Numeric cells do not widen their column or the row; only string cells update the
             // size tracking.
@@ -1352,11 +1352,10 @@ namespace ReportsGenerator.ExcelReports
 
             if (visit != null)
             {
-                // Despite its name this is true when problems were recorded.
-                bool noProblems = CheckForValues(visit.problems);
+                bool hasProblems = CheckForValues(visit.problems);
                 bool hasRisks = CheckForRisks(visit.risks);
 
-                if (noProblems)
+                if (hasProblems)
                 {
                     StringBuilder sb = new StringBuilder();
                     if (visit.problems.SelfLimited > 0)
@@ -1463,7 +1462,7 @@ namespace ReportsGenerator.ExcelReports
 
                     Decisions.Add(sb.ToString().Trim());
                 }
-                else if (noProblems || hasRisks)
+                else if (hasProblems || hasRisks)
                 {
                     Decisions.Add("Amount and / or Complexity of Data to be Reviewed and Analyzed: None");
                 }
@@ -1497,10 +1496,10 @@ namespace ReportsGenerator.ExcelReports
             if (visit != null)
             {
 
-                bool noProblems = CheckForValues(visit.problems);
+                bool hasProblems = CheckForValues(visit.problems);
                 bool hasRisks = CheckForRisks(visit.risks);
 
-                if (noProblems)
+                if (hasProblems)
                 {
                     if (visit.problems.SelfLimited > 0)
                     {
@@ -1595,7 +1594,7 @@ namespace ReportsGenerator.ExcelReports
                         sb.Append(string.Format("{0}\n", visit.data.DiscussionText));
                     }
                 }
-                else if (noProblems || hasRisks)
+                else if (hasProblems || hasRisks)
                 {
                     sb.Append(string.Format("{0}{1}", "\n", "Amount and/or Complexity of Data to be Reviewed and Analyzed:      None\n"));
                 }
@@ -1701,7 +1700,7 @@ namespace ReportsGenerator.ExcelReports
             }
             else if (visit.historyType == 1)
             {
-                HistoryString = GenerateIPPeHistory(visit.IPPELists);
+                HistoryString = GenerateIPPEHistory(visit.IPPELists);
             }
             else if (visit.historyType == 2)
             {
@@ -1760,7 +1759,7 @@ namespace ReportsGenerator.ExcelReports
         }
 
         // generates the standard IPPE history strings
-        private static string GenerateIPPeHistory(encounterDetailData.IPPEListsStruct theHistory)
+        private static string GenerateIPPEHistory(encounterDetailData.IPPEListsStruct theHistory)
         {
             StringBuilder sb = new StringBuilder();
             sb.Append("Review Medical and Social History\n");

@@ -393,38 +393,38 @@ namespace ReportsGenerator.ExcelReports
             worksheetPart1.Worksheet = worksheet1;
         }
         /// <summary>
-        /// This builds the "Totals for All Providers" data row at dataRowCount, using report-wide
+        /// This builds the "Totals for All Providers" data row at rowNumber, using report-wide
         /// values. Its column layout and flag branches must stay the same as the per-provider data
         /// rows.
         /// </summary>
-        private Row GenerateReportTotalsRow(int dataRowCount)
+        private Row GenerateReportTotalsRow(int rowNumber)
         {
             Row row = new Row() { StyleIndex = (UInt32Value)8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
-            Cell cell1 = new Cell() { CellReference = "A" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            Cell cell1 = new Cell() { CellReference = "A" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
             cell1.Append(new CellValue(report.reportData.totalVisits.ToString()));
             row.Append(cell1);
-            Cell cell2 = new Cell() { CellReference = "B" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            Cell cell2 = new Cell() { CellReference = "B" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
             cell2.Append(new CellValue(report.reportData.totalAccuratelyCoded.ToString()));
             row.Append(cell2);
-            Cell cell3 = new Cell() { CellReference = "C" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            Cell cell3 = new Cell() { CellReference = "C" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
             cell3.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture))); //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
             row.Append(cell3);
 
             if (report.reportData.displayWorkRVUTotals.Value)
             {
-                Cell cell41 = new Cell() { CellReference = "D" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+                Cell cell41 = new Cell() { CellReference = "D" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
                 cell41.Append(new CellValue(report.reportData.providerRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 row.Append(cell41);
-                Cell cell51 = new Cell() { CellReference = "E" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+                Cell cell51 = new Cell() { CellReference = "E" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
                 cell51.Append(new CellValue(report.reportData.userRVUTotal.ToString(CultureInfo.InvariantCulture)));
                 row.Append(cell51);
 
                 if (report.reportData.displayPoints.Value)
                 {
-                    Cell cell61 = new Cell() { CellReference = "F" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
+                    Cell cell61 = new Cell() { CellReference = "F" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
                     cell61.Append(new CellValue(report.reportData.totalPointsAchieved.ToString() + "/" + report.reportData.totalPointsPossible.ToString()));
                     row.Append(cell61);
-                    Cell cell71 = new Cell() { CellReference = "G" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+                    Cell cell71 = new Cell() { CellReference = "G" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
                     
                     //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
                     cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));
@@ -434,10 +434,10 @@ namespace ReportsGenerator.ExcelReports
             }
             else if (report.reportData.displayPoints.Value)
             {
-                Cell cell61 = new Cell() { CellReference = "D" + dataRowCount.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
+                Cell cell61 = new Cell() { CellReference = "D" + rowNumber.ToString(), StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
                 cell61.Append(new CellValue(report.reportData.totalPointsAchieved.ToString() + "/" + report.reportData.totalPointsPossible.ToString()));
                 row.Append(cell61);
-                Cell cell71 = new Cell() { CellReference = "E" + dataRowCount.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+                Cell cell71 = new Cell() { CellReference = "E" + rowNumber.ToString(), StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
 
                 //divide by 100 b/c number passed in is 100.00 and needs to show up as 100.00%
                 cell71.Append(new CellValue((report.reportData.percentPointsAchieved / 100).ToString(CultureInfo.InvariantCulture)));

@@ -16,22 +16,22 @@ namespace ReportsGenerator.ExcelReports
     public partial class ProviderSummarySpreadSheet
     {
         /// <summary>
-        /// Builds the single totals row at the bottom of the provider summary. dataRowCount is used
+        /// Builds the single totals row at the bottom of the provider summary. rowNumber is used
         /// directly as the row number in every cell reference, so the caller must pass the 1-based
         /// sheet row where the totals belong, not the number of data rows.
         /// </summary>
-        private Row GenerateReportTotalsRow(int dataRowCount)
+        private Row GenerateReportTotalsRow(int rowNumber)
         {
             // The row's CustomHeight makes the height of 18 take effect. The row itself has no
             // RowIndex, so its position comes from where the caller inserts it, and that must
-            // match dataRowCount or the cell references will point at a different row.
+            // match rowNumber or the cell references will point at a different row.
             Row containerRow = new Row() { StyleIndex = 8, Height = 18, CustomHeight = true, ThickBot = false, DyDescent = 0.4 };
             // Cells are appended in column order A, B, C and onward. Open XML expects the cells
             // within a row to be in ascending column order, so any new column has to be inserted
             // at its letter's position rather than added at the end.
             Cell providerSummaryTotalVisits = new Cell()
             {
-                CellReference = "A" + dataRowCount,
+                CellReference = "A" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -39,7 +39,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalVisits);
             Cell providerSummaryTotalAccurate = new Cell()
             {
-                CellReference = "B" + dataRowCount,
+                CellReference = "B" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -47,7 +47,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalAccurate);
             Cell providerSummaryPercentAccurateTotal = new Cell()
             {
-                CellReference = "C" + dataRowCount,
+                CellReference = "C" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -59,7 +59,7 @@ namespace ReportsGenerator.ExcelReports
 
             Cell providerSummaryTotalUnder = new Cell()
             {
-                CellReference = "D" + dataRowCount,
+                CellReference = "D" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -67,7 +67,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalUnder);
             Cell providerSummaryPercentUnderTotal = new Cell()
             {
-                CellReference = "E" + dataRowCount,
+                CellReference = "E" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -75,7 +75,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryPercentUnderTotal);
             Cell providerSummaryTotalOver = new Cell()
             {
-                CellReference = "F" + dataRowCount,
+                CellReference = "F" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -83,7 +83,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalOver);
             Cell providerSummaryPercentOverTotal = new Cell()
             {
-                CellReference = "G" + dataRowCount,
+                CellReference = "G" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -95,7 +95,7 @@ namespace ReportsGenerator.ExcelReports
             // writing the raw field would display 4550%.
             Cell providerSummaryTotalWrongCategory = new Cell()
             {
-                CellReference = "H" + dataRowCount,
+                CellReference = "H" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -103,7 +103,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalWrongCategory);
             Cell providerSummaryPercentWrongCategoryTotal = new Cell()
             {
-                CellReference = "I" + dataRowCount,
+                CellReference = "I" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -113,7 +113,7 @@ namespace ReportsGenerator.ExcelReports
             // Diagnosis
             Cell providerSummaryTotalDxAccuracy = new Cell()
             {
-                CellReference = "J" + dataRowCount,
+                CellReference = "J" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -121,7 +121,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalDxAccuracy);
             Cell providerSummaryTotalDxCorrect = new Cell()
             {
-                CellReference = "K" + dataRowCount,
+                CellReference = "K" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -129,7 +129,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalDxCorrect);
             Cell providerSummaryPercentDxCorrectTotal = new Cell()
             {
-                CellReference = "L" + dataRowCount,
+                CellReference = "L" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -137,7 +137,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryPercentDxCorrectTotal);
             Cell providerSummaryTotalDxIncorrect = new Cell()
             {
-                CellReference = "M" + dataRowCount,
+                CellReference = "M" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -145,7 +145,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalDxIncorrect);
             Cell providerSummaryPercentDxIncorrectTotal = new Cell()
             {
-                CellReference = "N" + dataRowCount,
+                CellReference = "N" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -155,7 +155,7 @@ namespace ReportsGenerator.ExcelReports
             // Procedures
             Cell providerSummaryTotalProceduresAccuracy = new Cell()
             {
-                CellReference = "O" + dataRowCount,
+                CellReference = "O" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -163,7 +163,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalProceduresAccuracy);
             Cell providerSummaryTotalProceduresCorrect = new Cell()
             {
-                CellReference = "P" + dataRowCount,
+                CellReference = "P" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -171,7 +171,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalProceduresCorrect);
             Cell providerSummaryPercentProceduresCorrectTotal = new Cell()
             {
-                CellReference = "Q" + dataRowCount,
+                CellReference = "Q" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -179,7 +179,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryPercentProceduresCorrectTotal);
             Cell providerSummaryTotalProceduresIncorrect = new Cell()
             {
-                CellReference = "R" + dataRowCount,
+                CellReference = "R" + rowNumber,
                 StyleIndex = 8,
                 DataType = CellValues.Number
             };
@@ -187,7 +187,7 @@ namespace ReportsGenerator.ExcelReports
             containerRow.Append(providerSummaryTotalProceduresIncorrect);
             Cell providerSummaryPercentProceduresIncorrectTotal = new Cell()
             {
-                CellReference = "S" + dataRowCount,
+                CellReference = "S" + rowNumber,
                 StyleIndex = 12,
                 DataType = CellValues.Number
             };
@@ -201,7 +201,7 @@ namespace ReportsGenerator.ExcelReports
             {
                 Cell providerSummaryTotalWorkRVU = new Cell()
                 {
-                    CellReference = "T" + dataRowCount,
+                    CellReference = "T" + rowNumber,
                     StyleIndex = 8,
                     DataType = CellValues.Number
                 };
@@ -209,7 +209,7 @@ namespace ReportsGenerator.ExcelReports
                 containerRow.Append(providerSummaryTotalWorkRVU);
                 Cell providerSummaryTotalUserRVU = new Cell()
                 {
-                    CellReference = "U" + dataRowCount,
+                    CellReference = "U" + rowNumber,
                     StyleIndex = 8,
                     DataType = CellValues.Number
                 };
@@ -221,7 +221,7 @@ namespace ReportsGenerator.ExcelReports
                 {
                     Cell providerSummaryTotalPoints = new Cell()
                     {
-                        CellReference = "V" + dataRowCount,
+                        CellReference = "V" + rowNumber,
                         StyleIndex = 8,
                         DataType = CellValues.String
                     };
@@ -232,7 +232,7 @@ namespace ReportsGenerator.ExcelReports
                     containerRow.Append(providerSummaryTotalPoints);
                     Cell providerSummaryPercentPointsTotal = new Cell()
                     {
-                        CellReference = "W" + dataRowCount,
+                        CellReference = "W" + rowNumber,
                         StyleIndex = 12,
                         DataType = CellValues.Number
                     };
@@ -248,7 +248,7 @@ namespace ReportsGenerator.ExcelReports
                 {
                     Cell providerSummaryTotalPoints = new Cell()
                     {
-                        CellReference = "T" + dataRowCount,
+                        CellReference = "T" + rowNumber,
                         StyleIndex = 8,
                         DataType = CellValues.String
                     };
@@ -256,7 +256,7 @@ namespace ReportsGenerator.ExcelReports
                     containerRow.Append(providerSummaryTotalPoints);
                     Cell providerSummaryPercentPointsTotal = new Cell()
                     {
-                        CellReference = "U" + dataRowCount,
+                        CellReference = "U" + rowNumber,
                         StyleIndex = 12,
                         DataType = CellValues.Number
                     };

@@ -29,8 +29,8 @@ namespace ReportsGenerator.ExcelReports
             // Even rows get 0 and odd rows get 1, which is added to each base style index to
             // alternate row shading. For example, row 6 uses styles 1, 8 and 12 while row 7 uses
             // 2, 9 and 13, so each base style must have its alternate defined at the next index.
-            uint boolStyle = (uint)(rowNumber % 2 == 0 ? 0 : 1);
-            Row visitTRow = new Row() { StyleIndex = (UInt32)(1 + boolStyle), Height = 20D, CustomHeight = true, ThickBot = false, DyDescent = .4 };
+            uint shadingOffset = (uint)(rowNumber % 2 == 0 ? 0 : 1);
+            Row visitTRow = new Row() { StyleIndex = 1 + shadingOffset, Height = 20D, CustomHeight = true, ThickBot = false, DyDescent = .4 };
             AuditSummaryStatistics stats = providerData.AuditSummaryStats;
             if (byOffice)
             {
@@ -40,7 +40,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cOfficeNew = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(1 + boolStyle),
+                    StyleIndex = 1 + shadingOffset,
                     DataType = CellValues.String
                 };
                 // OfficeName may be null here; the width step above already allows for that.
@@ -53,7 +53,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cProviderNew = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(1 + boolStyle),
+                    StyleIndex = 1 + shadingOffset,
                     DataType = CellValues.String
                 };
                 // An empty or null provider is shown as "(No Provider)", and the width is measured
@@ -68,7 +68,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cVisitsNew = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(8 + boolStyle),
+                StyleIndex = 8 + shadingOffset,
                 DataType = CellValues.Number
             };
             // Numeric cells take the value's text form, so the text written must parse as a number
@@ -78,21 +78,21 @@ namespace ReportsGenerator.ExcelReports
             col++;
 
 
-            Cell cCPTNew = new Cell()
+            Cell cTotalBilled = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(4 + boolStyle),
+                StyleIndex = 4 + shadingOffset,
                 DataType = CellValues.Number
             };
             // TotalBilled uses the billed-amount style (4 or 5), not the count style.
-            cCPTNew.Append(new CellValue() { Text = stats.TotalBilled.ToString(CultureInfo.InvariantCulture) });
-            visitTRow.Append(cCPTNew);
+            cTotalBilled.Append(new CellValue() { Text = stats.TotalBilled.ToString(CultureInfo.InvariantCulture) });
+            visitTRow.Append(cTotalBilled);
             col++;
 
             Cell cRight = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(8 + boolStyle),
+                StyleIndex = 8 + shadingOffset,
                 DataType = CellValues.Number
             };
             cRight.Append(new CellValue() { Text = stats.EMAccurate.ToString() });
@@ -102,7 +102,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cRightPer = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(12 + boolStyle),
+                StyleIndex = 12 + shadingOffset,
                 DataType = CellValues.Number
 
             };
@@ -115,7 +115,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cUnder = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(8 + boolStyle),
+                StyleIndex = 8 + shadingOffset,
                 DataType = CellValues.Number
 
             };
@@ -126,7 +126,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cUnderPer = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(12 + boolStyle),
+                StyleIndex = 12 + shadingOffset,
                 DataType = CellValues.Number
             };
             cUnderPer.Append(new CellValue() { Text = stats.UnderCodedPercentExcel.ToString(CultureInfo.InvariantCulture) });
@@ -137,7 +137,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cOverCode = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(8 + boolStyle),
+                StyleIndex = 8 + shadingOffset,
                 DataType = CellValues.Number
             };
             cOverCode.Append(new CellValue() { Text = stats.OverCoded.ToString() });
@@ -146,7 +146,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cOverPer = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(12 + boolStyle),
+                StyleIndex = 12 + shadingOffset,
                 DataType = CellValues.Number
             };
             cOverPer.Append(new CellValue() { Text = stats.OverCodedPercentExcel.ToString(CultureInfo.InvariantCulture) });
@@ -156,7 +156,7 @@ namespace ReportsGenerator.ExcelReports
             Cell cWrong = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(8 + boolStyle),
+                StyleIndex = 8 + shadingOffset,
                 DataType = CellValues.Number
             };
             cWrong.Append(new CellValue() { Text = stats.WrongCategory.ToString() });
@@ -165,24 +165,24 @@ namespace ReportsGenerator.ExcelReports
             Cell cWrongPer = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(12 + boolStyle),
+                StyleIndex = 12 + shadingOffset,
                 DataType = CellValues.Number
             };
             cWrongPer.Append(new CellValue() { Text = stats.WrongCategoryPercentExcel.ToString(CultureInfo.InvariantCulture) });
             visitTRow.Append(cWrongPer);
             col++;
 
-            Cell cFindings = new Cell()
+            Cell cFinancialError = new Cell()
             {
                 CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                StyleIndex = (UInt32)(12 + boolStyle),
+                StyleIndex = 12 + shadingOffset,
                 DataType = CellValues.Number
 
             };
             // The financial error uses the percent style index and depends on isNet, so gross and
             // net reports show different figures in the same column.
-            cFindings.Append(new CellValue() { Text = stats.GetFinancialErrorExcel(isNet).ToString(CultureInfo.InvariantCulture) });
-            visitTRow.Append(cFindings);
+            cFinancialError.Append(new CellValue() { Text = stats.GetFinancialErrorExcel(isNet).ToString(CultureInfo.InvariantCulture) });
+            visitTRow.Append(cFinancialError);
             col++;
 
             // The two RVU columns appear together or not at all; values are rounded to two
@@ -192,7 +192,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cProviderRVUs = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber,
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cProviderRVUs.Append(new CellValue() { Text = Math.Round(stats.ProviderRVU,2).ToString(CultureInfo.InvariantCulture) });
@@ -202,7 +202,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cUserRVUs = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber,
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cUserRVUs.Append(new CellValue() { Text = Math.Round(stats.UserRVU, 2).ToString(CultureInfo.InvariantCulture) });
@@ -217,7 +217,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cAuditPoints = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber,
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.String
                 };
                 cAuditPoints.Append(new CellValue() { Text = stats.ProviderPointFraction });
@@ -227,7 +227,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cAuditPercent = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber,
-                    StyleIndex = (UInt32)(12 + boolStyle),
+                    StyleIndex = 12 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cAuditPercent.Append(new CellValue() { Text = stats.ProviderPointPercent.ToString(CultureInfo.InvariantCulture) });
@@ -247,7 +247,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cTotalDx = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cTotalDx.Append(new CellValue() { Text = providerData.DxStats.Total.ToString() });
@@ -257,7 +257,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cCorrectDx = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cCorrectDx.Append(new CellValue() { Text = providerData.DxStats.Correct.ToString() });
@@ -267,7 +267,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cPercentCorrect = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(12 + boolStyle),
+                    StyleIndex = 12 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cPercentCorrect.Append(new CellValue() { Text = providerData.DxStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
@@ -277,7 +277,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cIncorrectDx = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cIncorrectDx.Append(new CellValue() { Text = providerData.DxStats.Incorrect.ToString() });
@@ -287,7 +287,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cPercentIncorrect = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(12 + boolStyle),
+                    StyleIndex = 12 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cPercentIncorrect.Append(new CellValue() { Text = providerData.DxStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });
@@ -297,7 +297,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cTotalProcedures = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cTotalProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.Total.ToString() });
@@ -307,7 +307,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cCorrectProcedures = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cCorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.Correct.ToString() });
@@ -317,7 +317,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cPercentCorrectProcedures = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(12 + boolStyle),
+                    StyleIndex = 12 + shadingOffset,
                     DataType = CellValues.Number
                 }; 
                 cPercentCorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
@@ -327,7 +327,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cIncorrectProcedures = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(8 + boolStyle),
+                    StyleIndex = 8 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cIncorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.Incorrect.ToString() });
@@ -337,7 +337,7 @@ namespace ReportsGenerator.ExcelReports
                 Cell cPercentIncorrectProcedures = new Cell()
                 {
                     CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                    StyleIndex = (UInt32)(12 + boolStyle),
+                    StyleIndex = 12 + shadingOffset,
                     DataType = CellValues.Number
                 };
                 cPercentIncorrectProcedures.Append(new CellValue() { Text = providerData.ProcedureStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });
@@ -357,7 +357,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cTotalModifier = new Cell()
                     {
                         CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                        StyleIndex = (UInt32)(8 + boolStyle),
+                        StyleIndex = 8 + shadingOffset,
                         DataType = CellValues.Number
                     };
                     cTotalModifier.Append(new CellValue() { Text = providerData.ModStats.Total.ToString() });
@@ -367,7 +367,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cCorrectModifier = new Cell()
                     {
                         CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                        StyleIndex = (UInt32)(8 + boolStyle),
+                        StyleIndex = 8 + shadingOffset,
                         DataType = CellValues.Number
                     };
                     cCorrectModifier.Append(new CellValue() { Text = providerData.ModStats.Correct.ToString() });
@@ -377,7 +377,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cPercentCorrectModifier = new Cell()
                     {
                         CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                        StyleIndex = (UInt32)(12 + boolStyle),
+                        StyleIndex = 12 + shadingOffset,
                         DataType = CellValues.Number
                     };
                     cPercentCorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentCorrectExcel.ToString(CultureInfo.InvariantCulture) });
@@ -387,7 +387,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cIncorrectModifier = new Cell()
                     {
                         CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                        StyleIndex = (UInt32)(8 + boolStyle),
+                        StyleIndex = 8 + shadingOffset,
                         DataType = CellValues.Number
                     };
                     cIncorrectModifier.Append(new CellValue() { Text = providerData.ModStats.Incorrect.ToString() });
@@ -397,7 +397,7 @@ namespace ReportsGenerator.ExcelReports
                     Cell cPercentIncorrectModifier = new Cell()
                     {
                         CellReference = ColumnLetters[col] + rowNumber.ToString(),
-                        StyleIndex = (UInt32)(12 + boolStyle),
+                        StyleIndex = 12 + shadingOffset,
                         DataType = CellValues.Number
                     };
                     cPercentIncorrectModifier.Append(new CellValue() { Text = providerData.ModStats.PercentIncorrectExcel.ToString(CultureInfo.InvariantCulture) });

@@ -20,7 +20,7 @@ namespace ReportsGenerator.ExcelReports
         private void AddSummaryBlock(SheetData sheetData1, List<Tuple<string, string>> MergePairs, ref int rowIndex)
         {
             // This blank spacer row still takes a sheet row, so rowIndex advances with it.
-            sheetData1.Append(new Row() { StyleIndex = (UInt32)(0), Height = 15 });
+            sheetData1.Append(new Row() { StyleIndex = 0, Height = 15 });
             rowIndex++;
 
             #region Row with Summary
@@ -50,20 +50,20 @@ namespace ReportsGenerator.ExcelReports
 
             Row row2 = new Row() { StyleIndex = 4, Height = 20, CustomHeight = true, ThickBot = false, DyDescent = .40 };
             MergePairs.Add(new Tuple<string, string>($"A{rowIndex}", $"K{rowIndex}"));
-            string val = ((auditSummaryData)report).summaryComments;
+            string summaryComments = report.summaryComments;
             Cell cellSummary = new Cell()
             {
                 CellReference = $"A{rowIndex}",
                 StyleIndex = 0,
                 DataType = CellValues.String,
             };
-            cellSummary.Append(new CellValue(val));
+            cellSummary.Append(new CellValue(summaryComments));
             row2.Append(cellSummary);
 
             // The fixed height of 20 is replaced with one scaled to the number of wrapped and
             // newline-separated lines in the comments, so long comments stay visible in the merged
             // A:K cell.
-            var rowHeight = ExcelUtilities.GetRowHeight(30, ExcelUtilities.CalculateRowsWithNewLines(val, 500));
+            var rowHeight = ExcelUtilities.GetRowHeight(30, ExcelUtilities.CalculateRowsWithNewLines(summaryComments, 500));
             row2.Height = rowHeight;
             sheetData1.Append(row2);
 

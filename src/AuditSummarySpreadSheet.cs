@@ -96,7 +96,7 @@ namespace ReportsGenerator.ExcelReports
             string columnRVU = null;
             string columnUserRVU = null;
             string columnPoints = null;
-            string columnPercentCorrect = null;
+            string columnPointsPercent = null;
 
             // .Value throws if any of these nullable settings is unset, so all four flags must be
             // populated before the sheet is generated.
@@ -269,10 +269,10 @@ namespace ReportsGenerator.ExcelReports
                 cell4.Append(new CellValue("Points"));
                 table2HeaderRow1.Append(cell4);
                 columnIndex++;
-                columnPercentCorrect = ColumnLetters[columnIndex];
+                columnPointsPercent = ColumnLetters[columnIndex];
                 var cell5 = new Cell()
                 {
-                    CellReference = columnPercentCorrect + numRows.ToString(),
+                    CellReference = columnPointsPercent + numRows.ToString(),
                     StyleIndex = 3U,
                     DataType = CellValues.String
                 };
@@ -541,14 +541,14 @@ namespace ReportsGenerator.ExcelReports
             row.Append(wrongCategoryPercentCell);
             columnIndex++;
 
-            Cell netErrorCell = new Cell()
+            Cell financialErrorCell = new Cell()
             {
                 CellReference = ColumnLetters[columnIndex] + numRows.ToString(),
                 StyleIndex = 12U,
                 DataType = CellValues.Number
             };
-            netErrorCell.Append(new CellValue(totalStats.GetFinancialErrorExcel(usingNetError).ToString(CultureInfo.InvariantCulture))); // decimal as percentage
-            row.Append(netErrorCell);
+            financialErrorCell.Append(new CellValue(totalStats.GetFinancialErrorExcel(usingNetError).ToString(CultureInfo.InvariantCulture))); // decimal as percentage
+            row.Append(financialErrorCell);
             columnIndex++;
             // These cells use the saved letters columnRVU and columnUserRVU. columnIndex is still
             // advanced so that the additional statistics columns that follow stay in step with the
@@ -589,7 +589,7 @@ namespace ReportsGenerator.ExcelReports
                 columnIndex++;
                 Cell AuditProviderPointsCell = new Cell()
                 {
-                    CellReference = columnPercentCorrect + numRows.ToString(),
+                    CellReference = columnPointsPercent + numRows.ToString(),
                     StyleIndex = 12U,
                     DataType = CellValues.Number
                 };

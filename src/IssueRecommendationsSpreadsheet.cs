@@ -69,7 +69,7 @@ namespace ReportsGenerator.ExcelReports
             // This condition must stay the same as the one in GenerateWorkbookPart1Content. A
             // Sheet entry without its part, or a part without its entry, leaves the workbook
             // inconsistent.
-            if (report.IncludeOtherNotes == true)
+            if (report.IncludeOtherNotes)
             {
                 WorksheetPart worksheetPart4 = workbookPart1.AddNewPart<WorksheetPart>("rId5");
                 GenerateWorksheetPart4Content(worksheetPart4);
@@ -103,7 +103,7 @@ namespace ReportsGenerator.ExcelReports
             sheets.Append(sheet3);
 
             // The fourth tab is listed only when the matching part is added in CreateParts.
-            if(report.IncludeOtherNotes == true)
+            if(report.IncludeOtherNotes)
             {
                 Sheet sheet4 = new Sheet() { Name = "Other Note Macros", SheetId = (UInt32Value)4U, Id = "rId5" };
                 sheets.Append(sheet4);
@@ -156,7 +156,7 @@ namespace ReportsGenerator.ExcelReports
 
             if (report.reportData.calculationTypeIsEM.HasValue)
             {
-                if (report.reportData.calculationTypeIsEM.Value == true)
+                if (report.reportData.calculationTypeIsEM.Value)
                 {
                     calcTypeString = "Calculations based on E/M Services";
                 }
@@ -164,20 +164,20 @@ namespace ReportsGenerator.ExcelReports
                 {
                     calcTypeString = "Calculations based on Total Services";
                 }
-                if (report.reportData.ExcludeProcedureOnly == true)
+                if (report.reportData.ExcludeProcedureOnly)
                 {
                     calcTypeString += ". Procedure Only visits are excluded from visit accuracy statistics.";
                 }
             }
 
-            Row dateHeader = new Row() { StyleIndex = (UInt32Value)0U, Height = 15D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
+            Row calcTypeRow = new Row() { StyleIndex = (UInt32Value)0U, Height = 15D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
             
-            Cell dateHeaderRow1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)0U, DataType = CellValues.String };
+            Cell calcTypeCell = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)0U, DataType = CellValues.String };
 
-            dateHeaderRow1.Append(new CellValue(calcTypeString));
-            dateHeader.Append(dateHeaderRow1);
+            calcTypeCell.Append(new CellValue(calcTypeString));
+            calcTypeRow.Append(calcTypeCell);
 
-            sheetData.Append(dateHeader);
+            sheetData.Append(calcTypeRow);
 
             Row headersRow = new Row() { StyleIndex = (UInt32Value)3U, Height = 35D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
@@ -456,7 +456,7 @@ namespace ReportsGenerator.ExcelReports
                 // The count column adds 7 to the row style, giving 9 on odd rows and 8 on even
                 // rows. This depends on the order of formats in the stylesheet, so that order must
                 // stay aligned with this offset.
-                Cell bodyRow1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = (UInt32Value)style + 7, DataType = CellValues.Number };
+                Cell bodyRow1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style + 7, DataType = CellValues.Number };
                 bodyRow1.Append(new CellValue(i.encounters.ToString()));
                 dataRow.Append(bodyRow1);
 

@@ -124,7 +124,7 @@ namespace ReportsGenerator.ExcelReports
 
             // Column widths collected from row 2 start here; the note rows below can only widen
             // them.
-            int[] finalArr = new int[] { 18, 18 };
+            int[] columnSizeArray = new int[] { 18, 18 };
 
             Row row2 = new Row() { StyleIndex = (UInt32Value)3U, Height = 25D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
@@ -148,14 +148,10 @@ namespace ReportsGenerator.ExcelReports
 
             sheetData1.Append(row2);
 
-            finalArr[0] = ExcelUtilities.GetLargerSize(finalArr[0], report.patID.Length);
-            finalArr[1] = ExcelUtilities.GetLargerSize(finalArr[1], report.patName.Length);
+            columnSizeArray[0] = ExcelUtilities.GetLargerSize(columnSizeArray[0], report.patID.Length);
+            columnSizeArray[1] = ExcelUtilities.GetLargerSize(columnSizeArray[1], report.patName.Length);
 
             int rowCounter = 3;
-
-            // The row 2 widths (at least 18) are the starting sizes for columns A and B;
-            // GetLargerSize can only raise them.
-            int[] columnSizeArray = finalArr;
 
             // for each note, make a row
             foreach (AttachedDocumentLoadUtilities.DocumentNotesStruct notes in report.attachedDocumentStruct.Notes)
@@ -224,10 +220,10 @@ namespace ReportsGenerator.ExcelReports
             // Width is derived from the largest text length seen in this column, measured for the
             // Gill Sans MT 11 font.
             Column column1 = new Column() { Min = (UInt32Value)1U, Max = (UInt32Value)1U, Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnSizeArray[0]), CustomWidth = true, BestFit = true };
-            Column column6 = new Column() { Min = (UInt32Value)2U, Max = (UInt32Value)2U, Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnSizeArray[1]), CustomWidth = true, BestFit = true };
+            Column column2 = new Column() { Min = (UInt32Value)2U, Max = (UInt32Value)2U, Width = ExcelUtilities.GetMaxColumnWidth("Gill Sans MT", 11, columnSizeArray[1]), CustomWidth = true, BestFit = true };
 
             columns1.Append(column1);
-            columns1.Append(column6);
+            columns1.Append(column2);
 
             worksheet1.Append(columns1);
             // SheetData is appended after the columns and before the page margins because

@@ -101,7 +101,7 @@ namespace ReportsGenerator.ExcelReports
 
             // Offices are walked in dictionary order even when byOffice is off. In that case their
             // providers simply follow one another under no office banner.
-            foreach(KeyValuePair<string,officeData> off in report.officeData.dictOffices)
+            foreach(KeyValuePair<string,officeData> office in report.officeData.dictOffices)
             {
                 if (report.reportData.byOffice==true) 
                 {
@@ -139,7 +139,7 @@ namespace ReportsGenerator.ExcelReports
                         StyleIndex = 14U,
                         DataType = CellValues.String,
                     };
-                    officeNameCell.Append(new CellValue("Office: " + off.Value.name));
+                    officeNameCell.Append(new CellValue("Office: " + office.Value.name));
 
                     spacingProviderRow.Append(officeNameCell);
 
@@ -168,7 +168,7 @@ namespace ReportsGenerator.ExcelReports
                     currRow += 1;
                 }
 
-                foreach (providerTotalsClass data in off.Value.providerVisitList)
+                foreach (providerTotalsClass data in office.Value.providerVisitList)
                 {
                     // Same spacer rule as for offices. With byOffice on, currRow is already past 2
                     // here, so each provider is preceded by a blank row.

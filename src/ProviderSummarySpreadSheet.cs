@@ -98,9 +98,9 @@ namespace ReportsGenerator.ExcelReports
 
             // The header must hold only its 12 cells when the accuracy headers are added, because
             // they take their first letter (M) from the cell count.
-            Row h = GenerateReportHeaderRow();
-            AddDiagnosesProceduresHeaders(h, mergeCells1);
-            sheetData1.Append(h);
+            Row headerRow = GenerateReportHeaderRow();
+            AddDiagnosesProceduresHeaders(headerRow, mergeCells1);
+            sheetData1.Append(headerRow);
 
             // A value of 3 marks that no block has been written yet, which suppresses the first
             // spacer row.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DocumentFormat.OpenXml.Spreadsheet;
+using Mibemex.DataAccess.Provided.Questions;
 using ReportsGenerator.DataLoading;
 using ReportsGenerator.ExcelReports;
 using Xunit;
@@ -12,7 +13,7 @@ namespace ReportsGenerator.Tests
     [Collection("EncounterDetail")]
     public class EncounterDetailTests : CommaDecimalCulture
     {
-        private const string S = "Encounters";
+        private const string Title = "Encounters";
 
         [Fact]
         public void WritesOneRowPerVisitWithItsValues()
@@ -39,10 +40,10 @@ namespace ReportsGenerator.Tests
 
             using (WorkbookReader book = Write(data))
             {
-                Assert.Equal(new[] { S }, book.SheetNames);
-                Assert.Equal(S, book.Title);
-                List<string> header = book.RowTexts(S, 1);
-                List<string> row = book.RowTexts(S, 2);
+                Assert.Equal(new[] { Title }, book.SheetNames);
+                Assert.Equal(Title, book.Title);
+                List<string> header = book.RowTexts(Title, 1);
+                List<string> row = book.RowTexts(Title, 2);
                 Assert.Equal(new[] { "P1", "Ann Lee", "F", "1/2/1950", "3/4/2024", visit.visitDate.ToShortDateString(), "Done",
                     "Dr. A", "Cardiology", "99213", "Req", "Rev", "Medicare", "2024", "0.85", "15", "5", "0", "0", "0", "0",
                     "99213", "99214", "Yes", "1.5", "2.25", "100.5", "120", "19.5", "Under", "3" }, row.Take(31));
@@ -50,11 +51,11 @@ namespace ReportsGenerator.Tests
                 Assert.True(row[31].Contains("99213") && row[32].Contains("99214"));
                 Assert.Equal(new[] { "Eligible? - Yes", "Detailed" }, row.Skip(33).Take(2));
                 Assert.Equal(new[] { "1997", "Expanded", "Eyes\nEars", "Marshfield", "Low" }, row.Skip(36).Take(5));
-                Assert.Equal(new[] { header.Count, header.Count }, new[] { row.Count, book.RowTexts(S, 3).Count });
+                Assert.Equal(new[] { header.Count, header.Count }, new[] { row.Count, book.RowTexts(Title, 3).Count });
 
-                Worksheet sheet = book.Sheet(S);
+                Worksheet sheet = book.Sheet(Title);
                 Assert.Equal("A1:BP4", sheet.GetFirstChild<SheetDimension>().Reference.Value);
-                Cell conversion = book.FindCell(S, "O2");
+                Cell conversion = book.FindCell(Title, "O2");
                 Assert.Equal(CellValues.Number, conversion.DataType.Value);
                 Assert.Equal(1U + 11, conversion.StyleIndex.Value);
                 Assert.Equal(new uint[] { 3, 1, 2 }, sheet.Descendants<Row>().Select(r => r.StyleIndex.Value));
@@ -75,18 +76,18 @@ namespace ReportsGenerator.Tests
 
             using (WorkbookReader book = Write(data))
             {
-                Assert.Equal("Medical Decision", book.Text(S, "AP1"));
-                Assert.Equal("Encounter Notes", book.Text(S, "AQ1"));
+                Assert.Equal("Medical Decision", book.Text(Title, "AP1"));
+                Assert.Equal("Encounter Notes", book.Text(Title, "AQ1"));
                 Assert.Equal("Diagnosis or Management Options:      Low\n"
                     + "1 Established diagnosis - improved, well-controlled, resolving, or resolved\n\n"
                     + "Amount/Complexity of Data:      Minimal\n"
                     + "- Review and/or order of clinical lab tests (CPT codes in the 80000 series)\n\n"
-                    + "Risk:      Moderate\nPresenting Problem:\n- One chronic illness", book.Text(S, "AP2"));
-                Assert.StartsWith("Number of Diagnosis:\n1 New or established problems", book.Text(S, "AP3"));
-                Assert.EndsWith("\n\nRisk:      High\n\nManagement Options:\n- Surgery", book.Text(S, "AP3"));
+                    + "Risk:      Moderate\nPresenting Problem:\n- One chronic illness", book.Text(Title, "AP2"));
+                Assert.StartsWith("Number of Diagnosis:\n1 New or established problems", book.Text(Title, "AP3"));
+                Assert.EndsWith("\n\nRisk:      High\n\nManagement Options:\n- Surgery", book.Text(Title, "AP3"));
                 Assert.Equal("One self-limited problem\nReviewed notes\n\nRisk:      Low\n"
-                    + "Risk of Complications and/or Morbidity or Mortality of Patient Management:\n- OTC drugs", book.Text(S, "AP4"));
-                Assert.Equal(new[] { "", "", "" }, new[] { "AP5", "AP6", "AP7" }.Select(c => book.Text(S, c)));
+                    + "Risk of Complications and/or Morbidity or Mortality of Patient Management:\n- OTC drugs", book.Text(Title, "AP4"));
+                Assert.Equal(new[] { "", "", "" }, new[] { "AP5", "AP6", "AP7" }.Select(c => book.Text(Title, c)));
             }
         }
 
@@ -108,11 +109,11 @@ namespace ReportsGenerator.Tests
             if (ama)
             {
                 data.visits.Add(Visit(3));
-                string p = several ? "AMA MDM " : "";
+                string prefix = several ? "AMA MDM " : "";
                 expected.Add(new Dictionary<string, string>
                 {
-                    { p + "Problem Level", "Moderate" }, { p + "Number and Complexity of Problems Addressed", "One self-limited problem" },
-                    { p + "Data Level", "Limited" }, { p + "Amount and/or Complexity of Data", "Reviewed notes" }, { "MDM Risk Level", "Low" },
+                    { prefix + "Problem Level", "Moderate" }, { prefix + "Number and Complexity of Problems Addressed", "One self-limited problem" },
+                    { prefix + "Data Level", "Limited" }, { prefix + "Amount and/or Complexity of Data", "Reviewed notes" }, { "MDM Risk Level", "Low" },
                     { "MDM Risk", "Risk of Complications and/or Morbidity or Mortality of Patient Management:\n- OTC drugs" }
                 });
             }
@@ -120,39 +121,39 @@ namespace ReportsGenerator.Tests
             {
                 // any type but 2 and 3 is a Marshfield row
                 data.visits.Add(Visit(0));
-                string p = several ? "Marshfield " : "";
+                string prefix = several ? "Marshfield " : "";
                 expected.Add(new Dictionary<string, string>
                 {
-                    { p + "Diagnosis/Management Level", "Low" },
-                    { p + "Diagnosis or Management Options", "1 Established diagnosis - improved, well-controlled, resolving, or resolved" },
-                    { p + "Data Level", "Minimal" },
-                    { p + "Amount/Complexity of Data", "- Review and/or order of clinical lab tests (CPT codes in the 80000 series)" },
+                    { prefix + "Diagnosis/Management Level", "Low" },
+                    { prefix + "Diagnosis or Management Options", "1 Established diagnosis - improved, well-controlled, resolving, or resolved" },
+                    { prefix + "Data Level", "Minimal" },
+                    { prefix + "Amount/Complexity of Data", "- Review and/or order of clinical lab tests (CPT codes in the 80000 series)" },
                     { "MDM Risk Level", "Moderate" }, { "MDM Risk", "Presenting Problem:\n- One chronic illness" }
                 });
             }
             if (tb)
             {
                 data.visits.Add(Visit(2));
-                string p = several ? "Trailblazer " : "";
+                string prefix = several ? "Trailblazer " : "";
                 expected.Add(new Dictionary<string, string>
                 {
-                    { p + "Number of Diagnosis", "Number of Diagnosis:\n1 New or established problems for which the diagnosis and/or treatment plan is evident with or without diagnostic confirmation\nProblems:\nProblem:  Cough -- Plausible Diagnoses:  URI -- New or Current Drugs:  None" },
-                    { p + "Management Options", "Management Options:\nRadiation therapy" },
-                    { p + "Amount and Complexity of Data", "Amount and Complexity of Data Reviewed or Ordered:\n4+ Order and/or review medically reasonable and necessary clinical laboratory procedures Note: Count laboratory panels as one procedure" },
+                    { prefix + "Number of Diagnosis", "Number of Diagnosis:\n1 New or established problems for which the diagnosis and/or treatment plan is evident with or without diagnostic confirmation\nProblems:\nProblem:  Cough -- Plausible Diagnoses:  URI -- New or Current Drugs:  None" },
+                    { prefix + "Management Options", "Management Options:\nRadiation therapy" },
+                    { prefix + "Amount and Complexity of Data", "Amount and Complexity of Data Reviewed or Ordered:\n4+ Order and/or review medically reasonable and necessary clinical laboratory procedures Note: Count laboratory panels as one procedure" },
                     { "MDM Risk Level", "High" }, { "MDM Risk", "Management Options:\n- Surgery" }
                 });
             }
 
             using (WorkbookReader book = Write(data))
             {
-                List<string> header = book.RowTexts(S, 1);
+                List<string> header = book.RowTexts(Title, 1);
                 int notes = header.IndexOf("Encounter Notes");
                 Assert.Equal(firstHeader, header[41]);
                 Assert.Equal(notesColumn, ExcelUtilities.GetColumnFromIndex(notes));
                 Assert.Equal(new[] { "MDM Risk Level", "MDM Risk" }, header.Skip(notes - 2).Take(2));
                 for (int i = 0; i < expected.Count; i++)
                 {
-                    List<string> row = book.RowTexts(S, i + 2);
+                    List<string> row = book.RowTexts(Title, i + 2);
                     Assert.Equal(header.Count, row.Count);
                     Assert.Equal(Enumerable.Range(41, notes - 41).Select(c => expected[i].TryGetValue(header[c], out string v) ? v : ""),
                         row.Skip(41).Take(notes - 41));
@@ -204,8 +205,8 @@ namespace ReportsGenerator.Tests
 
             using (WorkbookReader book = Write(data))
             {
-                Assert.Equal("History", book.Text(S, "AJ1"));
-                Assert.Equal(cases.Select(c => c.Item2), cases.Select((c, i) => book.Text(S, "AJ" + (i + 2))));
+                Assert.Equal("History", book.Text(Title, "AJ1"));
+                Assert.Equal(cases.Select(c => c.Item2), cases.Select((c, i) => book.Text(Title, "AJ" + (i + 2))));
             }
         }
 
@@ -213,8 +214,7 @@ namespace ReportsGenerator.Tests
         public void QuestionsLandUnderTheirOwnHeadings()
         {
             // the other question types are named once for all reports: take their names from the set
-            var remaining = ((IEnumerable<KeyValuePair<int, string>>)typeof(encounterDetailData.visitStruct).GetField("otherQuestions")
-                .FieldType.GetMethod("GetRemainingTypes").Invoke(null, null)).Where(t => t.Key < 35 || t.Key > 37).ToList();
+            var remaining = OtherQuestionSet.GetRemainingTypes().Where(t => t.Key < 35 || t.Key > 37).ToList();
             Assert.True(remaining.Count >= 2);
 
             var first = Visit(1);
@@ -239,7 +239,7 @@ namespace ReportsGenerator.Tests
             {
                 using (WorkbookReader book = Write(data))
                 {
-                    List<string> header = book.RowTexts(S, 1);
+                    List<string> header = book.RowTexts(Title, 1);
                     Assert.Equal("Encounter Notes", header[42]);
                     Assert.Equal(remaining.Select(t => t.Value), header.Skip(60));
                     var answers = new[]
@@ -258,10 +258,10 @@ namespace ReportsGenerator.Tests
                     };
                     for (int i = 0; i < answers.Length; i++)
                     {
-                        List<string> row = book.RowTexts(S, i + 2);
+                        List<string> row = book.RowTexts(Title, i + 2);
                         Assert.Equal(header.Skip(43).Select(h => answers[i].TryGetValue(h, out string v) ? v : ""), row.Skip(43));
                     }
-                    Assert.DoesNotContain(book.RowTexts(S, 2), t => t.Contains("Never shown"));
+                    Assert.DoesNotContain(book.RowTexts(Title, 2), t => t.Contains("Never shown"));
                 }
             }
         }
@@ -279,9 +279,9 @@ namespace ReportsGenerator.Tests
 
             using (WorkbookReader book = Write(data))
             {
-                Cell note = book.FindCell(S, "AQ2");
+                Cell note = book.FindCell(Title, "AQ2");
                 Assert.Equal(keepFormatting ? CellValues.SharedString : CellValues.String, note.DataType.Value);
-                Assert.Equal("Plain Bold", book.Text(S, "AQ2").Trim());
+                Assert.Equal("Plain Bold", book.Text(Title, "AQ2").Trim());
                 if (keepFormatting)
                 {
                     SharedStringItem item = book.SharedString(int.Parse(note.CellValue.Text));
@@ -299,7 +299,7 @@ namespace ReportsGenerator.Tests
         private static encounterDetailData Data()
         {
             encounterDetailData data = new encounterDetailData();
-            data.reportData.title = S;
+            data.reportData.title = Title;
             return data;
         }
 
@@ -355,18 +355,12 @@ namespace ReportsGenerator.Tests
 
         private static void Ask(encounterDetailData.visitStruct visit, int type, string[] questions, string[] answers, bool yesOnly = false, bool notBlankOnly = false)
         {
-            var question = New(visit.otherQuestions.GetQuestions);
+            var question = new OtherQuestionData();
             question.QuestionType = type;
             question.QuestionData = QA(questions, answers);
             question.printOnlyIfYes = yesOnly;
             question.printOnlyIfNotBlank = notBlankOnly;
             visit.otherQuestions.Add(question);
-        }
-
-        // a new question, its type taken from the set's lookup
-        private static T New<T>(Func<int, T> lookup) where T : new()
-        {
-            return new T();
         }
     }
 }

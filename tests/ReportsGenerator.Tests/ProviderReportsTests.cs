@@ -43,24 +43,24 @@ namespace ReportsGenerator.Tests
 
         private static providerAccuracyData.providerTotalsClass AccuracyProvider(string name, params LoadVisitData[] visits)
         {
-            providerAccuracyData.providerTotalsClass p = new providerAccuracyData.providerTotalsClass
+            providerAccuracyData.providerTotalsClass provider = new providerAccuracyData.providerTotalsClass
             {
                 providerName = name, totalVisits = 9, totalAccuratelyCoded = 6, percentAccuratelyCoded = 75,
                 providerRVUs = 1.5, userRVUs = 2.5, totalPoints = 7, totalPossiblePoints = 8, percentTotalPoints = 87.5
             };
-            p.visitList.AddRange(visits);
-            return p;
+            provider.visitList.AddRange(visits);
+            return provider;
         }
 
         private static providerSummaryData.providerTotalsClass SummaryProvider(string name, params LoadVisitData[] visits)
         {
-            providerSummaryData.providerTotalsClass p = new providerSummaryData.providerTotalsClass
+            providerSummaryData.providerTotalsClass provider = new providerSummaryData.providerTotalsClass
             {
                 providerName = name, totalVisits = 9, totalAccuratelyCoded = 6, percentAccuratelyCoded = 75, totalProceduresIncorrect = 2,
                 percentProceduresIncorrect = 20, providerRVUs = 1.5, userRVUs = 2.5, totalPoints = 7, totalPossiblePoints = 8, percentTotalPoints = 87.5
             };
-            p.visitList.AddRange(visits);
-            return p;
+            provider.visitList.AddRange(visits);
+            return provider;
         }
 
         private static OfficeInformation.officeData Office(string name, params OfficeInformation.ProviderClassVisits[] providers)

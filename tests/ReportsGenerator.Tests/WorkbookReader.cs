@@ -68,7 +68,7 @@ namespace ReportsGenerator.Tests
 
         public double Number(string sheet, string reference)
         {
-            return double.Parse(Text(sheet, reference), System.Globalization.CultureInfo.InvariantCulture);
+            return double.Parse(Text(sheet, reference), CultureInfo.InvariantCulture);
         }
 
         public SharedStringItem SharedString(int index)

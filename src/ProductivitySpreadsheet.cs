@@ -44,7 +44,6 @@ namespace ReportsGenerator.ExcelReports
                 this.CreateSheet2
                 };
             base.MakeSpreadsheet(filePath, sheetNames, sheetBuilders);
-            return;
         }
 
         /// <summary>
@@ -54,9 +53,6 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private void CreateSheet1(WorksheetPart worksheetPart)
         {
-            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass;
-            System.Collections.Generic.Dictionary<string, officeData>.ValueCollection.Enumerator enumerator;
-            System.Collections.Generic.List<ProviderClassVisits>.Enumerator enumerator2;
             DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
             base.AddContentPartNamespaces(worksheet);
             DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
@@ -79,50 +75,32 @@ namespace ReportsGenerator.ExcelReports
             // The header's cell count sets how wide the group heading rows are, so that they span
             // every data column.
             int headerColumnCount = headerRow.Count();
-            enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
-            try
+            foreach (officeData office in this.report.officeData.dictOffices.Values)
             {
-                while (enumerator.MoveNext())
+                // Groups are written office by office in dictionary enumeration order, then in
+                // list order within each office. The cast throws InvalidCastException if a list
+                // entry is not a TotalsClass.
+                foreach (ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass in office.providerVisitList)
                 {
-                    // Groups are written office by office in dictionary enumeration order, then in
-                    // list order within each office.
-                    enumerator2 = enumerator.Current.providerVisitList.GetEnumerator();
-                    try
+                    base.AddGroupHeadingRow(sheetData, ref rowNumber, totalsClass.GroupName, headerColumnCount);
+                    base.AddStandardDataRows(sheetData, ref rowNumber, totalsClass.visitList, true);
+                    // Reserves a row number for the spacer row below, so the next group's
+                    // heading starts after it.
+                    rowNumber++;
+                    // The spacer row is 45 points tall and sets no row index. It only
+                    // separates one group from the next.
+                    sheetData.Append(new OpenXmlElement[1]
                     {
-                        while (enumerator2.MoveNext())
-                        {
-                            // The cast throws InvalidCastException if a list entry is not a
-                            // TotalsClass.
-                            totalsClass = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
-                            base.AddGroupHeadingRow(sheetData, ref rowNumber, totalsClass.GroupName, headerColumnCount);
-                            base.AddStandardDataRows(sheetData, ref rowNumber, totalsClass.visitList, true);
-                            // Reserves a row number for the spacer row below, so the next group's
-                            // heading starts after it.
-                            rowNumber++;
-                            // The spacer row is 45 points tall and sets no row index. It only
-                            // separates one group from the next.
-                            sheetData.Append(new OpenXmlElement[1]
-                            {
-                            new DocumentFormat.OpenXml.Spreadsheet.Row()
-                            {
-                                StyleIndex = 0u,
-                                Height = 45d,
-                                CustomHeight = true,
-                                ThickBot = false,
-                                DyDescent = 4d / 10d
-                            }
-                            });
-                        }
-                    }
-                    finally
+                    new DocumentFormat.OpenXml.Spreadsheet.Row()
                     {
-                        enumerator2.Dispose();
+                        StyleIndex = 0u,
+                        Height = 45d,
+                        CustomHeight = true,
+                        ThickBot = false,
+                        DyDescent = 4d / 10d
                     }
+                    });
                 }
-            }
-            finally
-            {
-                enumerator.Dispose();
             }
             // Called after all rows are written, so that rowNumber covers the last row.
             this.SetSheetDimensions(worksheet, rowNumber);
@@ -138,7 +116,6 @@ namespace ReportsGenerator.ExcelReports
             }
             });
             base.FinishSheet(worksheetPart, worksheet, sheetData, true);
-            return;
         }
 
         /// <summary>
@@ -147,9 +124,6 @@ namespace ReportsGenerator.ExcelReports
         /// </summary>
         private void CreateSheet2(WorksheetPart worksheetPart)
         {
-            System.Collections.Generic.Dictionary<string, officeData>.ValueCollection.Enumerator enumerator;
-            System.Collections.Generic.List<ProviderClassVisits>.Enumerator enumerator2;
-            ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass;
             DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
             base.AddContentPartNamespaces(worksheet);
             DocumentFormat.OpenXml.Spreadsheet.SheetData sheetData = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
@@ -160,29 +134,12 @@ namespace ReportsGenerator.ExcelReports
             this.AddTotalsRow(sheetData, ref rowNumber, this.report.GrandTotal);
             // After AddTotalsHeader returns, headerColumnCount holds the number of header columns it
             // wrote.
-            enumerator = this.report.officeData.dictOffices.Values.GetEnumerator();
-            try
+            foreach (officeData office in this.report.officeData.dictOffices.Values)
             {
-                while (enumerator.MoveNext())
+                foreach (ReportsGenerator.DataLoading.productivityReportData.TotalsClass totalsClass in office.providerVisitList)
                 {
-                    enumerator2 = enumerator.Current.providerVisitList.GetEnumerator();
-                    try
-                    {
-                        while (enumerator2.MoveNext())
-                        {
-                            totalsClass = (ReportsGenerator.DataLoading.productivityReportData.TotalsClass)enumerator2.Current;
-                            this.AddTotalsRow(sheetData, ref rowNumber, totalsClass);
-                        }
-                    }
-                    finally
-                    {
-                        enumerator2.Dispose();
-                    }
+                    this.AddTotalsRow(sheetData, ref rowNumber, totalsClass);
                 }
-            }
-            finally
-            {
-                enumerator.Dispose();
             }
             this.AddSummaryComments(sheetData, ref rowNumber, headerColumnCount);
             this.SetSheetDimensions(worksheet, rowNumber);
@@ -199,7 +156,6 @@ namespace ReportsGenerator.ExcelReports
             }
             });
             base.FinishSheet(worksheetPart, worksheet, sheetData, false);
-            return;
         }
 
         /// <summary>
@@ -280,7 +236,6 @@ namespace ReportsGenerator.ExcelReports
             }
             sheetData.Append(row);
             rowNumber++;
-            return;
         }
 
         /// <summary>
@@ -357,7 +312,6 @@ namespace ReportsGenerator.ExcelReports
             }
             sheetData.Append(row);
             rowNumber++;
-            return;
         }
 
 

@@ -44,9 +44,9 @@ namespace ReportsGenerator.ExcelReports
         }
 
         //Create The Workbook
-        void GenerateWorkbookPart1Content(global::DocumentFormat.OpenXml.Packaging.WorkbookPart workbookPart1)
+        void GenerateWorkbookPart1Content(DocumentFormat.OpenXml.Packaging.WorkbookPart workbookPart1)
         {
-            global::DocumentFormat.OpenXml.Spreadsheet.Workbook workbook2 = new global::DocumentFormat.OpenXml.Spreadsheet.Workbook();
+            DocumentFormat.OpenXml.Spreadsheet.Workbook workbook2 = new DocumentFormat.OpenXml.Spreadsheet.Workbook();
             workbook2.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
             FileVersion fileVersion1 = new FileVersion() { ApplicationName = "xl", LastEdited = "5", LowestEdited = "5", BuildVersion = "9303" };
             WorkbookProperties workbookProperties1 = new WorkbookProperties() { DefaultThemeVersion = (UInt32Value)124226U };
@@ -75,7 +75,7 @@ namespace ReportsGenerator.ExcelReports
         //This method generates the sheet's contents 
         void GenerateWorksheetPart1Content(DocumentFormat.OpenXml.Packaging.WorksheetPart worksheetPart1)
         {
-            global::DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet1 = new global::DocumentFormat.OpenXml.Spreadsheet.Worksheet();
+            DocumentFormat.OpenXml.Spreadsheet.Worksheet worksheet1 = new DocumentFormat.OpenXml.Spreadsheet.Worksheet();
             worksheet1.AddNamespaceDeclaration("r", "http://schemas.openxmlformats.org/officeDocument/2006/relationships");
             worksheet1.AddNamespaceDeclaration("mc", "http://schemas.openxmlformats.org/markup-compatibility/2006");
             worksheet1.AddNamespaceDeclaration("x14ac", "http://schemas.microsoft.com/office/spreadsheetml/2009/9/ac");
@@ -182,7 +182,7 @@ namespace ReportsGenerator.ExcelReports
         //This method generates the styles and fonts used on the sheet 
         void GenerateWorkbookStylesPart1Content(DocumentFormat.OpenXml.Packaging.WorkbookStylesPart workbookStylesPart1)
         {
-            global::DocumentFormat.OpenXml.Spreadsheet.Stylesheet stylesheet1 = ManagementStyleSheet.GenerateStyleSheet();
+            DocumentFormat.OpenXml.Spreadsheet.Stylesheet stylesheet1 = ManagementStyleSheet.GenerateStyleSheet();
  
             workbookStylesPart1.Stylesheet = stylesheet1;
         }

@@ -181,117 +181,117 @@ namespace ReportsGenerator.ExcelReports
 
             Row headersRow = new Row() { StyleIndex = (UInt32Value)3U, Height = 35D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow1 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow1.Append(new CellValue("Date Range"));
-            headersRow.Append(headerRow1);
+            Cell headerCell1 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell1.Append(new CellValue("Date Range"));
+            headersRow.Append(headerCell1);
 
-            Cell headerRow2 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow2.Append(new CellValue("Auditor"));
-            headersRow.Append(headerRow2);
+            Cell headerCell2 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell2.Append(new CellValue("Auditor"));
+            headersRow.Append(headerCell2);
 
-            Cell headerRow3 = new Cell() { CellReference = "C2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow3.Append(new CellValue("Reports Audited"));
-            headersRow.Append(headerRow3);
+            Cell headerCell3 = new Cell() { CellReference = "C2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell3.Append(new CellValue("Reports Audited"));
+            headersRow.Append(headerCell3);
 
-            Cell headerRow4 = new Cell() { CellReference = "D2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow4.Append(new CellValue("Accurately Coded"));
-            headersRow.Append(headerRow4);
+            Cell headerCell4 = new Cell() { CellReference = "D2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell4.Append(new CellValue("Accurately Coded"));
+            headersRow.Append(headerCell4);
 
             // E2, G2, I2, K2 and M2 stay empty but still carry style 3, so the merged header keeps
             // a uniform style across both columns.
-            Cell headerRow5 = new Cell() { CellReference = "E2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headersRow.Append(headerRow5);
+            Cell headerCell5 = new Cell() { CellReference = "E2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headersRow.Append(headerCell5);
 
-            Cell headerRow6 = new Cell() { CellReference = "F2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow6.Append(new CellValue("Under Coded/Billed"));
-            headersRow.Append(headerRow6);
+            Cell headerCell6 = new Cell() { CellReference = "F2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell6.Append(new CellValue("Under Coded/Billed"));
+            headersRow.Append(headerCell6);
 
-            Cell headerRow7 = new Cell() { CellReference = "G2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headersRow.Append(headerRow7);
+            Cell headerCell7 = new Cell() { CellReference = "G2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headersRow.Append(headerCell7);
 
-            Cell headerRow8 = new Cell() { CellReference = "H2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow8.Append(new CellValue("Over Coded/Billed"));
-            headersRow.Append(headerRow8);
+            Cell headerCell8 = new Cell() { CellReference = "H2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell8.Append(new CellValue("Over Coded/Billed"));
+            headersRow.Append(headerCell8);
 
-            Cell headerRow9 = new Cell() { CellReference = "I2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headersRow.Append(headerRow9);
+            Cell headerCell9 = new Cell() { CellReference = "I2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headersRow.Append(headerCell9);
 
-            Cell headerRow10 = new Cell() { CellReference = "J2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow10.Append(new CellValue("Wrong Category (WC)"));
-            headersRow.Append(headerRow10);
+            Cell headerCell10 = new Cell() { CellReference = "J2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell10.Append(new CellValue("Wrong Category (WC)"));
+            headersRow.Append(headerCell10);
 
-            Cell headerRow11 = new Cell() { CellReference = "K2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headersRow.Append(headerRow11);
+            Cell headerCell11 = new Cell() { CellReference = "K2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headersRow.Append(headerCell11);
 
-            Cell headerRow12 = new Cell() { CellReference = "L2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow12.Append(new CellValue("Audit Points"));
-            headersRow.Append(headerRow12);
+            Cell headerCell12 = new Cell() { CellReference = "L2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell12.Append(new CellValue("Audit Points"));
+            headersRow.Append(headerCell12);
 
-            Cell headerRow13 = new Cell() { CellReference = "M2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headersRow.Append(headerRow13);
+            Cell headerCell13 = new Cell() { CellReference = "M2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headersRow.Append(headerCell13);
 
             sheetData.Append(headersRow);
 
             Row numbersRow = new Row() { StyleIndex = (UInt32Value)8U, Height = 18D, CustomHeight = true, ThickBot = false, DyDescent = 0.4D };
 
-            Cell numbersRow1 = new Cell() { CellReference = "A3", StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
-            numbersRow1.Append(new CellValue(report.reportData.dateFrom + " to " + report.reportData.dateTo));
-            numbersRow.Append(numbersRow1);
+            Cell numbersCell1 = new Cell() { CellReference = "A3", StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
+            numbersCell1.Append(new CellValue(report.reportData.dateFrom + " to " + report.reportData.dateTo));
+            numbersRow.Append(numbersCell1);
 
-            Cell numbersRow2 = new Cell() { CellReference = "B3", StyleIndex = (UInt32Value)4U, DataType = CellValues.String };
-            numbersRow2.Append(new CellValue(report.officeData.reviewer));
-            numbersRow.Append(numbersRow2);
+            Cell numbersCell2 = new Cell() { CellReference = "B3", StyleIndex = (UInt32Value)4U, DataType = CellValues.String };
+            numbersCell2.Append(new CellValue(report.officeData.reviewer));
+            numbersRow.Append(numbersCell2);
 
-            Cell numbersRow3 = new Cell() { CellReference = "C3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow3.Append(new CellValue(report.reportData.totalVisits.ToString()));
-            numbersRow.Append(numbersRow3);
+            Cell numbersCell3 = new Cell() { CellReference = "C3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            numbersCell3.Append(new CellValue(report.reportData.totalVisits.ToString()));
+            numbersRow.Append(numbersCell3);
 
-            Cell numbersRow4 = new Cell() { CellReference = "D3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow4.Append(new CellValue(report.reportData.totalAccuratelyCoded.ToString()));
-            numbersRow.Append(numbersRow4);
+            Cell numbersCell4 = new Cell() { CellReference = "D3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            numbersCell4.Append(new CellValue(report.reportData.totalAccuratelyCoded.ToString()));
+            numbersRow.Append(numbersCell4);
 
-            Cell numbersRow5 = new Cell() { CellReference = "E3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            Cell numbersCell5 = new Cell() { CellReference = "E3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
             // Each percent field is divided by 100 before it is written, so a value such as 87.5
             // is stored as 0.875. These cells use style 12, unlike the count cells, which use
             // style 8.
-            numbersRow5.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture)));
-            numbersRow.Append(numbersRow5);
+            numbersCell5.Append(new CellValue((report.reportData.percentAccuratelyCoded / 100).ToString(CultureInfo.InvariantCulture)));
+            numbersRow.Append(numbersCell5);
 
-            Cell numbersRow6 = new Cell() { CellReference = "F3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow6.Append(new CellValue(report.reportData.totalUnderCoded.ToString()));
-            numbersRow.Append(numbersRow6);
+            Cell numbersCell6 = new Cell() { CellReference = "F3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            numbersCell6.Append(new CellValue(report.reportData.totalUnderCoded.ToString()));
+            numbersRow.Append(numbersCell6);
 
-            Cell numbersRow7 = new Cell() { CellReference = "G3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow7.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString(CultureInfo.InvariantCulture)));
-            numbersRow.Append(numbersRow7);
+            Cell numbersCell7 = new Cell() { CellReference = "G3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            numbersCell7.Append(new CellValue((report.reportData.percentUnderCoded / 100).ToString(CultureInfo.InvariantCulture)));
+            numbersRow.Append(numbersCell7);
 
-            Cell numbersRow8 = new Cell() { CellReference = "H3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow8.Append(new CellValue(report.reportData.totalOverCoded.ToString()));
-            numbersRow.Append(numbersRow8);
+            Cell numbersCell8 = new Cell() { CellReference = "H3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            numbersCell8.Append(new CellValue(report.reportData.totalOverCoded.ToString()));
+            numbersRow.Append(numbersCell8);
 
-            Cell numbersRow9 = new Cell() { CellReference = "I3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow9.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString(CultureInfo.InvariantCulture)));
-            numbersRow.Append(numbersRow9);
+            Cell numbersCell9 = new Cell() { CellReference = "I3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            numbersCell9.Append(new CellValue((report.reportData.percentOverCoded / 100).ToString(CultureInfo.InvariantCulture)));
+            numbersRow.Append(numbersCell9);
 
-            Cell numbersRow10 = new Cell() { CellReference = "J3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
-            numbersRow10.Append(new CellValue(report.reportData.totalWrongCategory.ToString()));
-            numbersRow.Append(numbersRow10);
+            Cell numbersCell10 = new Cell() { CellReference = "J3", StyleIndex = (UInt32Value)8U, DataType = CellValues.Number };
+            numbersCell10.Append(new CellValue(report.reportData.totalWrongCategory.ToString()));
+            numbersRow.Append(numbersCell10);
 
-            Cell numbersRow11 = new Cell() { CellReference = "K3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
-            numbersRow11.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString(CultureInfo.InvariantCulture)));
-            numbersRow.Append(numbersRow11);
+            Cell numbersCell11 = new Cell() { CellReference = "K3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            numbersCell11.Append(new CellValue((report.reportData.percentWrongCategory / 100).ToString(CultureInfo.InvariantCulture)));
+            numbersRow.Append(numbersCell11);
 
             // The points cell holds a text such as "42/50", so it is typed as a String rather than
             // a Number.
-            Cell numbersRow12 = new Cell() { CellReference = "L3", StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
-            numbersRow12.Append(new CellValue(report.reportData.totalPointsAchieved.ToString() + "/" + report.reportData.totalPointsPossible.ToString()));
-            numbersRow.Append(numbersRow12);
+            Cell numbersCell12 = new Cell() { CellReference = "L3", StyleIndex = (UInt32Value)8U, DataType = CellValues.String };
+            numbersCell12.Append(new CellValue(report.reportData.totalPointsAchieved.ToString() + "/" + report.reportData.totalPointsPossible.ToString()));
+            numbersRow.Append(numbersCell12);
 
-            Cell numbersRow13 = new Cell() { CellReference = "M3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
+            Cell numbersCell13 = new Cell() { CellReference = "M3", StyleIndex = (UInt32Value)12U, DataType = CellValues.Number };
             // Here the divisor is the float 100F. The result is a fraction, like the other percent
             // cells.
-            numbersRow13.Append(new CellValue((report.reportData.percentPointsAchieved / 100F).ToString(CultureInfo.InvariantCulture)));
-            numbersRow.Append(numbersRow13);
+            numbersCell13.Append(new CellValue((report.reportData.percentPointsAchieved / 100F).ToString(CultureInfo.InvariantCulture)));
+            numbersRow.Append(numbersCell13);
 
             sheetData.Append(numbersRow);
             // An empty row is appended as a spacer, so the comments heading falls on row 5 to
@@ -318,9 +318,9 @@ namespace ReportsGenerator.ExcelReports
             // has CustomHeight and a merged cell does not grow with its text.
             mergeCells1.Append(new MergeCell() { Reference = "A6:J6" });
 
-            Cell bodyRow = new Cell() { CellReference = "A6", StyleIndex = (UInt32Value)0U, DataType = CellValues.String };
-            bodyRow.Append(new CellValue(sumComments));
-            dataRow.Append(bodyRow);
+            Cell bodyCell = new Cell() { CellReference = "A6", StyleIndex = (UInt32Value)0U, DataType = CellValues.String };
+            bodyCell.Append(new CellValue(sumComments));
+            dataRow.Append(bodyCell);
 
             // The row height is worked out from the comment text and the value 400, which replaces
             // the fixed height of 20 set above.
@@ -410,25 +410,25 @@ namespace ReportsGenerator.ExcelReports
 
             Row headersRow = new Row() { StyleIndex = (UInt32Value)3U, Height = 20D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
-            headerRow1.Append(new CellValue("ISSUES"));
-            headersRow.Append(headerRow1);
+            Cell headerCell1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
+            headerCell1.Append(new CellValue("ISSUES"));
+            headersRow.Append(headerCell1);
 
             sheetData.Append(headersRow);
 
             Row headersRow2 = new Row() { StyleIndex = (UInt32Value)3U, Height = 35D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow2.Append(new CellValue("Number of Occurrences"));
-            headersRow2.Append(headerRow2);
+            Cell headerCell2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell2.Append(new CellValue("Number of Occurrences"));
+            headersRow2.Append(headerCell2);
 
-            Cell headerRow3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow3.Append(new CellValue("Name"));
-            headersRow2.Append(headerRow3);
+            Cell headerCell3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell3.Append(new CellValue("Name"));
+            headersRow2.Append(headerCell3);
 
-            Cell headerRow4 = new Cell() { CellReference = "C2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow4.Append(new CellValue("Content"));
-            headersRow2.Append(headerRow4);
+            Cell headerCell4 = new Cell() { CellReference = "C2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell4.Append(new CellValue("Content"));
+            headersRow2.Append(headerCell4);
 
             sheetData.Append(headersRow2);
             // Data rows start at 3, after the two header rows. The counter also serves as the row
@@ -456,22 +456,22 @@ namespace ReportsGenerator.ExcelReports
                 // The count column adds 7 to the row style, giving 9 on odd rows and 8 on even
                 // rows. This depends on the order of formats in the stylesheet, so that order must
                 // stay aligned with this offset.
-                Cell bodyRow1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style + 7, DataType = CellValues.Number };
-                bodyRow1.Append(new CellValue(i.encounters.ToString()));
-                dataRow.Append(bodyRow1);
+                Cell bodyCell1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style + 7, DataType = CellValues.Number };
+                bodyCell1.Append(new CellValue(i.encounters.ToString()));
+                dataRow.Append(bodyCell1);
 
-                Cell bodyRow2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow2.Append(new CellValue(i.macroName));
-                dataRow.Append(bodyRow2);
+                Cell bodyCell2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell2.Append(new CellValue(i.macroName));
+                dataRow.Append(bodyCell2);
 
                 // The row height follows whichever of the name or the content needs more lines.
                 // For example, a name needing 1 line and content needing 4 lines gives a height
                 // for 4 lines at a base of 21.
                 numOfRows = ExcelUtilities.CalculateRowsWithNewLines(i.macroName);
 
-                Cell bodyRow3 = new Cell() { CellReference = "C" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow3.Append(new CellValue(i.macroContents));
-                dataRow.Append(bodyRow3);
+                Cell bodyCell3 = new Cell() { CellReference = "C" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell3.Append(new CellValue(i.macroContents));
+                dataRow.Append(bodyCell3);
 
                 numOfRows = ExcelUtilities.GetLargerSize(numOfRows, ExcelUtilities.CalculateRowsWithNewLines(i.macroContents));
 
@@ -539,21 +539,21 @@ namespace ReportsGenerator.ExcelReports
 
             Row headersRow = new Row() { StyleIndex = (UInt32Value)3U, Height = 20D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
-            headerRow1.Append(new CellValue("RECOMMENDATIONS"));
-            headersRow.Append(headerRow1);
+            Cell headerCell1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
+            headerCell1.Append(new CellValue("RECOMMENDATIONS"));
+            headersRow.Append(headerCell1);
 
             sheetData.Append(headersRow);
 
             Row headersRow2 = new Row() { StyleIndex = (UInt32Value)3U, Height = 35D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow2.Append(new CellValue("Name"));
-            headersRow2.Append(headerRow2);
+            Cell headerCell2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell2.Append(new CellValue("Name"));
+            headersRow2.Append(headerCell2);
 
-            Cell headerRow3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow3.Append(new CellValue("Content"));
-            headersRow2.Append(headerRow3);
+            Cell headerCell3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell3.Append(new CellValue("Content"));
+            headersRow2.Append(headerCell3);
 
             sheetData.Append(headersRow2);
             // Data rows start at 3, and the counter also serves as the row number in each cell
@@ -578,15 +578,15 @@ namespace ReportsGenerator.ExcelReports
 
                 Row dataRow = new Row() { StyleIndex = style, Height = 18D, CustomHeight = true, DyDescent = 0.4D };
 
-                Cell bodyRow1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow1.Append(new CellValue(i.macroName));
-                dataRow.Append(bodyRow1);
+                Cell bodyCell1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell1.Append(new CellValue(i.macroName));
+                dataRow.Append(bodyCell1);
 
                 numOfRows = ExcelUtilities.CalculateRowsWithNewLines(i.macroName);
 
-                Cell bodyRow2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow2.Append(new CellValue(i.macroContents));
-                dataRow.Append(bodyRow2);
+                Cell bodyCell2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell2.Append(new CellValue(i.macroContents));
+                dataRow.Append(bodyCell2);
 
                 // The row height follows the taller of the name or the content, measured in lines
                 // at a base height of 21.
@@ -651,21 +651,21 @@ namespace ReportsGenerator.ExcelReports
 
             Row headersRow = new Row() { StyleIndex = (UInt32Value)3U, Height = 20D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
-            headerRow1.Append(new CellValue("OTHER NOTE MACROS"));
-            headersRow.Append(headerRow1);
+            Cell headerCell1 = new Cell() { CellReference = "A1", StyleIndex = (UInt32Value)15U, DataType = CellValues.String };
+            headerCell1.Append(new CellValue("OTHER NOTE MACROS"));
+            headersRow.Append(headerCell1);
 
             sheetData.Append(headersRow);
 
             Row headersRow2 = new Row() { StyleIndex = (UInt32Value)3U, Height = 35D, CustomHeight = true, ThickBot = true, DyDescent = 0.4D };
 
-            Cell headerRow2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow2.Append(new CellValue("Name"));
-            headersRow2.Append(headerRow2);
+            Cell headerCell2 = new Cell() { CellReference = "A2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell2.Append(new CellValue("Name"));
+            headersRow2.Append(headerCell2);
 
-            Cell headerRow3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
-            headerRow3.Append(new CellValue("Content"));
-            headersRow2.Append(headerRow3);
+            Cell headerCell3 = new Cell() { CellReference = "B2", StyleIndex = (UInt32Value)3U, DataType = CellValues.String };
+            headerCell3.Append(new CellValue("Content"));
+            headersRow2.Append(headerCell3);
 
             sheetData.Append(headersRow2);
             // Data rows start at 3 after the two header rows, and the counter also serves as the
@@ -689,15 +689,15 @@ namespace ReportsGenerator.ExcelReports
 
                 Row dataRow = new Row() { StyleIndex = style, Height = 18D, CustomHeight = true, DyDescent = 0.4D };
 
-                Cell bodyRow1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow1.Append(new CellValue(i.macroName));
-                dataRow.Append(bodyRow1);
+                Cell bodyCell1 = new Cell() { CellReference = "A" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell1.Append(new CellValue(i.macroName));
+                dataRow.Append(bodyCell1);
 
                 numOfRows = ExcelUtilities.CalculateRowsWithNewLines(i.macroName);
 
-                Cell bodyRow2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
-                bodyRow2.Append(new CellValue(i.macroContents));
-                dataRow.Append(bodyRow2);
+                Cell bodyCell2 = new Cell() { CellReference = "B" + rowCounter.ToString(), StyleIndex = style, DataType = CellValues.String };
+                bodyCell2.Append(new CellValue(i.macroContents));
+                dataRow.Append(bodyCell2);
 
                 // The row height follows the taller of the name or the content.
                 numOfRows = ExcelUtilities.GetLargerSize(numOfRows, ExcelUtilities.CalculateRowsWithNewLines(i.macroContents));

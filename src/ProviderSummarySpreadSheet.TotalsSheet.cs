@@ -237,27 +237,27 @@ namespace ReportsGenerator.ExcelReports
                         ThickBot = false,
                         DyDescent = 0.4D
                     };
-                    Cell businessUnitCell1 = new Cell()
+                    Cell totalVisitsCell = new Cell()
                     {
                         CellReference = "A" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    businessUnitCell1.Append(new CellValue(data.totalVisits.ToString()));
+                    totalVisitsCell.Append(new CellValue(data.totalVisits.ToString()));
 
-                    rowProvider1.Append(businessUnitCell1);
+                    rowProvider1.Append(totalVisitsCell);
 
-                    Cell officeCell2 = new Cell()
+                    Cell accuratelyCodedCell = new Cell()
                     {
                         CellReference = "B" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell2.Append(new CellValue(data.totalAccuratelyCoded.ToString()));
+                    accuratelyCodedCell.Append(new CellValue(data.totalAccuratelyCoded.ToString()));
 
-                    rowProvider1.Append(officeCell2);
+                    rowProvider1.Append(accuratelyCodedCell);
 
-                    Cell cellUnitsDiffercePercent = new Cell()
+                    Cell percentAccuratelyCodedCell = new Cell()
                     {
                         CellReference = "C" + currRow,
                         StyleIndex = 12U,
@@ -266,239 +266,239 @@ namespace ReportsGenerator.ExcelReports
                     // Stored percentages run from 0 to 100. They are divided by 100 because style
                     // 12 is used for every percentage cell and expects a fraction. For example,
                     // 87.5 is written as 0.875.
-                    cellUnitsDiffercePercent.Append(new CellValue((data.percentAccuratelyCoded/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentAccuratelyCodedCell.Append(new CellValue((data.percentAccuratelyCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent);
+                    rowProvider1.Append(percentAccuratelyCodedCell);
 
-                    Cell officeCell4 = new Cell()
+                    Cell underCodedCell = new Cell()
                     {
                         CellReference = "D" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell4.Append(new CellValue(data.totalUnderCoded.ToString()));
+                    underCodedCell.Append(new CellValue(data.totalUnderCoded.ToString()));
 
-                    rowProvider1.Append(officeCell4);
+                    rowProvider1.Append(underCodedCell);
 
-                    Cell cellUnitsDiffercePercent2 = new Cell()
+                    Cell percentUnderCodedCell = new Cell()
                     {
                         CellReference = "E" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent2.Append(new CellValue((data.percentUnderCoded/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentUnderCodedCell.Append(new CellValue((data.percentUnderCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent2);
+                    rowProvider1.Append(percentUnderCodedCell);
 
-                    Cell officeCell6 = new Cell()
+                    Cell overCodedCell = new Cell()
                     {
                         CellReference = "F" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell6.Append(new CellValue(data.totalOverCoded.ToString()));
+                    overCodedCell.Append(new CellValue(data.totalOverCoded.ToString()));
 
-                    rowProvider1.Append(officeCell6);
+                    rowProvider1.Append(overCodedCell);
 
-                    Cell cellUnitsDiffercePercent3 = new Cell()
+                    Cell percentOverCodedCell = new Cell()
                     {
                         CellReference = "G" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent3.Append(new CellValue((data.percentOverCoded/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentOverCodedCell.Append(new CellValue((data.percentOverCoded/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent3);
+                    rowProvider1.Append(percentOverCodedCell);
 
-                    Cell officeCell8 = new Cell()
+                    Cell wrongCategoryCell = new Cell()
                     {
                         CellReference = "H" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell8.Append(new CellValue(data.totalWrongCategory.ToString()));
+                    wrongCategoryCell.Append(new CellValue(data.totalWrongCategory.ToString()));
 
-                    rowProvider1.Append(officeCell8);
+                    rowProvider1.Append(wrongCategoryCell);
 
-                    Cell cellUnitsDiffercePercent4 = new Cell()
+                    Cell percentWrongCategoryCell = new Cell()
                     {
                         CellReference = "I" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent4.Append(new CellValue((data.percentWrongCategory/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentWrongCategoryCell.Append(new CellValue((data.percentWrongCategory/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent4);
+                    rowProvider1.Append(percentWrongCategoryCell);
 
-                    Cell officeCell10 = new Cell()
+                    Cell totalDiagnosesCell = new Cell()
                     {
                         CellReference = "J" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell10.Append(new CellValue(data.totalDiagnoses.ToString()));
+                    totalDiagnosesCell.Append(new CellValue(data.totalDiagnoses.ToString()));
 
-                    rowProvider1.Append(officeCell10);
+                    rowProvider1.Append(totalDiagnosesCell);
 
-                    Cell officeCell11 = new Cell()
+                    Cell diagnosesCorrectCell = new Cell()
                     {
                         CellReference = "K" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell11.Append(new CellValue(data.totalDiagnosesCorrect.ToString()));
+                    diagnosesCorrectCell.Append(new CellValue(data.totalDiagnosesCorrect.ToString()));
 
-                    rowProvider1.Append(officeCell11);
+                    rowProvider1.Append(diagnosesCorrectCell);
 
-                    Cell cellUnitsDiffercePercent5 = new Cell()
+                    Cell percentDiagnosesCorrectCell = new Cell()
                     {
                         CellReference = "L" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent5.Append(new CellValue((data.percentDiagnosesCorrect/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentDiagnosesCorrectCell.Append(new CellValue((data.percentDiagnosesCorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent5);
+                    rowProvider1.Append(percentDiagnosesCorrectCell);
 
-                    Cell cell31 = new Cell()
+                    Cell diagnosesIncorrectCell = new Cell()
                     {
                         CellReference = "M" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    cell31.Append(new CellValue(data.totalDiagnosesIncorrect.ToString()));
+                    diagnosesIncorrectCell.Append(new CellValue(data.totalDiagnosesIncorrect.ToString()));
 
-                    rowProvider1.Append(cell31);
+                    rowProvider1.Append(diagnosesIncorrectCell);
 
-                    Cell cellUnitsDiffercePercent7 = new Cell()
+                    Cell percentDiagnosesIncorrectCell = new Cell()
                     {
                         CellReference = "N" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent7.Append(new CellValue((data.percentDiagnosesIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentDiagnosesIncorrectCell.Append(new CellValue((data.percentDiagnosesIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent7);
+                    rowProvider1.Append(percentDiagnosesIncorrectCell);
 
-                    Cell officeCell13 = new Cell()
+                    Cell totalProceduresCell = new Cell()
                     {
                         CellReference = "O" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell13.Append(new CellValue(data.totalProcedures.ToString()));
+                    totalProceduresCell.Append(new CellValue(data.totalProcedures.ToString()));
 
-                    rowProvider1.Append(officeCell13);
+                    rowProvider1.Append(totalProceduresCell);
 
-                    Cell officeCell14 = new Cell()
+                    Cell proceduresCorrectCell = new Cell()
                     {
                         CellReference = "P" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell14.Append(new CellValue(data.totalProceduresCorrect.ToString()));
+                    proceduresCorrectCell.Append(new CellValue(data.totalProceduresCorrect.ToString()));
 
-                    rowProvider1.Append(officeCell14);
+                    rowProvider1.Append(proceduresCorrectCell);
 
-                    Cell cellUnitsDiffercePercent9 = new Cell()
+                    Cell percentProceduresCorrectCell = new Cell()
                     {
                         CellReference = "Q" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent9.Append(new CellValue((data.percentProceduresCorrect/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentProceduresCorrectCell.Append(new CellValue((data.percentProceduresCorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent9);
+                    rowProvider1.Append(percentProceduresCorrectCell);
 
-                    Cell officeCell16 = new Cell()
+                    Cell proceduresIncorrectCell = new Cell()
                     {
                         CellReference = "R" + currRow,
                         StyleIndex = 8U,
                         DataType = CellValues.Number,
                     };
-                    officeCell16.Append(new CellValue(data.totalProceduresIncorrect.ToString()));
+                    proceduresIncorrectCell.Append(new CellValue(data.totalProceduresIncorrect.ToString()));
 
-                    rowProvider1.Append(officeCell16);
+                    rowProvider1.Append(proceduresIncorrectCell);
 
-                    Cell cellUnitsDiffercePercent10 = new Cell()
+                    Cell percentProceduresIncorrectCell = new Cell()
                     {
                         CellReference = "S" + currRow,
                         StyleIndex = 12U,
                         DataType = CellValues.Number,
                     };
-                    cellUnitsDiffercePercent10.Append(new CellValue((data.percentProceduresIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
+                    percentProceduresIncorrectCell.Append(new CellValue((data.percentProceduresIncorrect/100f).ToString(CultureInfo.InvariantCulture)));
 
-                    rowProvider1.Append(cellUnitsDiffercePercent10);
+                    rowProvider1.Append(percentProceduresIncorrectCell);
 
                     // The RVU pair always takes T:U when shown, which pushes the points pair to
                     // V:W. This layout must agree with lastColumns and with the header merges
                     // above.
                     if (report.reportData.displayWorkRVUTotals.Value)
                     {
-                        Cell officeCell18 = new Cell()
+                        Cell providerRVUsCell = new Cell()
                         {
                             CellReference = "T" + currRow,
                             StyleIndex = 8U,
                             DataType = CellValues.Number,
                         };
-                        officeCell18.Append(new CellValue(data.providerRVUs.ToString(CultureInfo.InvariantCulture)));
+                        providerRVUsCell.Append(new CellValue(data.providerRVUs.ToString(CultureInfo.InvariantCulture)));
 
-                        rowProvider1.Append(officeCell18);
+                        rowProvider1.Append(providerRVUsCell);
 
-                        Cell officeCell19 = new Cell()
+                        Cell userRVUsCell = new Cell()
                         {
                             CellReference = "U" + currRow,
                             StyleIndex = 8U,
                             DataType = CellValues.Number,
                         };
-                        officeCell19.Append(new CellValue(data.userRVUs.ToString(CultureInfo.InvariantCulture)));
+                        userRVUsCell.Append(new CellValue(data.userRVUs.ToString(CultureInfo.InvariantCulture)));
 
-                        rowProvider1.Append(officeCell19);
+                        rowProvider1.Append(userRVUsCell);
 
                         if (report.reportData.displayPoints.Value)
                         {
                             // Points are written as text such as "42/50", so this cell has no
                             // numeric value to sum or sort on.
-                            Cell textCell2 = new Cell()
+                            Cell pointsCell = new Cell()
                             {
                                 CellReference = "V" + currRow,
                                 StyleIndex = 8U,
                                 DataType = CellValues.String,
                             };
-                            textCell2.Append(new CellValue(data.totalPoints.ToString()+ "/"+ data.totalPossiblePoints.ToString()));
-                            rowProvider1.Append(textCell2);
+                            pointsCell.Append(new CellValue(data.totalPoints.ToString()+ "/"+ data.totalPossiblePoints.ToString()));
+                            rowProvider1.Append(pointsCell);
 
-                            Cell cellUnitsDiffercePercent11 = new Cell()
+                            Cell percentPointsCell = new Cell()
                             {
                                 CellReference = "W" + currRow,
                                 StyleIndex = 12U,
                                 DataType = CellValues.Number,
                             };
-                            cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
+                            percentPointsCell.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
 
-                            rowProvider1.Append(cellUnitsDiffercePercent11);
+                            rowProvider1.Append(percentPointsCell);
                         }
                     }
                     else if (report.reportData.displayPoints.Value)
                     {
-                        Cell officeCell18 = new Cell()
+                        Cell pointsCell = new Cell()
                         {
                             CellReference = "T" + currRow,
                             StyleIndex = 8U,
                             DataType = CellValues.String,
                         };
-                        officeCell18.Append(new CellValue(data.totalPoints.ToString() + "/" + data.totalPossiblePoints.ToString()));
-                        rowProvider1.Append(officeCell18);
+                        pointsCell.Append(new CellValue(data.totalPoints.ToString() + "/" + data.totalPossiblePoints.ToString()));
+                        rowProvider1.Append(pointsCell);
 
-                        Cell cellUnitsDiffercePercent11 = new Cell()
+                        Cell percentPointsCell = new Cell()
                         {
                             CellReference = "U" + currRow,
                             StyleIndex = 12U,
                             DataType = CellValues.Number,
                         };
-                        cellUnitsDiffercePercent11.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
+                        percentPointsCell.Append(new CellValue((data.percentTotalPoints/100f).ToString(CultureInfo.InvariantCulture)));
 
-                        rowProvider1.Append(cellUnitsDiffercePercent11);
+                        rowProvider1.Append(percentPointsCell);
                     }
 
                     sheetData1.Append(rowProvider1);
